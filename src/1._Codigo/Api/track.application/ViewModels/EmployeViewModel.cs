@@ -1,0 +1,14 @@
+using System;
+using track.application.Interfaces;
+
+namespace track.application.ViewModels
+{
+    public class EmployeViewModel : IHasEmployeeDisplayInfo
+    {
+        public Guid IdEmployee { get; set; }
+        public int Number { get; set; }
+        public string Name { get; set; } = string.Empty;
+        public string PhotoUrl { get; set; } = string.Empty;
+        public string DepartmentName { get; set; } = string.Empty;
+    }
+}

@@ -1,0 +1,5 @@
+namespace track.application.Logic {
+
+    public partial class Core {
+    }
+}

@@ -1,0 +1,7 @@
+using track.application.Logic.Objects;
+
+namespace track.application.Logic
+{
+    internal enum Sentido { OriginalFinal, FinalOriginal };
+
+}

@@ -1,0 +1,8 @@
+namespace track.application.Dtos.Helpers
+{
+    public class ApprovalInfoDto
+    {
+        public string ApprovedByNames { get; set; }
+        public bool HasApproved { get; set; }
+    }
+}
