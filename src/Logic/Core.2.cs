@@ -4,15 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using track.application.Dtos.Helpers;
-using track.application.Dtos.Param;
 using track.application.Helpers;
 using track.application.Interfaces;
-using track.application.Logic.TimeMovements;
 using track.application.Models;
 using track.domain;
 using track.domain.Entities;
-using track.domain.Entities.DocumentType;
-using track.domain.Entities.Enums;
 using track.infrastructure.logging;
 using track.resources;
 

@@ -8,7 +8,7 @@ using track.application.Interfaces;
 using track.application.Models;
 using track.domain;
 using track.domain.Entities;
-using track.infrastructure.logging.AppLog;
+using track.infrastructure.logging;
 
 namespace track.application.Logic
 {

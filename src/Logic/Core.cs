@@ -9,22 +9,13 @@ using System.Reflection;
 using System.Threading.Tasks;
 using track.application.Dtos;
 using track.application.Dtos.Aggregates;
-using track.application.Dtos.Import;
-using track.application.Dtos.Logic;
-using track.application.Dtos.Resume;
-using track.application.Dtos.Work;
 using track.application.Helpers;
 using track.application.Interfaces;
-using track.application.modules.ResourcesManego;
-using track.application.modules.ResourcesManego.Enum;
 using track.domain;
 using track.domain.Constants;
 using track.domain.Entities;
 using track.domain.Enums;
 using track.domain.Helpers;
-using track.domain.ModuleBase.Common.ValueObjects;
-using track.domain.Resources;
-using track.domain.RulesValidator;
 using track.infrastructure.logging;
 
 namespace track.application.Logic

@@ -20,9 +20,8 @@ using System.Xml;
 
 namespace track.application.Logic.ImportExport
 {
-    public class SAP
+    public partial class SAP
     {
-        private readonly ILogicContext _logic;
 
         public int AddSchedule(int number, string rhNumber, DateTime startDate, DateTime endDate, string scheduleCode)
         {

@@ -10,7 +10,6 @@ using track.resources.Resources.Localization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using track.application.Logic.Support;
 
 namespace track.application.Reporting
 {

@@ -11,7 +11,7 @@ using track.resources.Resources.Localization;
 
 namespace track.application.Reporting
 {
-    public class WorkResumeReport : ReportBase
+    public partial class WorkResumeReport : ReportBase
     {
         public List<EmployeeTreatmentViewModel> GetEmployeeTreatmentViewModel(List<Guid> idEmployeeList, DateTime startDate, DateTime endDate)
         {

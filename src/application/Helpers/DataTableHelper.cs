@@ -3,7 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using track.application.Logic.Parameters;
+using static track.application.Logic.Parameters;
 using track.domain;
 using track.infrastructure.logging;
 

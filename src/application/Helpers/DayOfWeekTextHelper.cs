@@ -1,8 +1,9 @@
 using System;
-using resources = track.resources.Resources.Localization.Resx;
 
 namespace track.application.Helpers
 {
+  using resources = track.resources.Resources.Localization.Resx;
+
   public static class DayOfWeekTextHelper
   {
     /// <summary>

@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Net.Http;
-using track.domain.Entities.Responses;
 
 namespace track.application.Logic
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using track.domain.Entities;
 using track.application.Helpers;
 using track.domain.Helpers;
-using track.domain.Extensions;
 using track.domain;
 using track.resources;
 using static track.infrastructure.logging.AppLog;

@@ -1,7 +1,6 @@
 namespace track.application.Logic
 {
     using track.domain.Entities;
-    using track.domain.Filter;
     using track.domain.Helpers;
     using track.infrastructure.logging;
     using System;

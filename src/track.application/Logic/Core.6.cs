@@ -4,33 +4,11 @@ using System.Linq;
 using track.domain;
 using track.domain.Constants;
 using track.application.Models;
-using track.domain.Entities.Absences;
-using track.domain.Entities.AbsencesJustifications;
-using track.domain.Entities.HoursPackage;
-using track.domain.Entities.FileImports;
 using track.application.Dtos.Aggregates;
 using track.application.Dtos.Helpers;
-using track.application.Dtos.Z1.AccessClock;
-using track.application.Dtos.Z1.Absences;
-using track.application.Dtos.Z1.AbsenceReasons;
-using track.application.Dtos.Z1.Establishments;
 using track.application.Helpers;
-using track.application.Dtos.Z1.HoursPackage;
-using track.application.Dtos.Z1.WorkSchedules;
-using track.application.Dtos.Z1.Schedules;
-using track.application.Dtos.Z1.Shifts;
-using track.application.Dtos.Z1.Movements;
-using track.application.Dtos.Z1.AccessZones;
 using track.application.Interfaces;
-using track.application.Dtos.Z1.Employees;
-using track.domain.Entities.Points;
 using track.domain.Entities;
-using track.application.Dtos.Z1.Summary;
-using track.application.Dtos.Z1.Calendar;
-using track.domain.Entities.PunctualityOccurencesCategory;
-using track.domain.Entities.PunctualityOccurencesType;
-using track.domain.Entities.WorkScheduleExceptions;
-using track.domain.Entities.HourPackageMaxPass;
 
 namespace track.application.Logic
 {

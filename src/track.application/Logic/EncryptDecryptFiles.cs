@@ -47,14 +47,14 @@ namespace track.application.Logic
 
         public static string Encode(string pText, string path)
         {
-            if (!path.EndsWith(@"\")) path += @"\";
+            if (!path.EndsWith(Path.DirectorySeparatorChar)) path += Path.DirectorySeparatorChar;
             if (_Keys == null && File.Exists(path + "BrandingItens.dll")) _Keys = File.ReadAllBytes(path + "BrandingItens.dll");
             return Convert(pText, Sentido.OriginalFinal);
         }
 
         public static string Decode(string pText, string path)
         {
-            if (!path.EndsWith(@"\")) path += @"\";
+            if (!path.EndsWith(Path.DirectorySeparatorChar)) path += Path.DirectorySeparatorChar;
             if (_Keys == null && File.Exists(path + "BrandingItens.dll")) _Keys = File.ReadAllBytes(path + "BrandingItens.dll");
             return Convert(pText, Sentido.FinalOriginal);
         }

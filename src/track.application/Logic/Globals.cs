@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using track.infrastructure.logging.AppLog;
+using track.infrastructure.logging;
 
 namespace track.application.Logic
 {

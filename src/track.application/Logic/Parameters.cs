@@ -10,7 +10,7 @@ using track.application.Interfaces;
 using track.domain;
 using track.domain.Entities;
 using track.domain.Helpers;
-using track.infrastructure.logging.AppLog;
+using track.infrastructure.logging;
 using track.resources.Resources.Localization;
 
 namespace track.application.Logic

@@ -6,8 +6,6 @@ using System.Linq;
 using track.application.ReportViewModel;
 using track.domain.Constants;
 using track.domain.Entities;
-using track.domain.Entities.Calendario;
-using track.domain.Validations;
 using track.application.Models;
 using track.application.Helpers;
 using track.domain;

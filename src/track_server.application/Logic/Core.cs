@@ -7,17 +7,14 @@ using System.Drawing;
 using System.IO.Compression;
 using System.Linq;
 using track.application.Dtos.Aggregates;
-using track.application.Exceptions;
 using track.application.Helpers;
 using track.application.Interfaces;
 using track.application.Models;
-using track.application.Models.ExceptionProcessors;
 using track.domain;
-using track.domain.DTO;
 using track.domain.Entities;
 using track.domain.Enums;
 using track.domain.Helpers;
-using track.infrastructure.logging.AppLog;
+using track.infrastructure.logging;
 
 namespace track.application.Logic
 {

@@ -15,7 +15,6 @@ using track.infrastructure.logging;
 
 using System.Net.Mail;
 using System.Security.Cryptography.X509Certificates;
-using track.resources.Localization;
 
 using track.application.Helpers;
 using track.application.Models;

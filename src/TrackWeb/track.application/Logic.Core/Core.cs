@@ -6,29 +6,20 @@ using System.Linq;
 using System.Reflection;
 using track.application.Dtos;
 using track.application.Dtos.Aggregates;
-using track.application.Dtos.Dashboard;
 using track.application.Dtos.Helpers;
 using track.application;
-using track.application.Hubs;
 using track.application.Extensions;
-using track.application.Engines;
 using track.application.Helpers;
 using track.application.Interfaces;
 using track.application.Logic;
-using track.application.Mappings;
 using track.application.Models;
-using track.application.Resources;
 using track.application.Services;
 using track.domain;
-using track.domain.Business;
 using track.domain.Constants;
 using track.domain.Entities;
 using track.domain.Enums;
-using track.domain.Extensions;
 using track.domain.Helpers;
-using track.domain.Utils;
-using track.infrastructure.logging.AppLog;
-using track.infrastructure.logging.AppLog.Services;
+using static track.infrastructure.logging.AppLog;
 
 namespace track.application.Logic
 {

@@ -5,8 +5,7 @@ using track.application.Helpers;
 using track.application.Interfaces;
 using track.application.Models;
 using track.domain.Entities;
-using track.domain.Entities.ViewModel;
-using track.infrastructure.logging.AppLog;
+using static track.infrastructure.logging.AppLog;
 
 namespace track.application.Logic
 {

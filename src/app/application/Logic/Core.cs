@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using track.domain;
-using track.domain.Enumns;
 using track.application.Models;
 using track.application.Helpers;
 using track.application.Dtos.Aggregates;

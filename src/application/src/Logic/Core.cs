@@ -8,7 +8,6 @@ using track.application.Interfaces;
 using track.domain.Constants;
 using track.domain.Entities;
 using track.domain.Enums;
-using track.domain.Extensions;
 using track.infrastructure.logging;
 using track.resources.Resources.Localization;
 
@@ -16,7 +15,6 @@ namespace track.application.Logic
 {
     public partial class Core
     {
-        private readonly ILogicContext _logic;
 
         public void CalculateBreakHours(WorkResumeDto workResume,
             List<MovementDto> todayTimeMovementsList)

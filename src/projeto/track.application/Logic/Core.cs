@@ -9,8 +9,6 @@ using track.application.Models;
 using track.domain;
 using track.domain.Entities;
 using track.domain.Helpers;
-using track.infrastructure.Logging.Interface;
-using static track.domain.Helpers.Enums;
 
 namespace track.application.Logic
 {

@@ -10,7 +10,6 @@ using track.domain.Constants;
 using track.domain.Entities;
 using track.resources.Resources.Localization;
 using ClosedXML.Excel;
-using track.application.Log;
 using track.infrastructure.logging;
 using track.application.Models;
 

@@ -12,7 +12,6 @@ using track.application.Models;
 using track.domain.Constants;
 using track.domain.Entities;
 using track.domain.Enums;
-using track.infrastructure.logging.Logger;
 using track.resources;
 using ClosedXML.Excel;
 using Newtonsoft.Json.Linq;

@@ -1,17 +1,13 @@
 using ClosedXML.Excel;
-using pLogic.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using track.application.Dtos.Aggregates;
 using track.application.Helpers;
 using track.application.Models;
-using track.application.Reporting.Base;
 using track.application.ReportViewModel;
 using track.domain.Constants;
 using track.domain.Entities;
-using track.domain.PortaltrackInterfaces;
-using track.domain.Response;
 using track.resources.Resources.Localization;
 
 namespace track.application.Reporting

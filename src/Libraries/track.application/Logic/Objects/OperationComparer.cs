@@ -22,11 +22,11 @@ namespace track.application.Logic.Objects
             if (oper1 == null && oper2 == null)
                 return 0;
             else if (oper1 == null && oper2 != null)
-                return m_direction == SortDirection.ASC ? -1 : 1;
+                return m_direction == SortDirection.Asc ? -1 : 1;
             else if (oper1 != null && oper2 == null)
-                return m_direction == SortDirection.ASC ? 1 : -1;
+                return m_direction == SortDirection.Asc ? 1 : -1;
             else
-                return m_direction != SortDirection.ASC ? oper2.OperationTime.CompareTo(oper1.OperationTime) : oper1.OperationTime.CompareTo(oper2.OperationTime);
+                return m_direction != SortDirection.Asc ? oper2.OperationTime.CompareTo(oper1.OperationTime) : oper1.OperationTime.CompareTo(oper2.OperationTime);
         }
     }
 }

@@ -13,7 +13,6 @@ using track.application.Models;
 using track.domain;
 using track.domain.Entities;
 using track.infrastructure.logging;
-using track.application.Resources;
 using track.resources.Resources;
 using System.Data;
 using System.Globalization;

@@ -16,7 +16,7 @@ using track.infrastructure.logging;
 
 namespace track.application.Logic.ImportExport
 {
-    public class SAP
+    public partial class SAP
     {
         private readonly ILogicContext _logic;
         public SAP(ILogicContext logic)

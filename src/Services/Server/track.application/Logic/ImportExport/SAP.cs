@@ -1,10 +1,8 @@
 using track.domain.Entities;
 using track.domain.Helpers;
 using track.application.ViewModels.SapViewModel;
-using track.application.Exceptions;
 using track.application.Interfaces;
 using track.application.Models;
-using track.application.Properties;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -18,10 +16,9 @@ using System.IO;
 
 namespace track.application.Logic.ImportExport
 {
-    public class SAP
+    public partial class SAP
     {
 
-        private readonly ILogicContext _logic;
 
 
         public void generateFileExtraHoursAO(string fileName, List<SapExtraHour> data)

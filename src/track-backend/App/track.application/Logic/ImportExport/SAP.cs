@@ -14,9 +14,8 @@ using track.application.ViewModels.SapViewModel;
 
 namespace track.application.Logic.ImportExport
 {
-    public class SAP
+    public partial class SAP
     {
-        private readonly ILogicContext _logic;
 
 		public DataTable importFileOrganizationalStructure(string path)
         {

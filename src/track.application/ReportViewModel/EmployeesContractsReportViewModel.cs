@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.application.ReportViewModel
+{
+    public class EmployeesContractsReportViewModel
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.application.ReportViewModel
+{
+    public class SchedulesReportReasonViewModel
+    {
+        public string Abbreviation { get; set; }
+        public string BackgroundColor { get; set; }
+        public string ForegroundColor { get; set; }
+        public Guid IdReason { get; set; }
+        public string Name { get; set; }
+    }
+}

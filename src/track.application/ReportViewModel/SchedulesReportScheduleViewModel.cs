@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.application.ReportViewModel
+{
+    public class SchedulesReportScheduleViewModel
+    {
+        public string Abbreviation { get; set; }
+        public string BackgroundColor { get; set; }
+        public string EntryExitDescription { get; set; }
+        public string ForegroundColor { get; set; }
+        public Guid IdSchedule { get; set; }
+        public string Name { get; set; }
+    }
+}

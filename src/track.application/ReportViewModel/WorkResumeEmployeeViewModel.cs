@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.application.ReportViewModel
+{
+    public class WorkResumeEmployeeViewModel
+    {
+        public string Department { get; set; }
+        public string Function { get; set; }
+        public Guid IdEmployee { get; set; }
+        public string Name { get; set; }
+        public int Number { get; set; }
+        public string RhEmployeeNumber { get; set; }
+    }
+}

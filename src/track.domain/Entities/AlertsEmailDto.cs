@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.domain.Entities
+{
+    public class AlertsEmailDto
+    {
+        public string AttachPath { get; set; }
+        public string BodyToSend { get; set; }
+        public string EmailsToSend { get; set; }
+        public Guid IdEmployeesAlerts { get; set; }
+        public string SubjecToSend { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.domain.Entities
+{
+    public class EmployeeParameterDto
+    {
+        public string Name { get; set; }
+        public DateTime Value { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.domain.Entities
+{
+    public class FunctionRoleDto
+    {
+        public Guid IdFunctions { get; set; }
+    }
+}

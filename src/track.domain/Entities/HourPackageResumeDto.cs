@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.domain.Entities
+{
+    public class HourPackageResumeDto
+    {
+        public bool Approved { get; set; }
+        public DateTime Date { get; set; }
+        public int Day { get; set; }
+        public Guid IdEmployee { get; set; }
+        public Guid IdHoursPackageResume { get; set; }
+        public Guid IdTypeHourPackageReal { get; set; }
+        public bool IsNew { get; set; }
+        public bool JustificationByEmployee { get; set; }
+        public bool Locked { get; set; }
+        public bool Manual { get; set; }
+        public int Month { get; set; }
+        public string NotesByEmployee { get; set; }
+        public float Total { get; set; }
+        public float TotalManual { get; set; }
+        public int Year { get; set; }
+    }
+}

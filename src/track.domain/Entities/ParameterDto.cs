@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.domain.Entities
+{
+    public class ParameterDto
+    {
+        public string Name { get; set; }
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.domain.Entities
+{
+    public class ReportCountPeopleDto
+    {
+    }
+}

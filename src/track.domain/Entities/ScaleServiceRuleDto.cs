@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.domain.Entities
+{
+    public class ScaleServiceRuleDto
+    {
+        public string BackColor { get; set; }
+        public Guid IdScalesRules { get; set; }
+        public Guid IdScalesServices { get; set; }
+        public Guid IdScalesServicesRules { get; set; }
+        public string Restrictions { get; set; }
+        public string TextColor { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace track.domain.Entities
+{
+    public class TaskManagementProductionDto
+    {
+        [Key]
+        public Guid IdTaskManagementProduction { get; set; }
+        public int? Average { get; set; }
+        public string CountToPackageHours { get; set; }
+        public DateTime EndDate { get; set; }
+        public Guid IdEmployees { get; set; }
+        public Guid IdTaskManagement { get; set; }
+        public float? IndexProduction { get; set; }
+        public string NumberMinutes { get; set; }
+        public float PackageHours { get; set; }
+        public DateTime StartDate { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace track.domain.Entities
+{
+    public class TypeExtraHourDto
+    {
+        [Key]
+        public Guid IdTypeExtraHours { get; set; }
+        public string Code { get; set; }
+        public DateTime? CreatedAt { get; set; }
+        public DateTime? DeletedAt { get; set; }
+        public string Description { get; set; }
+        public string EndTime { get; set; }
+        public int Factor { get; set; }
+        public Guid? IdTypeExtraHoursByCountry { get; set; }
+        public bool IsByPeriod { get; set; }
+        public int NumberHours { get; set; }
+        public string StartTime { get; set; }
+        public DateTime? UpdatedAt { get; set; }
+    }
+}
