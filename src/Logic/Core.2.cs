@@ -552,13 +552,13 @@ namespace track.application.Logic
                     var extraHoursUntilLimit = _logic.CrudService
                         .GetByFilters<ExtraHourDto>(new CrudFilter[]
                         {
-                            CrudFilter.In(nameof(Movement.IdEmployees),
+                            CrudFilter.In(nameof(ExtraHourDto.IdEmployees),
                                 new List<Guid> {idEmployees}),
-                            CrudFilter.Between(nameof(Movement.Date),
+                            CrudFilter.Between(nameof(ExtraHourDto.Date),
                                 firstDateOfExtraHoursProcess, date),
-                            CrudFilter.Equal(nameof(Movement.IdTypeExtraHours),
+                            CrudFilter.Equal(nameof(ExtraHourDto.IdTypeExtraHours),
                                 AppIdentifiers.idTypeExtraHoursUntilLimit),
-                        }, CrudOrderBy.Ascending(nameof(Movement.Date)));
+                        }, CrudOrderBy.Ascending(nameof(ExtraHourDto.Date)));
 
                     if (extraHoursUntilLimit != null && extraHoursUntilLimit.Count > 0)
                     {
@@ -613,13 +613,13 @@ namespace track.application.Logic
                     var extraHoursUntilLimit = _logic.CrudService
                         .GetByFilters<ExtraHourDto>(new CrudFilter[]
                         {
-                            CrudFilter.In(nameof(Movement.IdEmployees),
+                            CrudFilter.In(nameof(ExtraHourDto.IdEmployees),
                                 new List<Guid> {idEmployees}),
-                            CrudFilter.Between(nameof(Movement.Date),
+                            CrudFilter.Between(nameof(ExtraHourDto.Date),
                                 firstDateOfExtraHoursProcess, date),
-                            CrudFilter.Equal(nameof(Movement.IdTypeExtraHours),
+                            CrudFilter.Equal(nameof(ExtraHourDto.IdTypeExtraHours),
                                 AppIdentifiers.idTypeExtraHoursUntilLimit),
-                        }, CrudOrderBy.Ascending(nameof(Movement.Date)));
+                        }, CrudOrderBy.Ascending(nameof(ExtraHourDto.Date)));
 
                     if (extraHoursUntilLimit != null && extraHoursUntilLimit.Count > 0)
                     {

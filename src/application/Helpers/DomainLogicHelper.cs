@@ -98,7 +98,7 @@ namespace track.application.Helpers
 
     #region Movements
 
-    public static bool IsEntryMovement(Guid idMovimentsType, bool includeTasks = false)
+    public static bool IsEntryMovement(this Guid idMovimentsType, bool includeTasks = false)
     {
       if (idMovimentsType == AppIdentifiers.idMovimentsTypeEntryWork ||
           idMovimentsType == AppIdentifiers.idMovimentsTypeEntryAfterBreak ||
@@ -181,7 +181,7 @@ namespace track.application.Helpers
 
     #region Reasons
 
-    public static bool IsSystemFault(Guid idReasons, bool includePackageHours = false)
+    public static bool IsSystemFault(this Guid idReasons, bool includePackageHours = false)
     {
       if (idReasons == AppIdentifiers.idReasonsEarlyExit ||
           idReasons == AppIdentifiers.idReasonsFault ||

@@ -17,7 +17,7 @@ namespace track.application.Logic
     using track.application.Interfaces;
     public partial class Core
     {
-        public string CheckReasonsContingent(string idEmployee, string emplNumber, string idReasons, DateTime startDate, DateTime endDate, bool diasSeguidos, bool insert, bool reasonChanged, string idAbsences)
+        public string CheckReasonsContingent(string idEmployee, string emplNumber, string idReasons, DateTime startDate, DateTime endDate, bool diasSeguidos = false, bool insert = true, bool reasonChanged = false, string idAbsences = "")
         {
             string strMessage = "";
             try

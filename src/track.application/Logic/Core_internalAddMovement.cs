@@ -13,7 +13,7 @@ namespace track.application.Logic
 {
     public partial class Core
     {
-        public string AddMovement(DateTime date, string idEmployee, string employeeName, string idSchedule, Guid moveType, string idDevice, string photo, string infoString, string workCode, int tnaEvent, ReasonDto reasonDto, string justification = "")
+        public string AddMovement(DateTime date, string idEmployee, string employeeName, string idSchedule, Guid moveType, string idDevice, string photo, string infoString, string workCode, int tnaEvent, ReasonDto reasonDto = null, string justification = "")
         {
             try
             {
@@ -358,7 +358,7 @@ namespace track.application.Logic
                         }
                     }
 
-                    Guid idMovement = AddMovementDto(date, Guid.Parse(idEmployee), MovementSource.Device, moveType, Guid.Parse(idDevice), photo, insertOnSuccess: false, isPhotoless: false, idReceipt: "", idUsers: _logic.EmployeeDetails.User.IdUsers, workCode: workCode, movDataFrom: 1, infoString: "", insertType: insertType, definitiveLatDegrees: 0, definitiveLongDegress: 0, tnaEvent: 0, addMovement: AddMovement, idImportFile: "", idReceiptAjust: null, idAjustmentReason: null, autoTransactionId: -1, addTimeMoviment: addTimeMoviment, addAccessMoviment: addAccessMoviment).Data.IdMoviments;
+                    Guid idMovement = AddMovementDto(date, Guid.Parse(idEmployee), MovementSource.Device, moveType, Guid.Parse(idDevice), photo, idUser: _logic.EmployeeDetails.User.IdUsers, workCode: workCode, infoString: "", insertType: insertType, isTimeMoviment: addTimeMoviment, isAccessMoviment: addAccessMoviment).Data.IdMoviments;
 
                     return idMovement.ToString();
                 }

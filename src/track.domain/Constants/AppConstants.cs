@@ -22,7 +22,7 @@ namespace track.domain.Constants
         }
 
         /// <summary>Last second of the given day (yyyy-MM-dd 23:59:59), the upper bound of a day's searches.</summary>
-        public static DateTime GetEndDay(DateTime date)
+        public static DateTime GetEndDay(this DateTime date)
         {
             return date.Date.AddDays(1).AddSeconds(-1);
         }

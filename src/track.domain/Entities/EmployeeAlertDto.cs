@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class EmployeeAlertDto
     {
+        [Key]
         public Guid IdEmployeesAlerts { get; set; }
     }
 }

@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class EmployeeDataChangedDto
     {
-        public Guid IdEmployees { get; set; }
+        [Key]
         public Guid IdEmployeesDataChanged { get; set; }
+        public Guid IdEmployees { get; set; }
         public string Name { get; set; }
         public string OldValue { get; set; }
         public string Value { get; set; }

@@ -8,7 +8,7 @@ namespace track.domain.Entities
     {
         [Key]
         public Guid IdEmployee { get; set; }
-        public DateTime A1 { get; set; }
+        public DateTime? A1 { get; set; }
         public string ActiveDirName { get; set; }
         public string AddressDecrypt { get; set; }
         public int AllowAllZones { get; set; }

@@ -6,6 +6,6 @@ namespace track.domain.Entities
     public class EmployeeParameterDto
     {
         public string Name { get; set; }
-        public DateTime Value { get; set; }
+        public string Value { get; set; }
     }
 }

@@ -10,6 +10,6 @@ namespace track.domain.Entities
         public Guid IdEmployees { get; set; }
         public Guid IdTypeExtraHours { get; set; }
         public Guid? IdTypeExtraHoursByCountry { get; set; }
-        public byte Quantity { get; set; }
+        public decimal Quantity { get; set; }
     }
 }

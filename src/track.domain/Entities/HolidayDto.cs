@@ -8,7 +8,7 @@ namespace track.domain.Entities
         public DateTime Date { get; set; }
         public int Day { get; set; }
         public bool Fixed { get; set; }
-        public string HalfDay { get; set; }
+        public bool HalfDay { get; set; }
         public Guid HolidayCity { get; set; }
         public int Month { get; set; }
         public int Year { get; set; }

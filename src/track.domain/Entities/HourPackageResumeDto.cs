@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class HourPackageResumeDto
     {
+        [Key]
+        public Guid IdHoursPackageResume { get; set; }
         public bool Approved { get; set; }
         public DateTime Date { get; set; }
         public int Day { get; set; }
         public Guid IdEmployee { get; set; }
-        public Guid IdHoursPackageResume { get; set; }
         public Guid IdTypeHourPackageReal { get; set; }
         public bool IsNew { get; set; }
         public bool JustificationByEmployee { get; set; }
@@ -17,7 +19,7 @@ namespace track.domain.Entities
         public bool Manual { get; set; }
         public int Month { get; set; }
         public string NotesByEmployee { get; set; }
-        public float Total { get; set; }
+        public int Total { get; set; }
         public float TotalManual { get; set; }
         public int Year { get; set; }
     }

@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class ScaleServiceScheduleDto
     {
+        [Key]
+        public Guid IdScalesServicesSchedules { get; set; }
         public string AFer { get; set; }
         public string Dom { get; set; }
         public string Fer { get; set; }
-        public Guid IdScalesServicesSchedules { get; set; }
         public Guid IdSchedules { get; set; }
         public string Id_ScalesServices { get; set; }
         public string NumberOfEmpl { get; set; }

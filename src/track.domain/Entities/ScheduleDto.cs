@@ -45,7 +45,7 @@ namespace track.domain.Entities
         public DateTime MinWeekWorkHours { get; set; }
         public TimeSpan MinWeekWorkHoursTimeSpan { get; set; }
         public DateTime MinWorkHours { get; set; }
-        public long MinutesMinWeekWorkHours { get; set; }
+        public int MinutesMinWeekWorkHours { get; set; }
         public bool MonthIsento { get; set; }
         public string Name { get; set; }
         public DateTime NotDiscountBreakIfWorkLessThan { get; set; }

@@ -9,7 +9,7 @@ namespace track.domain.Entities
         public DateTime? CreatedAt { get; set; }
         public DateTime? DeletedAt { get; set; }
         public string Description { get; set; }
-        public int Factor { get; set; }
+        public decimal Factor { get; set; }
         public Guid IdCountry { get; set; }
         public Guid IdTypeExtraHours { get; set; }
         public Guid? IdTypeExtraHoursByCountry { get; set; }

@@ -7,7 +7,7 @@ namespace track.domain.Entities
     {
         public int FirstYear { get; set; }
         public int LastYear { get; set; }
-        public double NumberDaysToAdd { get; set; }
+        public float NumberDaysToAdd { get; set; }
         public bool OneDayForEachMonthOfWork { get; set; }
         public bool TwoDayForEachMonthOfWork { get; set; }
     }

@@ -6,6 +6,7 @@ namespace track.domain.Entities
     public class VacationEnhancementRuleDto
     {
         public bool IsActive { get; set; }
-        public string MaxAbsences { get; set; }
+        public decimal MaxAbsences { get; set; }
+        public float NumberDaysToAdd { get; set; }
     }
 }

@@ -1,19 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class VacationResumeDto
     {
-        public Guid IdEmployee { get; set; }
+        [Key]
         public Guid IdVacationsResume { get; set; }
+        public Guid IdEmployee { get; set; }
         public bool IsNew { get; set; }
         public bool ManualyClassified { get; set; }
         public string Notes { get; set; }
         public float Older { get; set; }
         public bool OlderApproved { get; set; }
-        public double Total { get; set; }
-        public double Used { get; set; }
+        public float Total { get; set; }
+        public float Used { get; set; }
         public int Year { get; set; }
     }
 }

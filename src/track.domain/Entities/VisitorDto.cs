@@ -8,10 +8,10 @@ namespace track.domain.Entities
     {
         [Key]
         public Guid IdVisitors { get; set; }
-        public char CellphoneDecrypt { get; set; }
-        public char EmailDecrypt { get; set; }
+        public string CellphoneDecrypt { get; set; }
+        public string EmailDecrypt { get; set; }
         public string Name { get; set; }
         public string Number { get; set; }
-        public char PhoneDecrypt { get; set; }
+        public string PhoneDecrypt { get; set; }
     }
 }

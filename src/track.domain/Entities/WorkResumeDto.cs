@@ -81,7 +81,7 @@ namespace track.domain.Entities
         public bool Isento { get; set; }
         public bool Late { get; set; }
         public DateTime LateTime { get; set; }
-        public List<TimeSpan> LateTimeTimeSpan { get; set; }
+        public TimeSpan LateTimeTimeSpan { get; set; }
         public DateTime M1 { get; set; }
         public DateTime M10 { get; set; }
         public DateTime M2 { get; set; }

@@ -146,7 +146,7 @@ namespace track.application.Logic
         /// <param name="idEmployee"></param>
         /// <param name="year"></param>
         /// <param name="notes"></param>
-        public void RefreshVacationsResume(string idEmployee, int year, string notes)
+        public void RefreshVacationsResume(string idEmployee, int year, string notes = "-1")
         {
             RefreshVacationsResume(Guid.Parse(idEmployee), year, notes);
         }
@@ -355,7 +355,7 @@ namespace track.application.Logic
                 {
                     return;
                 }
-                EmployeeParametersDto employeeParameters = GetEmployeeParametersDto(employee);
+                track.application.Dtos.Helpers.EmployeeParameterSettings employeeParameters = GetEmployeeParametersDto(employee);
                 if (employeeParameters.RejectedMovementsOutsideScheduleCreateMovementOnSchedule)
                 {
 

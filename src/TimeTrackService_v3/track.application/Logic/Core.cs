@@ -173,9 +173,9 @@ namespace track.application.Logic
         {
             if (checkOnlyEmail)
             {
-                return _logic.CrudService.GetByFilters<AlertsEmailDto>(
+                return _logic.CrudService.GetByFilters<AlertsEmailDto>(new[] {
                     CrudFilter.Equal("EmailsToSend", emailsToSend),
-                    CrudFilter.IsNull("DateSend")
+                    CrudFilter.IsNull("DateSend") }
                     , CrudOrderBy.Ascending("CreatedAt")
                     );
             }
@@ -184,11 +184,11 @@ namespace track.application.Logic
                 return _logic.AlertRepository.GetAlertsEmailListDtoBySendOnDate(emailsToSend, subjecToSend, bodyToSend);
             }
 
-            return _logic.CrudService.GetByFilters<AlertsEmailDto>(
+            return _logic.CrudService.GetByFilters<AlertsEmailDto>(new[] {
                     CrudFilter.Equal("EmailsToSend", emailsToSend),
                     CrudFilter.Equal("SubjecToSend", subjecToSend),
                     CrudFilter.Equal("BodyToSend", bodyToSend),
-                    CrudFilter.IsNull("DateSend")
+                    CrudFilter.IsNull("DateSend") }
                     , CrudOrderBy.Ascending("CreatedAt")
                     );
         }

@@ -34,7 +34,7 @@ namespace track.application.Logic
         /// <param name="schedule">Schedule of the employee</param>
         /// <param name="reasonDto">ReasonDto, optional</param>
         /// <returns>Returns the ID of the movement as a string, or "-1" if movement is not found..</returns>
-        public string UpdateMovement(DateTime movementDate, string idEmployees, Guid movementType, ScheduleDto schedule, ReasonDto? reasonDto)
+        public string UpdateMovement(DateTime movementDate, string idEmployees, Guid movementType, ScheduleDto schedule, ReasonDto? reasonDto = null)
         {
             MovementDto movement = _logic.MovementRepository.GetByEmployeeAndDate(Guid.Parse(idEmployees), movementDate, true);
 

@@ -636,7 +636,7 @@ namespace track.application.Logic
         /// <summary>
         /// Método que atualiza o resumo de férias com os dados que não foram registados no resumo
         /// </summary>
-        public void RefreshVacationsResume(Guid idEmployee, int year, string notes)
+        public void RefreshVacationsResume(Guid idEmployee, int year, string notes = "-1")
         {
 
             try

@@ -28,7 +28,7 @@ namespace track.application.Logic
             Guid idEmployees,
             DateTime startDate,
             DateTime endDate,
-            bool recalcMovements,
+            bool recalcMovements = false,
             List<EmployeeProfileSchedulesDto>? employeesProfilesSchedules = null,
             EmployeeParameterSettings? employeeParameters = null,
             List<MovementDto>? movements = null,
@@ -114,7 +114,7 @@ namespace track.application.Logic
                 if (movements == null)
                 {
                     movements = _logic.MovementRepository.GetList(idEmployeesList, startDate, endDate,
-                        MovementStatus: true, Paging: false, Status: (int)Enums.SituationMovements.Valid);
+                        approvedFilter: (int)Enums.SituationMovements.Valid);
                 }
 
                 if (aiEmployeeAllowedSchedule == null)
@@ -186,7 +186,7 @@ namespace track.application.Logic
                     orderedParams,
                     idEmployees,
                     aiScheduleDict,
-                    candidateSchedules: allowed
+                    aiAllowedAll: allowed
                 );
             }
             else if (aiScheduleDict.Count > 0)
@@ -204,7 +204,7 @@ namespace track.application.Logic
                 if (movements == null)
                 {
                     movements = _logic.MovementRepository.GetList(idEmployeesList, startDate, endDate,
-                        MovementStatus: true, Paging: false, Status: (int)Enums.SituationMovements.Valid);
+                        approvedFilter: (int)Enums.SituationMovements.Valid);
                 }
 
                 if (!realStartDate.HasValue)
@@ -227,7 +227,7 @@ namespace track.application.Logic
                         // Está configurado para fechar os pontos
                         if (_logic.Parameters.ParametersDto.AutomaticOutOnDayEnd && (dayMovements.Count % 2 != 0))
                         {
-                            AutomaticCloseDaysDto(idEmployees, dayMovements, aiSchedule, isSchoolTeacher: false);
+                            AutomaticCloseDaysDto(idEmployees, dayMovements, aiSchedule, driveHour: false);
                         }
                     }
                 }

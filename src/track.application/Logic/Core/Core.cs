@@ -54,7 +54,7 @@ namespace track.application.Logic
             var reasonMaxDurationMinutes = 0;
             var reasonDeleteVacationDay = false;
             var reasonAddAbsencesOnHolidaysIfHaveSchedule = false;
-            var reasonCode = 0;
+            var reasonCode = string.Empty;
 
             if (reason != null)
             {
@@ -289,7 +289,7 @@ namespace track.application.Logic
                                 }
 
                                 if (_logic.Parameters.ParametersDto.AutomaticRecalcData)
-                                    RecalcData(null, string.Empty, currentDate, currentDate, initialDaily: false, null, new List<Guid>() { idEmployees });
+                                    RecalcData(null, string.Empty, currentDate, currentDate, recalcMovements: false, null, new List<Guid>() { idEmployees });
 
                                 processedDate = processedDate.AddDays(1);
                                 continue;
@@ -436,7 +436,7 @@ namespace track.application.Logic
                         }
 
                         if (_logic.Parameters.ParametersDto.AutomaticRecalcData)
-                            RecalcData(null, idEmployees.ToString(), currentDate, currentDate, initialDaily: false, null, null);
+                            RecalcData(null, idEmployees.ToString(), currentDate, currentDate, recalcMovements: false, null, null);
                     }
                     else
                     {
@@ -448,7 +448,7 @@ namespace track.application.Logic
 
                             RecalcEmployeeContingentValues(idEmployees, currentDate, idReasons);
                             if (_logic.Parameters.ParametersDto.AutomaticRecalcData)
-                                RecalcData(null, idEmployees.ToString(), currentDate, currentDate, initialDaily: false, null, null);
+                                RecalcData(null, idEmployees.ToString(), currentDate, currentDate, recalcMovements: false, null, null);
                         }
                     }
 
@@ -484,7 +484,7 @@ namespace track.application.Logic
                         }
 
                         if (_logic.Parameters.ParametersDto.AutomaticRecalcData)
-                            RecalcData(null, idEmployees.ToString(), currentDate, currentDate, initialDaily: false, null, null);
+                            RecalcData(null, idEmployees.ToString(), currentDate, currentDate, recalcMovements: false, null, null);
                     }
                     else
                     {
@@ -495,7 +495,7 @@ namespace track.application.Logic
                             resultCode.Add(absenceDto);
                             RecalcEmployeeContingentValues(idEmployees, currentDate, idReasons);
                             if (_logic.Parameters.ParametersDto.AutomaticRecalcData)
-                                RecalcData(null, idEmployees.ToString(), currentDate, currentDate, initialDaily: false, null, null);
+                                RecalcData(null, idEmployees.ToString(), currentDate, currentDate, recalcMovements: false, null, null);
                         }
                     }
 

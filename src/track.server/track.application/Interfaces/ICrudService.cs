@@ -55,5 +55,6 @@ namespace track.application.Interfaces
 		List<T> GetByColumns<T>(Dictionary<string, object> conditions, params CrudOrderBy[] orderBy) where T : class;
 		List<T> GetByFilter<T>(CrudFilter filter, params CrudOrderBy[] orderBy) where T : class;
 		List<T> GetByFilters<T>(IEnumerable<CrudFilter> filters, params CrudOrderBy[] orderBy) where T : class;
+		List<T> GetByFilters<T>(params CrudFilter[] filters) where T : class;
 	}
 }

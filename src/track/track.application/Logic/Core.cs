@@ -464,7 +464,7 @@ namespace track.application.Logic
                 var vacationsList = _logic.VacationRepository.GetVacationListDto(idEmployeesList, startDateWide, endDateWide, 1);
 
                 // --- Movimentos ---
-                var movementsList = _logic.MovementRepository.GetList(idEmployeesList, startDateWide, endDateWide, angleClocking: true, showDelete: false, orderByType: 1);
+                var movementsList = _logic.MovementRepository.GetList(idEmployeesList, startDateWide, endDateWide);
 
                 // --- WorkResumes existentes ---
                 var workResumes = _logic.CrudService.GetByFilters<WorkResumeDto>(new []
@@ -549,8 +549,7 @@ namespace track.application.Logic
                 // Recarregar os movimentos
                 if (recalcMovements)
                 {
-                    movementsList = _logic.MovementRepository.GetList(idEmployeesList, startDateWide, endDateWide,
-                        angleClocking: true, showDelete: false, orderByType: 1);
+                    movementsList = _logic.MovementRepository.GetList(idEmployeesList, startDateWide, endDateWide);
 
                     foreach (var employeesWorkResumeInformation in totalList)
                     {

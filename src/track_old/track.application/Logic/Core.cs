@@ -58,7 +58,7 @@ namespace track.application.Logic
             employeeParameters.SaveEmployeeParameters(employee);
         }
 
-        public void RecalcData(DataTable dtEmployees, string idEmployees, DateTime startDate, DateTime endDate, bool recalcMovements, ArrayList selectedIdEmployees, List<Guid> idEmployeesList = null)
+        public void RecalcData(DataTable dtEmployees, string idEmployees, DateTime startDate, DateTime endDate, bool recalcMovements = false, ArrayList selectedIdEmployees = null, List<Guid> idEmployeesList = null)
         {
             if (idEmployeesList == null)
             {
