@@ -119,7 +119,7 @@ namespace track.application.Logic
             return new ScheduleDto();
         }
 
-        public string GetZoneName(MovementDto movementDto, EmployeeDto employeeDto)
+        public string GetZoneName(MovementDto movementDto, EmployeeDto employeeDto = null)
         {
             string name = string.Empty;
 

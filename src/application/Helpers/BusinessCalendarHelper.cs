@@ -79,7 +79,7 @@ namespace track.application.Helpers
     /// </summary>
     /// <param name="dt">the date to search.</param>
     /// <returns>week of the year.</returns>
-    public static int GetWeekCalc(DateTime dt)
+    public static int GetWeekCalc(this DateTime dt)
     {
       var calendar = CultureInfo.CurrentCulture.Calendar;
       int weekNumber = calendar.GetWeekOfYear(dt, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);

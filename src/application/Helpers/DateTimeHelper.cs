@@ -38,7 +38,7 @@ namespace track.application.Helpers
     /// </summary>
     /// <param name="date">the date to convert.</param>
     /// <returns>the date in string.</returns>
-    public static string DateTimeToStringToShowToUser(DateTime date)
+    public static string DateTimeToStringToShowToUser(this DateTime date)
     {
       return date.ToString("yyyy-MM-dd");
     }

@@ -79,8 +79,8 @@ namespace track.application.Reporting
             var employeeIds  = movementsVector.Select(x => x.IdEmployee).Distinct().ToList();
 
             // carrega os workresumes dos funcionarios do periodo para conhecer seus intervalos de trabalho
-            var workResumes = pLogic.CrudService.GetByFilters<WorkResumeDto>(CrudFilter.In("IdEmployee", employeeIds),
-                                                                             CrudFilter.Between("Date", startDate, endDate),
+            var workResumes = pLogic.CrudService.GetByFilters<WorkResumeDto>(new[] { CrudFilter.In("IdEmployee", employeeIds),
+                                                                             CrudFilter.Between("Date", startDate, endDate) },
                                                                              CrudOrderBy.Ascending("IdEmployee"), CrudOrderBy.Ascending("Date"));
 
             foreach (var task in arr)

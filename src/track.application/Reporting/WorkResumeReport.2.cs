@@ -725,7 +725,7 @@ namespace track.application.Reporting
                                     endDay = scheduleresult.EndOfDay;
                                 }
 
-                                var dayAbsences = absences.Where(x => x.MainAbsenceDates.OldDate.Date == currentDate.Date).ToList();
+                                var dayAbsences = absences.Where(x => x.StartDate.Date <= currentDate.Date && x.EndDate.Date >= currentDate.Date).ToList();
 
                                 if (dayAbsences != null && dayAbsences.Count > 0)
                                 {
@@ -753,7 +753,7 @@ namespace track.application.Reporting
                                     }
                                 }
 
-                                var vacation = vacations.Where(x => x.VacationDates.Oldvacation.Date == currentDate.Date).ToList();
+                                var vacation = vacations.Where(x => x.StartDate.Date <= currentDate.Date && x.EndDate.Date >= currentDate.Date).ToList();
 
                                 if (vacation != null && vacation.Count > 0)
                                 {

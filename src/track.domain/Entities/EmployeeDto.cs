@@ -42,7 +42,7 @@ namespace track.domain.Entities
         public bool HasAccess { get; set; }
         public int HoursPackage { get; set; }
         public Guid IdAcademicDegree { get; set; }
-        public Guid IdCostCenter { get; set; }
+        public Guid? IdCostCenter { get; set; }
         public Guid IdDepartment { get; set; }
         public Guid IdEmployees { get; set; }
         public Guid IdProfile { get; set; }
@@ -76,8 +76,8 @@ namespace track.domain.Entities
         public string PostalCodeDecrypt { get; set; }
         public string Profession { get; set; }
         public DateTime PublicFunctionJoinDateDecrypt { get; set; }
-        public int RemoveLunchHour { get; set; }
-        public int RemoveLunchHourWithoutMoviments { get; set; }
+        public int? RemoveLunchHour { get; set; }
+        public int? RemoveLunchHourWithoutMoviments { get; set; }
         public string RhEmployeeNumber { get; set; }
         public string SocialSecurityDecrypt { get; set; }
         public int TypeOfApproval { get; set; }

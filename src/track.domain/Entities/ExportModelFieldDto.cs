@@ -15,6 +15,6 @@ namespace track.domain.Entities
         public int? MinLength { get; set; }
         public string PadChar { get; set; }
         public string PadDirection { get; set; }
-        public string Trim { get; set; }
+        public bool Trim { get; set; }
     }
 }

@@ -19,7 +19,7 @@ namespace track.domain.Entities
         public bool Manual { get; set; }
         public int Month { get; set; }
         public string NotesByEmployee { get; set; }
-        public int Total { get; set; }
+        public float Total { get; set; }
         public float TotalManual { get; set; }
         public int Year { get; set; }
     }

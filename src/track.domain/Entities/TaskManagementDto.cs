@@ -14,7 +14,7 @@ namespace track.domain.Entities
         public string CodeAuxiliar { get; set; }
         public DateTime ExpectedHours { get; set; }
         public Guid IdCostCenter { get; set; }
-        public Guid IdParent { get; set; }
+        public Guid? IdParent { get; set; }
         public Guid IdTaskManagementProfile { get; set; }
         public Guid IdTaskManagementUnits { get; set; }
         public string Name { get; set; }

@@ -19,6 +19,5 @@ namespace track.domain.Entities
         public string Observations { get; set; }
         public DateTime StartDate { get; set; }
         public Guid TypeVacation { get; set; }
-        public DateTime VacationDates { get; set; }
     }
 }

@@ -54,7 +54,7 @@ namespace track.domain.Entities
         public bool Fault { get; set; }
         public DateTime FullEfectiveWorkHours { get; set; }
         public TimeSpan FullEfectiveWorkHoursTimeSpan { get; set; }
-        public int FullEfectiveWorkHoursValue { get; set; }
+        public float FullEfectiveWorkHoursValue { get; set; }
         public bool HasAbsencesToApprove { get; set; }
         public int HasExceptions { get; set; }
         public bool HasHoursPackageToApprove { get; set; }
@@ -65,7 +65,7 @@ namespace track.domain.Entities
         public DateTime HolidayUntil8h { get; set; }
         public TimeSpan HolidayUntil8hTimeSpan { get; set; }
         public float HoursEfectiveWork { get; set; }
-        public string HoursEfectiveWorkManualValue { get; set; }
+        public float HoursEfectiveWorkManualValue { get; set; }
         public float HoursExpectedWork { get; set; }
         public float HoursExtra { get; set; }
         public float HoursLateTime { get; set; }
@@ -97,7 +97,7 @@ namespace track.domain.Entities
         public TimeSpan MinWorkHoursTimeSpan { get; set; }
         public int Month { get; set; }
         public DateTime NightWork { get; set; }
-        public DateTime NightWorkTimeSpan { get; set; }
+        public TimeSpan NightWorkTimeSpan { get; set; }
         public bool NotTratedExceptions { get; set; }
         public string Observations { get; set; }
         public bool RemoveBreakHour { get; set; }

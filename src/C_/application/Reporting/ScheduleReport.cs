@@ -93,10 +93,7 @@ namespace track.application.Reporting {
 
                 List<VacationDto> employeeVacations = employeeVacationList.Where(x => x.IdEmployees == employee.IdEmployees).ToList();
 
-                var schedules = pLogic.Core.GetSchedulesDictionary(employee.IdEmployees, startDate, endDate, false,
-                                                            employeeProfileList, employeePlantonList: null, employeeOverWorkList: null, employeeSchedueChangeList,
-                                                            employeeScaleList, employeeAbsences, employeeVacations, employeeScheduleChangeRequestList,
-                                                            employeeBankHourList: null, employeeOtherSystemHourList: null, employeeAiScheduleList);
+                var schedules = pLogic.Core.GetSchedulesDictionary(employee.IdEmployees, startDate, endDate, false, employeeProfileList, scheduleChanges: employeeSchedueChangeList, scales: employeeScaleList, employeeAbsences: employeeAbsences, employeeVacations: employeeVacations, scheduleChangeRequests: employeeScheduleChangeRequestList, aiScheduleDto: employeeAiScheduleList);
 
 
                 var model = new ScheduleByWeekDataViewModel() {
@@ -241,10 +238,7 @@ namespace track.application.Reporting {
 
                 List<VacationDto> employeeVacations = employeeVacationList.Where(x => x.IdEmployees == employee.IdEmployees).ToList();
 
-                Dictionary<DateTime, ScheduleDto> schedules = pLogic.Core.GetSchedulesDictionary(employee.IdEmployees, startDate, endDate, false,
-                                                            employeeProfileList, employeePlantonList: null, employeeOverWorkList: null, employeeSchedueChangeList,
-                                                            employeeScaleList, employeeAbsences, employeeVacations, employeeScheduleChangeRequestList,
-                                                            employeeBankHourList: null, employeeOtherSystemHourList: null, employeeAiScheduleList);
+                Dictionary<DateTime, ScheduleDto> schedules = pLogic.Core.GetSchedulesDictionary(employee.IdEmployees, startDate, endDate, false, employeeProfileList, scheduleChanges: employeeSchedueChangeList, scales: employeeScaleList, employeeAbsences: employeeAbsences, employeeVacations: employeeVacations, scheduleChangeRequests: employeeScheduleChangeRequestList, aiScheduleDto: employeeAiScheduleList);
 
                 var employeeData = new ScheduleByMonthReportEmployeeViewModel() {
                     IdEmployee = employee.IdEmployees,
@@ -463,10 +457,7 @@ namespace track.application.Reporting {
 
                 List<VacationDto> employeeVacations = employeeVacationList.Where(x => x.IdEmployees == employee.IdEmployees).ToList();
 
-                Dictionary<DateTime, ScheduleDto> scheduleYear = pLogic.Core.GetSchedulesDictionary(employee.IdEmployees, startDate, endDate, false,
-                                                            employeeProfileList, employeePlantonList: null, employeeOverWorkList: null, employeeSchedueChangeList,
-                                                            employeeScaleList, employeeAbsences, employeeVacations, employeeScheduleChangeRequestList,
-                                                            employeeBankHourList: null, employeeOtherSystemHourList: null, employeeAiScheduleList);
+                Dictionary<DateTime, ScheduleDto> scheduleYear = pLogic.Core.GetSchedulesDictionary(employee.IdEmployees, startDate, endDate, false, employeeProfileList, scheduleChanges: employeeSchedueChangeList, scales: employeeScaleList, employeeAbsences: employeeAbsences, employeeVacations: employeeVacations, scheduleChangeRequests: employeeScheduleChangeRequestList, aiScheduleDto: employeeAiScheduleList);
 
                 for (int month = 1; month <= 12; month++) {
 

@@ -49,10 +49,7 @@ namespace track.application.Reporting
 
             // Buscar WorkResumes via repository (method overload com List<Guid>)
             var workResumes = pLogic.WorkResumeRepository.GetWorkResumeAggregate(
-                employeeIds, startDate, endDate,
-                includeDetails: false, includeBreaks: false, includeAdjustments: false,
-                includeExtraHours: true, includeHourBankHistory: false,
-                includeOnlyNotDeleted: false, includeMarkingsAndAdjustments: false);
+                employeeIds, startDate, endDate);
 
             if (workResumes != null && workResumes.Count > 0)
             {

@@ -145,7 +145,7 @@ namespace track.application.Reporting
       {
         CrudFilter.In(nameof(WorkResumeDto.IdEmployee), listIdEmployee),
         CrudFilter.Between(nameof(WorkResumeDto.Date), startDate, endDate),
-      }, OrderBy: new[]
+      }, orderBy: new[]
     {
         CrudOrderBy.Ascending(nameof(WorkResumeDto.IdEmployee)),
         CrudOrderBy.Ascending(nameof(WorkResumeDto.Date))
@@ -285,8 +285,7 @@ namespace track.application.Reporting
 
       List<Guid> listIdEmployee = employeeReportList.Select(x => x.IdEmployees).ToList();
 
-      var listWorkResumeAggregate = pLogic.WorkResumeRepository.GetWorkResumeAggregate(listIdEmployee, startDate, endDate, clockTimes: false, extraHours: false, lot: false,
-          employeeSchedules: false, parameters: false, exceptions: false, weeklySchedule: true);
+      var listWorkResumeAggregate = pLogic.WorkResumeRepository.GetWorkResumeAggregate(listIdEmployee, startDate, endDate);
 
       #endregion
 
@@ -450,7 +449,7 @@ namespace track.application.Reporting
         CrudFilter.In(nameof(WorkResumeDto.IdEmployee), listIdEmployee),
         CrudFilter.Between(nameof(WorkResumeDto.Date), startDate, endDate),
       },
-      OrderBy: new[]
+      orderBy: new[]
       {
         CrudOrderBy.Ascending(nameof(WorkResumeDto.IdEmployee)),
         CrudOrderBy.Ascending(nameof(WorkResumeDto.Date))

@@ -50,7 +50,7 @@ namespace track.application.Logic.ImportExport
                     {
                         var model = _logic.CrudService.Get<ExportModelDto>(modelId);
                         if (model == null) continue;
-                        var fields = _logic.ExportModelRepository.GetExportModelFieldWithCatalogDtoByModel(modelId, trackChanges: true);
+                        var fields = _logic.ExportModelRepository.GetExportModelFieldWithCatalogDtoByModel(modelId);
                         if (fields == null || fields.Count == 0) continue;
                         cached = (model, fields);
                         modelById[modelId] = cached;
@@ -98,7 +98,7 @@ namespace track.application.Logic.ImportExport
                     {
                         var model = _logic.CrudService.Get<ExportModelDto>(line.ExportModelId);
                         if (model == null) continue;
-                        var fields = _logic.ExportModelRepository.GetExportModelFieldWithCatalogDtoByModel(line.ExportModelId, trackChanges: true);
+                        var fields = _logic.ExportModelRepository.GetExportModelFieldWithCatalogDtoByModel(line.ExportModelId);
                         if (fields == null || fields.Count == 0) continue;
                         cached = (model, fields);
                         cache[line.ExportModelId] = cached;
@@ -716,7 +716,7 @@ namespace track.application.Logic.ImportExport
 
         public List<DynamicExportReportViewModel> BuildAbsenceRows(List<Guid> idsEmployees, Dictionary<Guid, EmployeeAggregateDto> employeesById, DateTime startDate, DateTime endDate, bool exportAbsencesWithEndDate, bool roundAbsences = false, Guid? selectedGroupId = null)
         {
-            var absencesList = _logic.AbsenceRepository.GetAbsencesWithReasonListDto(idsEmployees, startDate, endDate, includeDeactivateEmployees: true);
+            var absencesList = _logic.AbsenceRepository.GetAbsencesWithReasonListDto(idsEmployees, startDate, endDate);
             if (absencesList == null)
                 return new List<DynamicExportReportViewModel>();
 

@@ -11,7 +11,7 @@ using track.domain.Entities;
 using track.infrastructure.logging;
 using ClosedXML.Excel;
 using Newtonsoft.Json;
-using static track.application.ViewModels.SapViewModel;
+using track.application.ViewModels.SapViewModel;
 using System.Linq;
 using System.Data;
 using System.Text;

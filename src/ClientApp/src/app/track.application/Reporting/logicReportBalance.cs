@@ -317,7 +317,7 @@ namespace track.application.Reporting
                         DataTable schedules = new DataTable();
 
                         List<MovementDto> moviments = pLogic.Core.GetMovimentsFromDate(date, idEmpl, true,
-                            DateTime.Now, DateTime.Now, DateTime.Now, pSaveInDataBaseChanges: false, pScheduleRow: ref schedules);
+                            DateTime.Now, DateTime.Now, DateTime.Now, false, ref schedules);
 
                         // obter a data inicio e fim para poder validar os movimentos
                         // se usar o horario normal, o movimento deve começar nesse dia dai até terminar, todas as horas ao dia

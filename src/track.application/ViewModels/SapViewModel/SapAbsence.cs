@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace track.application.ViewModels.SapViewModel
+{
+    public class SapAbsence
+    {
+        public string EmployeeName { get; set; }
+        public string EndDate { get; set; }
+        public string EndTime { get; set; }
+        public string Quantity { get; set; }
+        public string ReasonCode { get; set; }
+        public string ReasonName { get; set; }
+        public string RhEmployeeNumber { get; set; }
+        public string StartDate { get; set; }
+        public string StartTime { get; set; }
+    }
+}

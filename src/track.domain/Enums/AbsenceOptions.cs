@@ -1,0 +1,10 @@
+namespace track.domain
+{
+    /// <summary>
+    /// Which absences a search counts.
+    /// </summary>
+    public enum AbsenceOptions
+    {
+        OnlyApproved = 1
+    }
+}
