@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace track.domain.Entities
 {
+    [Table("Moviments")]
     public class MovementDto
     {
         [Key]

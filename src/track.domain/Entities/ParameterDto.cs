@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace track.domain.Entities
 {
+    [Table("Parameters")]
     public class ParameterDto
     {
         public string Name { get; set; }
