@@ -77,9 +77,9 @@ namespace track.application.Logic
                 {
                     string jsonPost = JsonConvert.SerializeObject(new
                     {
-                        tenancyName = login,
-                        usernameOrEmailAddress = password,
-                        password = clientId,
+                        tenancyName = clientId,
+                        usernameOrEmailAddress = login,
+                        password = password,
                         appName,
                     });
 
