@@ -14,6 +14,7 @@ namespace track.domain.Entities
         public bool ApprovedBySuperior { get; set; }
         public int AprovmentLevel { get; set; }
         public int AutomaticInOut { get; set; }
+        public DateTime? CreatedAt { get; set; }
         public DateTime Date { get; set; }
         public DateTime DateWithoutSeconds { get; set; }
         public int Day { get; set; }
