@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class AlertDto
     {
+        [Key]
+        public Guid IdAlerts { get; set; }
+        public Guid IdAlertsType { get; set; }
         public string EmployeesBodyTemplate { get; set; }
         public string EmployeesSubjectTemplate { get; set; }
         public bool MergeEmailsIntoOne { get; set; }

@@ -8,5 +8,7 @@ namespace track.domain.Entities
     {
         [Key]
         public Guid IdEmployeesAlerts { get; set; }
+        public Guid IdAlerts { get; set; }
+        public Guid IdEmployees { get; set; }
     }
 }

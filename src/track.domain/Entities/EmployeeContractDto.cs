@@ -5,5 +5,8 @@ namespace track.domain.Entities
 {
     public class EmployeeContractDto
     {
+        public Guid IdContract { get; set; }
+        public Guid IdEmployee { get; set; }
+        public DateTime StartDate { get; set; }
     }
 }

@@ -8,6 +8,9 @@ namespace track.domain.Entities
     {
         [Key]
         public Guid IdEmployeesDataChanged { get; set; }
+        public bool Approved { get; set; }
+        public DateTime? CreatedAt { get; set; }
+        public DateTime? DeletedAt { get; set; }
         public Guid IdEmployees { get; set; }
         public string Name { get; set; }
         public string OldValue { get; set; }

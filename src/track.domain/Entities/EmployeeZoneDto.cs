@@ -5,5 +5,7 @@ namespace track.domain.Entities
 {
     public class EmployeeZoneDto
     {
+        public Guid IdEmployees { get; set; }
+        public Guid IdZones { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
@@ -9,8 +10,10 @@ namespace track.domain.Entities
         public DateTime EndDate { get; set; }
         public Guid IdEmployees { get; set; }
         public Guid IdEmployeesThatFinished { get; set; }
+        [Key]
         public Guid IdTaskManagementEmployeesOrMachinesMovements { get; set; }
         public bool OnBreak { get; set; }
+        public DateTime StartDate { get; set; }
         public DateTime UpdatedAt { get; set; }
     }
 }

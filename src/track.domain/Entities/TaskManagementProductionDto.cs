@@ -10,6 +10,7 @@ namespace track.domain.Entities
         public Guid IdTaskManagementProduction { get; set; }
         public int? Average { get; set; }
         public string CountToPackageHours { get; set; }
+        public DateTime? DeletedAt { get; set; }
         public DateTime EndDate { get; set; }
         public Guid IdEmployees { get; set; }
         public Guid IdTaskManagement { get; set; }

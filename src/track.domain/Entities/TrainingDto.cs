@@ -5,5 +5,7 @@ namespace track.domain.Entities
 {
     public class TrainingDto
     {
+        public Guid IdEmployee { get; set; }
+        public string Name { get; set; }
     }
 }
