@@ -7,5 +7,6 @@ namespace track.domain.Entities
     {
         public DateTime ExameDate { get; set; }
         public DateTime ExpirationDate { get; set; }
+        public Guid IdEmployees { get; set; }
     }
 }

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class EmployeeAutomaticInOutDto
     {
+        [Key]
+        public Guid IdEmployeesAutomaticInOut { get; set; }
         public int AccordingToSchedule { get; set; }
         public bool AddBreakMovements { get; set; }
         public bool AddEntryExitMovements { get; set; }

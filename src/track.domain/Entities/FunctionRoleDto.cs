@@ -6,5 +6,6 @@ namespace track.domain.Entities
     public class FunctionRoleDto
     {
         public Guid IdFunctions { get; set; }
+        public Guid IdRoles { get; set; }
     }
 }

@@ -18,6 +18,7 @@ namespace track.domain.Entities
         public bool AutomaticApproval { get; set; }
         public bool ChangePasswordNextLogin { get; set; }
         public Guid IdEmployees { get; set; }
+        public Guid? IdVisitors { get; set; }
         public string Name { get; set; }
         public bool Need2FA { get; set; }
         public bool NotAppearOnSectorsAddMovements { get; set; }

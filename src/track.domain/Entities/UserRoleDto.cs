@@ -6,5 +6,6 @@ namespace track.domain.Entities
     public class UserRoleDto
     {
         public Guid IdRoles { get; set; }
+        public Guid IdUsers { get; set; }
     }
 }
