@@ -43,7 +43,7 @@ namespace track.stubs
             lock (_lock)
             {
                 var root = new JObject();
-                foreach (var table in _tables)
+                foreach (var table in _tables.Where(t => t.Value.Count > 0))
                     root[table.Key] = new JArray(table.Value);
                 File.WriteAllText(_path, root.ToString(Formatting.Indented));
             }

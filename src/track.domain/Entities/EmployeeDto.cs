@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
 
 namespace track.domain.Entities
 {
     public class EmployeeDto
     {
         [Key]
-        public Guid IdEmployee { get; set; }
+        public Guid IdEmployees { get; set; }
+        /// <summary>
+        /// The same id, under the name some reports read.
+        /// </summary>
+        [JsonIgnore]
+        public Guid IdEmployee { get => IdEmployees; set => IdEmployees = value; }
         public DateTime? A1 { get; set; }
         public string ActiveDirName { get; set; }
         public string AddressDecrypt { get; set; }
@@ -44,7 +50,6 @@ namespace track.domain.Entities
         public Guid IdAcademicDegree { get; set; }
         public Guid? IdCostCenter { get; set; }
         public Guid IdDepartment { get; set; }
-        public Guid IdEmployees { get; set; }
         public Guid IdProfile { get; set; }
         public Guid IdentityTicketCity { get; set; }
         public DateTime IdentityTicketDateDecrypt { get; set; }
