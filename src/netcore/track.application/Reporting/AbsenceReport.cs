@@ -66,7 +66,8 @@ namespace track.application.Reporting
 
                         if (wr.Absences != null && wr.Absences.Count > 0)
                         {
-                            foreach (AbsenceWithReasonDto absence in wr.Absences)
+                            //a lista tem as ausencias do periodo todo: so as do dia da jornada
+                            foreach (AbsenceWithReasonDto absence in wr.Absences.Where(a => a.Absence.DateOfProccess.Date == wr.WorkResume.Date.Date))
                             {
                                 TimeSpan qtAbsence = new TimeSpan(absence.Absence.Hours, absence.Absence.Minutes, 0);
                                 if (absence.Reason.DiscountFromExpectedHours == 1)
