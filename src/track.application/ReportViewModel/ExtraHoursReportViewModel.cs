@@ -5,7 +5,7 @@ namespace track.application.ReportViewModel
 {
     public class ExtraHoursReportViewModel
     {
-        public List<track.application.ReportViewModel.ExtraHoursReportViewModelDaysViewModel> Days { get; set; }
+        public List<track.application.ReportViewModel.ExtraHoursReportViewModelDaysViewModel> Days { get; set; } = new List<track.application.ReportViewModel.ExtraHoursReportViewModelDaysViewModel>();
         public string Department { get; set; }
         public Guid IdEmployee { get; set; }
         public string Name { get; set; }

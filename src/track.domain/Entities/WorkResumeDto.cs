@@ -45,7 +45,7 @@ namespace track.domain.Entities
         public DateTime ExtraHoursOriginalValue { get; set; }
         public TimeSpan ExtraHoursTimeSpan { get; set; }
         public string ExtraHoursToDisplay { get; set; }
-        public TimeSpan ExtraHoursToDisplayTimeSpan { get; set; }
+        public TimeSpan ExtraHoursToDisplayTimeSpan => TimeSpan.TryParse(ExtraHoursToDisplay, out var time) ? time : TimeSpan.Zero;
         public DateTime ExtraNight { get; set; }
         public DateTime ExtraNightEnd { get; set; }
         public DateTime ExtraNightStart { get; set; }
