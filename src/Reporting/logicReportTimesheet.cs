@@ -54,7 +54,7 @@ namespace track.application.Reporting
 
             selectedEmployees = new DataTable();
             selectedEmployees.Columns.Add("idEmployee", typeof(string));
-            selectedEmployees.Columns.Add("rhEmployeeNumber", typeof(int));
+            selectedEmployees.Columns.Add("rhEmployeeNumber", typeof(string));
             selectedEmployees.Columns.Add("name", typeof(string));
             selectedEmployees.Columns.Add("profession", typeof(string));
             selectedEmployees.Columns.Add("professionDescription", typeof(string));
@@ -63,7 +63,7 @@ namespace track.application.Reporting
 
             totalEmployees = new DataTable();
             totalEmployees.Columns.Add("idEmployee", typeof(string));
-            totalEmployees.Columns.Add("rhEmployeeNumber", typeof(int));
+            totalEmployees.Columns.Add("rhEmployeeNumber", typeof(string));
             totalEmployees.Columns.Add("name", typeof(string));
             totalEmployees.Columns.Add("costCenterCode", typeof(string));
             totalEmployees.Columns.Add("costCenterName", typeof(string));
@@ -254,8 +254,8 @@ namespace track.application.Reporting
                                                 professionDescription,
                                                 costCeneter,
                                                 dislocatedText,
-                                                dateWorkResume,
-                                                BusinessCalendarHelper.GetWeekDayName(dateWorkResume, 0),
+                                                searchDateStart,
+                                                BusinessCalendarHelper.GetWeekDayName(searchDateStart, 0),
                                                 scheduleText,
                                                 "",
                                                 "",
@@ -677,7 +677,7 @@ namespace track.application.Reporting
 
                                 foreach (var workResumeAggItem in workResumeAggregateList.Where(x => x.WorkResume.Date >= new DateTime(dateWorkResume.Year, dateWorkResume.Month, 1) && x.WorkResume.Date < dateWorkResume).ToList())
                                 {
-                                    floatDiff = expectedWorkedHoursFloat - efectiveWorkedHoursFloat;
+                                    floatDiff = workResumeAggItem.WorkResume.HoursExpectedWork - (workResumeAggItem.WorkResume.EfectiveWorkHoursManual ? workResumeAggItem.WorkResume.HoursEfectiveWorkManualValue : workResumeAggItem.WorkResume.FullEfectiveWorkHoursValue);
                                     if (floatDiff < 0)
                                     {
                                         lessClockMonthFloat += floatDiff;

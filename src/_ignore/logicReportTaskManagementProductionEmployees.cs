@@ -46,13 +46,15 @@ namespace track.application.Reporting
                 
                 foreach (TaskManagementProductionDto prod in productionList)
                 {
+                    // The task's production index, which the recalculation below uses
+                    TaskManagementDto task = pLogic.CrudService.Get<TaskManagementDto>(prod.IdTaskManagement);
                     table.Rows.Add(
                         prod.IdTaskManagementProduction.ToString(),
                         prod.IdEmployees.ToString(),
                         prod.StartDate,
                         prod.IdTaskManagement.ToString(),
-                        0,
-                        0,
+                        task?.TaskManagementIndexType ?? 0,
+                        task?.TaskManagementIndexValue ?? 0,
                         prod.IndexProduction,
                         prod.PackageHours,
                         prod.CountToPackageHours,

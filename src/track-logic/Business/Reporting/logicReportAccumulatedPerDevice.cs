@@ -53,7 +53,7 @@ namespace track.application.Reporting
                         track.application.Dtos.Aggregates.MovementAggregateDto lastRecord = null;
 
                         // Proceso los Resultados
-                        foreach (track.application.Dtos.Aggregates.MovementAggregateDto row in results)
+                        foreach (track.application.Dtos.Aggregates.MovementAggregateDto row in results.OrderBy(r => r.Employee.Number).ThenBy(r => r.Movement.Date))
                         {
                             string Aux_idEmployee = row.Employee.IdEmployees.ToString();
                             DateTime Aux_date     = row.Movement.Date;
