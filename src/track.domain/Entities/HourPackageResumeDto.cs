@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
 
 namespace track.domain.Entities
 {
@@ -13,6 +14,8 @@ namespace track.domain.Entities
         public int Day { get; set; }
         public Guid IdEmployee { get; set; }
         public Guid IdTypeHourPackageReal { get; set; }
+        // Not a column: a row made by the calculation and not yet added
+        [JsonIgnore]
         public bool IsNew { get; set; }
         public bool JustificationByEmployee { get; set; }
         public bool Locked { get; set; }

@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class StatisticDto
     {
+        // The row's key: addStatisticsToDB updates the day's row it reads back
+        [Key]
+        public Guid IdStatistics { get; set; }
         public string ConnectedDevices { get; set; }
         public DateTime Date { get; set; }
         public string EmployeesAbsences { get; set; }
