@@ -108,9 +108,8 @@ namespace track.tests
                 IdEmployee = employee, Date = date, IdSchedule = Normal, IdWorkInformation = AppIdentifiers.idWorkInformationNormal,
                 StartOfDay = date.AddHours(4), EndOfDay = date.AddDays(1).AddHours(4).AddSeconds(-1),
                 MinWorkHours = time(expected), EfectiveWorkHours = time(effective), FullEfectiveWorkHours = time(effective + extra),
-                HoursExpectedWork = expected, HoursEfectiveWork = effective, FullEfectiveWorkHoursValue = effective + extra,
-                HoursExtra = extra, ExtraHours = time(extra), ExtraHoursToDisplay = time(extra).ToString("HH:mm"), ExtraHoursAproved = extra > 0,
-                HoursLateTime = late, LateTime = time(late), Meal = meal,
+                ExtraHours = time(extra), ExtraHoursToDisplay = time(extra).ToString("HH:mm"), ExtraHoursAproved = extra > 0,
+                LateTime = time(late), Meal = meal,
                 M1 = m[0], M2 = m[1], M3 = m[2], M4 = m[3], M5 = m[4], M6 = m[5], M7 = m[6], M8 = m[7], M9 = m[8], M10 = m[9]
             };
             db.Add(row);

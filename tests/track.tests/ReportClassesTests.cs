@@ -41,7 +41,7 @@ namespace track.tests
                 db.Add(new WorkResumeDto
                 {
                     IdEmployee = employee, Date = Nov(day), StartOfDay = Nov(day, 4), EndOfDay = Nov(day + 1, 3, 59), IdSchedule = Normal, Meal = meal, Closed = closed,
-                    MinWorkHoursTimeSpan = TimeSpan.FromHours(expected), EfectiveWorkHoursTimeSpan = TimeSpan.FromHours(entry == 0 ? 0 : 17 - entry),
+                    MinWorkHoursTimeSpan = TimeSpan.FromHours(expected), EfectiveWorkHoursTimeSpan = TimeSpan.FromHours(entry == 0 ? 0 : 17 - entry), ExtraHoursTimeSpan = TimeSpan.Zero,
                     M1 = Clocking(day, entry, entry), M2 = Clocking(day, entry, 13), M3 = Clocking(day, entry, 14), M4 = Clocking(day, entry, 18)
                 });
             foreach (var (employee, day, reason, hours) in new[] {
