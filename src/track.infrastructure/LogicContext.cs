@@ -195,7 +195,7 @@ namespace track.infrastructure
             EmployeeDetails.SectorList = UserService.GetSectorListDtoByUser(user.IdUsers);
             EmployeeDetails.EmployeeList = UserService.GetEmployeeListDtoByUser(user.IdUsers, isAdmin, EmployeeDetails.Role?.OnlyIsDataBool ?? false, user.IdEmployees);
             EmployeeDetails.TaskManagementList = UserService.GetTaskManagementListDtoByUser(user.IdUsers, isAdmin);
-            EmployeeDetails.ProfileList = AuxiliarTables.Profiles;
+            EmployeeDetails.ProfileList = AuxiliarTables.Profiles.ToList();
             EmployeeDetails.ScheduleList = AuxiliarTables.Schedules;
             EmployeeDetails.ReasonList = AuxiliarTables.Reasons;
             EmployeeDetails.DeviceList = AuxiliarTables.Devices;

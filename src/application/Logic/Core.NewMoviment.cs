@@ -38,7 +38,7 @@ namespace track.application.Logic
                 return false;
             }
 
-            var schedule = GetScheduleFromDate(idEmployees, date);
+            var schedule = GetScheduleFromMovementDate(Guid.Parse(idEmployees), date);
 
             if (DomainLogicHelper.IsWorkCodeMovement(workCode))
             {
@@ -57,6 +57,13 @@ namespace track.application.Logic
             {
                 AddLogInformation($"Movement of {nameEmployee} on {date} ignored: inside the minimum interval between movements", 1);
                 return false;
+            }
+
+            if (_logic.Parameters.ParametersDto.AutomaticAnalyseMovs)
+            {
+                // The type follows from the schedule's windows and the day's last movement
+                return ProccessAutomaticAnalyseMovements(schedule, IsEmployeeOnVacations(idEmployees, date, out _), VerifyHolidays(date, idEmployees),
+                    idEmployees, date, dayMovements.LastOrDefault(), update, nameEmployee, idDevice, workCode ?? "0", tnaEvent, null);
             }
 
             Guid moveType = dayMovements.Count % 2 == 1 ? AppIdentifiers.idMovimentsTypeExitWork

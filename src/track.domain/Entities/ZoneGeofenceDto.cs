@@ -8,7 +8,7 @@ namespace track.domain.Entities
         public string Coordinates { get; set; }
         public Guid IdPolygons { get; set; }
         public Guid IdZones { get; set; }
-        public string Radius { get; set; }
+        public double Radius { get; set; }
         public string Type { get; set; }
     }
 }
