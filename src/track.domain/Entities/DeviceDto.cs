@@ -16,7 +16,7 @@ namespace track.domain.Entities
         public bool IsAccessDevice { get; set; }
         public bool IsTimeDevice { get; set; }
         public string Name { get; set; }
-        public string Number { get; set; }
+        public int? Number { get; set; }
         public Guid Type { get; set; }
     }
 }

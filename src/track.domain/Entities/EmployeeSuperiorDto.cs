@@ -6,7 +6,6 @@ namespace track.domain.Entities
 {
     public class EmployeeSuperiorDto
     {
-        [Key]
         public Guid IdEmployeesSuperior { get; set; }
         public Guid IdEmployees { get; set; }
         public int Level { get; set; }
