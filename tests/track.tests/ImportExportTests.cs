@@ -78,7 +78,7 @@ namespace track.tests
                 new ExtraHourDto { IdEmployees = TestStart.Ana, Date = Dec7.AddDays(1).AddHours(18), DateOfProccess = Dec7.AddDays(1), IdTypeExtraHours = AppIdentifiers.idTypeExtraHoursDefault, Quantity = 1.25m },
                 new ExtraHourDto { IdEmployees = TestStart.Ana, Date = Dec7.AddDays(2).AddHours(18), DateOfProccess = Dec7.AddDays(2), IdTypeExtraHours = AppIdentifiers.idTypeExtraHoursDefault, Quantity = 2m },
                 new WorkResumeDto { IdEmployee = TestStart.Ana, Date = Dec7, Closed = true, MinWorkHours = new DateTime(2000, 1, 1, 8, 0, 0) },
-                new WorkResumeDto { IdEmployee = TestStart.Ana, Date = Dec7.AddDays(1), ExtraHoursAproved = true, ExtraHoursTimeSpan = TimeSpan.FromHours(1.25), ExtraHoursToDisplayTimeSpan = TimeSpan.FromHours(1.25) },
+                new WorkResumeDto { IdEmployee = TestStart.Ana, Date = Dec7.AddDays(1), ExtraHoursAproved = true, ExtraHoursTimeSpan = TimeSpan.FromHours(1.25), ExtraHoursToDisplay = "01:15" },
                 new WorkResumeDto { IdEmployee = TestStart.Ana, Date = Dec7.AddDays(7), MinWorkHoursTimeSpan = TimeSpan.FromHours(8) });
             (_logic.Parameters.ParametersDto.VacationsCode, _logic.Parameters.ParametersDto.ApprovalExtraHoursRequired) = ("V1", true);
         }

@@ -444,7 +444,7 @@ namespace track.tests
             var logic = Data();
             var db = logic.CrudService;
             db.Add(new EmployeeZoneDto { IdEmployees = TestStart.Rui, IdZones = Warehouse });
-            db.Add(new ZoneGeofenceDto { IdZones = Warehouse, IdPolygons = Guid.NewGuid(), Type = "circle", Coordinates = "38.7,-9.1", Radius = "500" });
+            db.Add(new ZoneGeofenceDto { IdZones = Warehouse, IdPolygons = Guid.NewGuid(), Type = "circle", Coordinates = "38.7,-9.1", Radius = 500 });
             Mov(db, TestStart.Rui, "2026-12-10 08:00", AppIdentifiers.idMovimentsTypeEntryWork, DoorA);
             db.Add(new MovementDto { IdEmployee = TestStart.Rui, Date = At("2026-12-10 16:00"), MovimentType = AppIdentifiers.idMovimentsTypeExitWork, Device = DoorA, WorkCode = "0", Approved = true, IsTimeMoviment = true, Latitude = 41.1, Longitude = -8.6 });
             DataTable result = null, zones = null, employees = null;
