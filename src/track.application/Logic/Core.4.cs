@@ -449,7 +449,6 @@ namespace track.application.Logic
                 {
                     if (isToApprove)
                     {
-                        list = idEmployeeMakesRequest;
                         UpdateApproval(ref list, idEmployeeMakesRequest, ref numberOfApprovals, ref levelOfApproval, type, idEmployeeForWichIsRequest, approved, idGeneral);
                     }
                     else

@@ -660,7 +660,7 @@ namespace track.application.Logic
                         Comments = comments,
                         IsNew = true
                     };
-                    ResultDto<List<AbsenceDto>> dayResult = ProcessSingleDayAbsence(dayAbsence, idEmployee, day, day, idReason, comments, consecutiveDays, absenceJustificationPath, portalUrl, reason, employee, approved, approvedBySuperior, vacations, schedules, workResumes, startDate, endDate);
+                    ResultDto<List<AbsenceDto>> dayResult = ProcessSingleDayAbsence(dayAbsence, idEmployee, day, AppConstants.GetEndDay(day), idReason, comments, consecutiveDays, absenceJustificationPath, portalUrl, reason, employee, approved, approvedBySuperior, vacations, schedules, workResumes, startDate, endDate);
                     if (!dayResult.Success)
                     {
                         if (!string.IsNullOrEmpty(dayResult.ErrorMessage))

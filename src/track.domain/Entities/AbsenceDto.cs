@@ -15,6 +15,7 @@ namespace track.domain.Entities
         public DateTime EndDate { get; set; }
         public int Hours { get; set; }
         public Guid IdEmployees { get; set; }
+        [Newtonsoft.Json.JsonIgnore] // not a column: set only on rows made in memory
         public bool IsNew { get; set; }
         public string Justify { get; set; }
         public int Minutes { get; set; }

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class AlertsEmailDto
     {
+        [Key]
+        public Guid IdAlertsEmail { get; set; }
         public string AttachPath { get; set; }
         public string BodyToSend { get; set; }
         public DateTime? CreatedAt { get; set; }

@@ -6,7 +6,7 @@ namespace track.domain.Entities
 {
     public class EmployeeSuperiorDto
     {
-        [Key]
+        // The superior's employee id: one superior may lead many employees, so it is no key
         public Guid IdEmployeesSuperior { get; set; }
         public Guid IdEmployees { get; set; }
         public int Level { get; set; }

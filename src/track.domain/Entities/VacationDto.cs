@@ -14,6 +14,7 @@ namespace track.domain.Entities
         public DateTime EndDate { get; set; }
         public Guid IdEmployees { get; set; }
         public Guid IdVacationsType { get; set; }
+        [Newtonsoft.Json.JsonIgnore] // not a column: set only on rows made in memory
         public bool IsNew { get; set; }
         public float NumberDays { get; set; }
         public string Observations { get; set; }

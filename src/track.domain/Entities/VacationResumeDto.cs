@@ -9,6 +9,7 @@ namespace track.domain.Entities
         [Key]
         public Guid IdVacationsResume { get; set; }
         public Guid IdEmployee { get; set; }
+        [Newtonsoft.Json.JsonIgnore] // not a column: set only on rows made in memory
         public bool IsNew { get; set; }
         public bool ManualyClassified { get; set; }
         public string Notes { get; set; }

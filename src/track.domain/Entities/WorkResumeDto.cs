@@ -73,6 +73,7 @@ namespace track.domain.Entities
         public Guid IdSchedule { get; set; }
         public Guid IdWorkInformation { get; set; }
         public bool IsHoliday { get; set; }
+        [Newtonsoft.Json.JsonIgnore] // not a column: set only on rows made in memory
         public bool IsNew { get; set; }
         public bool IsOnAbsences { get; set; }
         public bool IsOnVacancies { get; set; }

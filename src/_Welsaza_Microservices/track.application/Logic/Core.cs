@@ -310,14 +310,14 @@ namespace track.application.Logic
                         if (IsApprovalByLevelsRequired(type, true))
                         {
                             //Se o utilizador ainda não colocou aprovado este pedido
-                            if (approved && !trackingRequestDto.IdEmployeesApprovedRejected.Contains(idEmployeeApproveReject.ToString()))
+                            if (approved && !(trackingRequestDto.IdEmployeesApprovedRejected ?? "").Contains(idEmployeeApproveReject.ToString()))
                             {
                                 trackingRequestDto.IdEmployeesApprovedRejected += (string.IsNullOrEmpty(trackingRequestDto.IdEmployeesApprovedRejected) ? "" : ";") + idEmployeeApproveReject;
                                 trackingRequestDto.ApprovedRejected = approved.ToString();
                                 trackingRequestDto.DateApprovedRejected = DateTime.Now;
                             }
 
-                            if (delete && !trackingRequestDto.IdEmployeesDeleted.Contains(idEmployeeApproveReject.ToString()))
+                            if (delete && !(trackingRequestDto.IdEmployeesDeleted ?? "").Contains(idEmployeeApproveReject.ToString()))
                             {
                                 trackingRequestDto.IdEmployeesDeleted += (string.IsNullOrEmpty(trackingRequestDto.IdEmployeesDeleted) ? "" : ";") + idEmployeeApproveReject;
                                 trackingRequestDto.Deleted = delete.ToString();

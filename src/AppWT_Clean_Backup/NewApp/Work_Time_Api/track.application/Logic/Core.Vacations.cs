@@ -324,7 +324,7 @@ namespace track.application.Logic
                             DateTime shedEnd = schedule.EndOfDay.AddMinutes(1);
                             DateTime shedStart = schedule.StartOfDay;
                             var halfOfList = shedStart.AddTicks((shedEnd - schedule.StartOfDay).Ticks / 2);
-                            var halfHours = new TimeSpan(schedule.MinWorkHours.Ticks / 2);
+                            var halfHours = new TimeSpan(schedule.MinWorkHours.TimeOfDay.Ticks / 2);
 
                             if (idTypeVac == AppIdentifiers.idVacationsMorning)
                             {
@@ -342,12 +342,12 @@ namespace track.application.Logic
                             if (idTypeVac == AppIdentifiers.idVacationsMorning)
                             {
                                 vacationStart = schedule.EntryHourDate;
-                                vacationEnd = vacationStart.Add(new TimeSpan(schedule.MinWorkHours.Ticks / 2));
+                                vacationEnd = vacationStart.Add(new TimeSpan(schedule.MinWorkHours.TimeOfDay.Ticks / 2));
                             }
                             else if (idTypeVac == AppIdentifiers.idVacationsAfternoon)
                             {
                                 vacationEnd = schedule.ExitHourDate;
-                                vacationStart = vacationEnd.Add(-new TimeSpan(schedule.MinWorkHours.Ticks / 2));
+                                vacationStart = vacationEnd.Add(-new TimeSpan(schedule.MinWorkHours.TimeOfDay.Ticks / 2));
                             }
                         }
                     }
