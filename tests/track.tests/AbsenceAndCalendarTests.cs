@@ -14,6 +14,7 @@ namespace track.tests
 {
     // Jobs B4-B6, B9, B10, B13, B15, B17, B18 on the example data (Ana #1 and Rui #2, 09:00-18:00 on weekdays).
     // Calendar used: Tue 2026-12-08 holiday, Thu 2026-12-24 half-day holiday, Fri 2027-01-01 holiday.
+    // Vacations are taken in 2027: CalcVacationsResume gives a year before the current one no days.
     public class AbsenceAndCalendarTests
     {
         private static readonly Guid Doctor = Guid.Parse("0000000f-0000-4000-8000-000000000001");
@@ -102,8 +103,8 @@ namespace track.tests
             Assert.Equal(ErrorType.TheEmployeeHasNoDefinedWorkSchedule, Refused(null, D(12, 8), D(12, 8, 23, 59), Doctor));
             Assert.Equal(ErrorType.TheEmployeeHasNoDefinedWorkSchedule, Refused(null, D(12, 5), D(12, 5, 23, 59), Doctor));
             Assert.Equal(ErrorType.EditAbsenceMoreThanOneDay, Refused(stored, D(12, 9), D(12, 11, 23, 59), Doctor));
-            logic.Core.CheckVacationsToAddOrEdit(null, TestStart.Ana, D(12, 10), D(12, 10, 23, 59), AppIdentifiers.idVacationsDay, "", "");
-            Assert.Equal(ErrorType.VacationAlreadyExists, Refused(null, D(12, 10, 9), D(12, 10, 12), Doctor));
+            logic.Core.CheckVacationsToAddOrEdit(null, TestStart.Ana, D(1, 5), D(1, 5, 23, 59), AppIdentifiers.idVacationsDay, "", "");
+            Assert.Equal(ErrorType.VacationAlreadyExists, Refused(null, D(1, 5, 9), D(1, 5, 12), Doctor));
             Assert.Single(Absences(logic, TestStart.Ana));
         }
 
@@ -524,12 +525,12 @@ namespace track.tests
 
             logic.Core.CheckAbsencesToAddOrEdit(null, TestStart.Ana, D(12, 9, 9), D(12, 9, 11), Doctor, "", false, "", "");
             logic.Core.AddAbsence(TestStart.Rui, AppIdentifiers.idReasonsLate, D(12, 9), D(12, 9, 9), D(12, 9, 9, 30), TimeSpan.FromMinutes(30));
-            logic.Core.CheckVacationsToAddOrEdit(null, TestStart.Rui, D(12, 10), D(12, 10, 23, 59), AppIdentifiers.idVacationsDay, "", "");
+            logic.Core.CheckVacationsToAddOrEdit(null, TestStart.Rui, D(1, 5), D(1, 5, 23, 59), AppIdentifiers.idVacationsDay, "", "");
             Assert.True(logic.Core.IsEmployeeOnAbsenceForDate(TestStart.Ana.ToString(), D(12, 9), D(12, 9), D(12, 9, 23, 59), false));
             Assert.False(logic.Core.IsEmployeeOnAbsenceForDate(TestStart.Rui.ToString(), D(12, 9), D(12, 9), D(12, 9, 23, 59), false));
-            Assert.True(logic.Core.IsEmployeeOnVacations(TestStart.Rui.ToString(), D(12, 10, 12), out int days));
+            Assert.True(logic.Core.IsEmployeeOnVacations(TestStart.Rui.ToString(), D(1, 5, 12), out int days));
             Assert.Equal(1, days);
-            Assert.False(logic.Core.IsEmployeeOnVacations(TestStart.Ana.ToString(), D(12, 10, 12), out _));
+            Assert.False(logic.Core.IsEmployeeOnVacations(TestStart.Ana.ToString(), D(1, 5, 12), out _));
         }
 
         #endregion
