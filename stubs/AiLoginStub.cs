@@ -4,8 +4,8 @@
 // {"userDto": {"accessToken", "refreshToken"}} with fresh tokens; an unknown user or wrong password gets 401, a body
 // that is not JSON or lacks usernameOrEmailAddress/password gets 400, both with {"success": false, "error": {"message"}}.
 // Unknown path: 404; not POST: 405.
-// Note: AiLoginService.Login(login, password, clientId) posts login as tenancyName, password as
-// usernameOrEmailAddress and clientId as password; the stand-in checks the fields under their posted names.
+// AiLoginService.Login(login, password, clientId) posts clientId as tenancyName, login as usernameOrEmailAddress
+// and password as password; the stand-in checks the fields under their posted names.
 using System.Net;
 using System.Security.Cryptography;
 using Newtonsoft.Json;

@@ -145,8 +145,9 @@ namespace track.stubs
                 // Statements end at a ';' outside quotes
                 foreach (Match statement in Regex.Matches(sql ?? "", @"(?:[^;']|'(?:[^']|'')*')+"))
                 {
-                    var text = statement.Value.Trim();
-                    if (text.Length == 0 || Regex.IsMatch(text, @"^SET\s+DATEFORMAT\b", RegexOptions.IgnoreCase))
+                    // A SET DATEFORMAT line starts the batch without a ';': the statement after it still runs
+                    var text = Regex.Replace(statement.Value.Trim(), @"^SET\s+DATEFORMAT\s+\w+\s*", "", RegexOptions.IgnoreCase);
+                    if (text.Length == 0)
                         continue;
 
                     var update = UpdateStatement.Match(text);

@@ -63,13 +63,13 @@ namespace track.console
 
             int dot = rest[0].LastIndexOf('.');
             string targetName = rest[0][..dot], methodName = rest[0][(dot + 1)..];
-            if (!TryGetTarget(logic, targetName, out Type type, out object target))
+            var argTokens = rest.Skip(1).Select(ParseArg).ToList();
+            if (!TryGetTarget(logic, targetName, argTokens, out Type type, out object target))
             {
                 Console.Error.WriteLine($"unknown target: {targetName}");
                 return 2;
             }
 
-            var argTokens = rest.Skip(1).Select(ParseArg).ToList();
             foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(m => m.Name == methodName && !m.IsGenericMethodDefinition))
             {
                 if (!TryBind(method, argTokens, logic, out object[] values))
@@ -102,8 +102,9 @@ namespace track.console
         }
 
         // A target is an object of the context (Core, Parameters, UserService…), a report of ReportsManager,
-        // a class built with what the context holds, or a static class of the library.
-        private static bool TryGetTarget(LogicContext logic, string name, out Type type, out object target)
+        // a class built with what the context holds (else by its static factory from the first JSON arguments,
+        // e.g. AiLoginService.FromConfig(url)), or a static class of the library.
+        private static bool TryGetTarget(LogicContext logic, string name, List<JToken> args, out Type type, out object target)
         {
             target = null;
             if (name.StartsWith("Reports."))
@@ -114,17 +115,26 @@ namespace track.console
             if (type == null || target != null || (type.IsAbstract && type.IsSealed))
                 return type != null;
 
+            // A string parameter (a URL, a path) is never one of the context's strings
             foreach (var ctor in type.GetConstructors().OrderByDescending(c => c.GetParameters().Length))
             {
                 var values = ctor.GetParameters().Select(p => p.ParameterType.IsInstanceOfType(logic) ? logic
-                    : typeof(LogicContext).GetProperties().FirstOrDefault(lp => p.ParameterType.IsAssignableFrom(lp.PropertyType))?.GetValue(logic)).ToArray();
+                    : typeof(LogicContext).GetProperties().FirstOrDefault(lp => p.ParameterType != typeof(string) && p.ParameterType.IsAssignableFrom(lp.PropertyType))?.GetValue(logic)).ToArray();
                 if (values.All(v => v != null))
                 {
                     target = ctor.Invoke(values);
                     return true;
                 }
             }
-            return false;
+
+            var built = type;
+            var factory = type.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(m => m.ReturnType == built && m.GetParameters().Length <= args.Count);
+            if (factory == null)
+                return false;
+            var given = factory.GetParameters().Select((p, i) => args[i].ToObject(p.ParameterType)).ToArray();
+            args.RemoveRange(0, given.Length);
+            target = factory.Invoke(null, given);
+            return target != null;
         }
 
         // Arguments are JSON values, one per parameter in order; an ILogicContext parameter is filled in, out parameters are left out.
