@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 
 namespace track.domain.Entities
 {
     public class ExceptionDto
     {
+        [Key]
+        public Guid IdExceptions { get; set; }
         public string Comments { get; set; }
         public DateTime Date { get; set; }
         public int Day { get; set; }
