@@ -67,6 +67,10 @@ namespace track.stubs
             var key = KeyOf(typeof(T));
             if (key?.PropertyType == typeof(Guid) && (Guid)key.GetValue(entity) == Guid.Empty)
                 key.SetValue(entity, Guid.NewGuid());
+            // ... and of a createdAt column
+            var createdAt = typeof(T).GetProperty("CreatedAt");
+            if (createdAt?.PropertyType == typeof(DateTime?) && createdAt.GetValue(entity) == null)
+                createdAt.SetValue(entity, DateTime.Now);
 
             lock (_lock)
             {
