@@ -304,6 +304,7 @@ namespace track.tests
             Assert.Equal((false, "Not enough balance to use this absence for employee 1!"), (twoMore.Success, twoMore.ErrorMessage));
             Assert.True(Add(TestStart.Ana, D(12, 10), D(12, 10)).Success);
             Assert.False(Add(TestStart.Ana, D(12, 11), D(12, 11)).Success);
+            Assert.False(Add(TestStart.Ana, D(12, 2), D(12, 2)).Success);
             Assert.False(Add(TestStart.Rui, D(12, 9), D(12, 9)).Success);
             Assert.Equal("Not enough quota to use this absence for employee 2!", Add(TestStart.Rui, D(12, 9), D(12, 9)).ErrorMessage);
 
@@ -321,7 +322,7 @@ namespace track.tests
 
             logic.Core.CalcEmployeeContingent(ana, null, D(12, 1));
             var value = logic.CrudService.GetByColumn<EmployeeContingentValueDto>(TestStart.Ana, "IdEmployees").Single();
-            Assert.Equal((2f, 0f, D(12, 1)), (value.BalanceDays, value.UsedDays, value.StartDate));
+            Assert.Equal((2f, 0f, D(1, 1).AddYears(-1)), (value.BalanceDays, value.UsedDays, value.StartDate));
 
             // Two Training absences written directly; the recount finds both
             logic.Core.AddAbsence(TestStart.Ana, Training, D(12, 9), D(12, 9, 9), D(12, 9, 18), TimeSpan.FromHours(8));

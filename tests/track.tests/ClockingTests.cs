@@ -146,6 +146,33 @@ namespace track.tests
         }
 
         [Fact]
+        public void OutsideTheSchedule_ADeviceClockingWaitsForApproval_AndOneRecalculationTypesTheOthersWithoutIt()
+        {
+            // Rui's own setting
+            var logic = TestStart.Open(TestStart.DataFile());
+            var rui = logic.CrudService.Get<EmployeeDto>(TestStart.Rui);
+            rui.DifferentParameters = "1";
+            logic.CrudService.Update(rui);
+            logic.CrudService.Add(new EmployeeParameterDto { IdEmployees = TestStart.Rui, Name = "requiredApprovalMovementsOutsideSchedule", Value = "True" });
+            logic.LoadDetails();
+            var day = new DateTime(2026, 12, 10);
+
+            // The exit window closes at 22:00
+            Assert.True(Clock(logic, AddDevice(logic), 2, day.AddDays(-1).AddHours(23).AddMinutes(30)));
+            Assert.False(logic.MovementRepository.GetByEmployeeAndDate(TestStart.Rui, day.AddDays(-1).AddHours(23).AddMinutes(30)).Approved);
+
+            // The 06:00 clocking, before the entry window opens at 07:00, is refused: 09:00 and 18:00 are the day's entry and exit
+            logic.Core.AddMovementDto(day.AddHours(6), TestStart.Rui, MovementSource.PC, aprovmentLevel: 0);
+            foreach (var h in new[] { 9, 18 })
+                logic.Core.AddMovementDto(day.AddHours(h), TestStart.Rui, MovementSource.PC);
+            logic.Core.RecalcData(TestStart.Rui, day, true);
+
+            Assert.Equal(new[] { ("09:00", Entry), ("18:00", Exit) }, Clockings(logic, TestStart.Rui, day, day.AddDays(1)).Skip(1));
+            var resume = logic.CrudService.GetByColumns<WorkResumeDto>(new Dictionary<string, object> { { "IdEmployee", TestStart.Rui }, { "Date", day } }).Single();
+            Assert.Equal((480f, new DateTime(2000, 1, 1)), (resume.HoursEfectiveWork, resume.BreakHours));
+        }
+
+        [Fact]
         public void NewMoviment_AddsDeviceClockingsOfTwoEmployeesAsEntriesAndExits()
         {
             var logic = TestStart.Open(TestStart.DataFile());

@@ -205,8 +205,10 @@ namespace track.tests
 
             mine.MinExtraHoursToExport = 45;
             mine.HourPackageDayToUse = "7";
+            (mine.HourPackageMaxYearMinutes, mine.HourPackageYearTransitionMinutes) = (600, 90);
             logic.Core.SaveEmployeeParametersDto(mine, ana);
             var saved = logic.Core.GetEmployeeParametersDto(ana);
+            Assert.Equal((600, 90), (saved.HourPackageMaxYearMinutes, saved.HourPackageYearTransitionMinutes));
             Assert.Equal((new DateTime(2000, 1, 1, 22, 0, 0), 45, "7", 120), (saved.ExtraHourNightShift, saved.MinExtraHoursToExport, saved.HourPackageDayToUse, saved.HourPackageMaxDayMinutes));
             Assert.Equal("45", logic.CrudService.GetByColumn<EmployeeParameterDto>(TestStart.Ana, "IdEmployees").Single(x => x.Name == "minExtraHoursToExport").Value);
         }

@@ -83,6 +83,10 @@ namespace track.tests
             Assert.True(rui.Fault);
             var fault = Assert.Single(logic.CrudService.GetByColumn<AbsenceDto>(TestStart.Rui, "IdEmployees"));
             Assert.Equal((AppIdentifiers.idReasonsFault, 8, new DateTime(2026, 12, 7, 9, 0, 0)), (fault.Reason, fault.Hours, fault.StartDate));
+            // Closed, the day keeps its fault through a recalculation
+            Change<WorkResumeDto>(logic, rui.IdWorkResume, x => x.Closed = true);
+            Assert.True(Recalc(logic, TestStart.Rui, "2026-12-07").Fault);
+            Assert.Single(logic.CrudService.GetByColumn<AbsenceDto>(TestStart.Rui, "IdEmployees"));
 
             var day = Assert.Single(new ReportsManager(logic).WorkResume.GetWorkResumeReport(new List<Guid> { TestStart.Ana }, new DateTime(2026, 12, 7), new DateTime(2026, 12, 7, 23, 59, 59)).DayViewModel);
             Assert.Equal(("08:00", "00:34"), (day.ExpectedHours, day.ExtraHours));
@@ -108,6 +112,7 @@ namespace track.tests
             logic.CrudService.Add(new MovementDto { IdEmployee = TestStart.Ana, Date = new DateTime(2026, 12, 9, 22, 0, 0), IsTimeMoviment = true, Approved = true });
             Assert.Equal(At(3), Recalc(logic, TestStart.Ana, "2026-12-09").ExtraHours);
             Assert.True(logic.Core.IgnoredRecalc);
+            Assert.Equal(new[] { "2:1", "3:1", "4:1" }, Extra(logic, TestStart.Ana, "2026-12-09"));
 
             // Nothing for an unknown employee, an empty list, a day off without clockings or a day still to come
             logic.Core.RecalcData(Guid.NewGuid(), new DateTime(2026, 12, 9), true);

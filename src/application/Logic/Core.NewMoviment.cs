@@ -98,6 +98,13 @@ namespace track.application.Logic
                 }
 
                 UpdateMovementsDto(dayMovements, timeMovements[i], type, schedule, employeeParameters, null, employeeAbsences);
+
+                // A clocking taken out of the day (refused, made access) moves the others: type them again by their new positions
+                if (timeMovements.Any(m => !dayMovements.Contains(m)))
+                {
+                    timeMovements = timeMovements.Where(dayMovements.Contains).ToList();
+                    i = -1;
+                }
             }
         }
     }

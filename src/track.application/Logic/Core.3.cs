@@ -488,7 +488,7 @@ namespace track.application.Logic
                                 IdContingent = idContingent,
                                 IdEmployees = employee.IdEmployees,
                                 IdEmployeesContingent = idEmployeeContingent,
-                                StartDate = dateCalc,
+                                StartDate = startDate,
                                 EndDate = endDate,
                                 BalanceDays = balanceValue,
                                 BalanceHours = balanceValue

@@ -358,7 +358,7 @@ namespace track.application.Logic
                         }
                     }
 
-                    Guid idMovement = AddMovementDto(date, Guid.Parse(idEmployee), MovementSource.Device, moveType, Guid.Parse(idDevice), photo, idUser: _logic.EmployeeDetails.User.IdUsers, workCode: workCode, infoString: "", insertType: insertType, isTimeMoviment: addTimeMoviment, isAccessMoviment: addAccessMoviment).Data.IdMoviments;
+                    Guid idMovement = AddMovementDto(date, Guid.Parse(idEmployee), MovementSource.Device, moveType, Guid.Parse(idDevice), photo, idUser: _logic.EmployeeDetails.User.IdUsers, workCode: workCode, infoString: "", insertType: insertType, approved: AddMovement, isTimeMoviment: addTimeMoviment, isAccessMoviment: addAccessMoviment).Data.IdMoviments;
 
                     return idMovement.ToString();
                 }

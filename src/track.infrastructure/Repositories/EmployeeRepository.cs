@@ -28,8 +28,13 @@ namespace track.infrastructure.Repositories
         // Employees that are not deleted
         private List<EmployeeDto> Employees() => Crud.GetAll<EmployeeDto>().Where(x => !x.Deleted).ToList();
 
+        // The closed days of the period (employee, day): a recalculation leaves them as they are
+        private HashSet<(Guid, DateTime)> ClosedDays(List<Guid> employeeIds, DateTime startDate, DateTime endDate) =>
+            Crud.GetByFilters<WorkResumeDto>(CrudFilter.In("IdEmployee", employeeIds), CrudFilter.Between("Date", startDate.Date, endDate))
+                .Where(x => x.Closed).Select(x => (x.IdEmployee, x.Date.Date)).ToHashSet();
+
         /// <summary>
-        /// Removes the faults the calculation wrote (system reasons) whose day is in the period.
+        /// Removes the faults the calculation wrote (system reasons) whose day is in the period and not closed.
         /// </summary>
         public bool DeleteSystemFaults(List<Guid> employeeIds, DateTime startDate, DateTime endDate)
         {
@@ -37,7 +42,8 @@ namespace track.infrastructure.Repositories
                 CrudFilter.In("IdEmployees", employeeIds),
                 CrudFilter.Between("StartDate", startDate, endDate));
 
-            foreach (var absence in absences.Where(x => x.Reason.IsSystemFault()))
+            var closed = ClosedDays(employeeIds, startDate, endDate);
+            foreach (var absence in absences.Where(x => x.Reason.IsSystemFault() && !closed.Contains((x.IdEmployees, x.StartDate.Date))))
             {
                 Crud.Delete<AbsenceDto>(absence.IdAbsences);
             }
@@ -45,7 +51,7 @@ namespace track.infrastructure.Repositories
         }
 
         /// <summary>
-        /// Removes the extra hours of the period (the table has no key: rows go by employee and date).
+        /// Removes the extra hours of the period but closed days (the table has no key: rows go by employee and date).
         /// </summary>
         public bool DeleteExtraHours(List<Guid> employeeIds, DateTime startDate, DateTime endDate)
         {
@@ -53,7 +59,8 @@ namespace track.infrastructure.Repositories
                 CrudFilter.In("IdEmployees", employeeIds),
                 CrudFilter.Between("Date", startDate, endDate));
 
-            foreach (var row in rows.Select(x => new { x.IdEmployees, x.Date }).Distinct())
+            var closed = ClosedDays(employeeIds, startDate, endDate);
+            foreach (var row in rows.Where(x => !closed.Contains((x.IdEmployees, x.Date.Date))).Select(x => new { x.IdEmployees, x.Date }).Distinct())
             {
                 Crud.DeleteByColumns<ExtraHourDto>(new Dictionary<string, object> { { "IdEmployees", row.IdEmployees }, { "Date", row.Date } });
             }
@@ -61,7 +68,7 @@ namespace track.infrastructure.Repositories
         }
 
         /// <summary>
-        /// Removes the exceptions of the period (the table has no key: rows go by employee and date).
+        /// Removes the exceptions of the period but closed days (the table has no key: rows go by employee and date).
         /// </summary>
         public bool DeleteExceptions(List<Guid> employeeIds, DateTime startDate, DateTime endDate)
         {
@@ -69,7 +76,8 @@ namespace track.infrastructure.Repositories
                 CrudFilter.In("IdEmployee", employeeIds),
                 CrudFilter.Between("Date", startDate, endDate));
 
-            foreach (var row in rows.Select(x => new { x.IdEmployee, x.Date }).Distinct())
+            var closed = ClosedDays(employeeIds, startDate, endDate);
+            foreach (var row in rows.Where(x => !closed.Contains((x.IdEmployee, x.Date.Date))).Select(x => new { x.IdEmployee, x.Date }).Distinct())
             {
                 Crud.DeleteByColumns<ExceptionDto>(new Dictionary<string, object> { { "IdEmployee", row.IdEmployee }, { "Date", row.Date } });
             }

@@ -251,6 +251,15 @@ namespace track.application.Logic
                                     case "HourPackageMaxMonthMinutes":
                                         EmployeeParametersDto.HourPackageMaxMonthMinutes = Conversions.GetInt(employeeHourPackage.Value, _logic.Parameters.ParametersDto.HourPackageMaxMonthMinutes);
                                         break;
+                                    case "HourPackageMaxYearMinutes":
+                                        EmployeeParametersDto.HourPackageMaxYearMinutes = Conversions.GetInt(employeeHourPackage.Value, _logic.Parameters.ParametersDto.HourPackageMaxYearMinutes);
+                                        break;
+                                    case "HourPackageMaxYearMinutesNegative":
+                                        EmployeeParametersDto.HourPackageMaxYearMinutesNegative = Conversions.GetInt(employeeHourPackage.Value, _logic.Parameters.ParametersDto.HourPackageMaxYearMinutesNegative);
+                                        break;
+                                    case "HourPackageYearTransitionMinutes":
+                                        EmployeeParametersDto.HourPackageYearTransitionMinutes = Conversions.GetInt(employeeHourPackage.Value, _logic.Parameters.ParametersDto.HourPackageYearTransitionMinutes);
+                                        break;
                                     case "HourPackageMaxMonthPass":
                                         EmployeeParametersDto.HourPackageMaxMonthPass = Conversions.GetInt(employeeHourPackage.Value, _logic.Parameters.ParametersDto.HourPackageMaxMonthPass);
                                         break;
