@@ -267,9 +267,7 @@ namespace track.application.Logic
                             var scheduleChangeList = _logic.CrudService.GetByFilters<ScheduleChangeDto>(new[]
                             {
                                 CrudFilter.Equal("IdEmployee", idEmployee),
-                                CrudFilter.Equal("Day", res.Date.Day),
-                                CrudFilter.Equal("Month", res.Date.Month),
-                                CrudFilter.Equal("Year", res.Date.Year),
+                                CrudFilter.Between("Date", res.Date.Date, res.Date.Date.AddDays(1).AddSeconds(-1)),
                                 CrudFilter.Equal("Status", (int)SchedulesChangeStatusEnum.Approved)
                             }).OrderByDescending(x => x.IdSchedulesChange).ToList();
 
@@ -277,7 +275,7 @@ namespace track.application.Logic
                             {
                                 employeesOnSchedule.Remove(employeesListCopy[j]);
 
-                                var idScheduleBefore = scheduleChangeList[0].IdScheduleBefore;
+                                var idScheduleBefore = scheduleChangeList[0].IdScheduleAfter;
 
                                 if (unscheduledEmployees[idScheduleBefore] == null)
                                 {

@@ -323,6 +323,42 @@ namespace track.tests
             Assert.False(Resume(logic, TestStart.Ana, "2026-12-01").ExtraHoursAproved);
         }
 
+        private static ScheduleDto CopyOfNormal(LogicContext logic, Action<ScheduleDto> change)
+        {
+            var schedule = logic.CrudService.Get<ScheduleDto>(Normal);
+            schedule.IdSchedules = Guid.Empty;
+            change(schedule);
+            logic.CrudService.Add(schedule);
+            return schedule;
+        }
+
+        [Fact]
+        public void DayStatistics_BeforeTheScheduleEndsAnEmployeeNotInIsLateOutAndOneInAfterTheToleranceIsLate()
+        {
+            // The schedule is built around now: too near midnight it would fall on two days
+            var now = DateTime.Now;
+            if (now.TimeOfDay < TimeSpan.FromMinutes(30) || now.TimeOfDay > TimeSpan.FromHours(23.5))
+                return;
+            var logic = TestStart.Open(TestStart.DataFile());
+            var t = At(0) + now.TimeOfDay;
+            // Entries from 20 to 5 minutes ago, exits until 20 minutes from now
+            var schedule = CopyOfNormal(logic, s => (s.HourToChangeDay, s.EntryHour, s.StartEntryHour, s.StopEntryHour, s.ExitHour, s.StartExitHour, s.StopExitHour)
+                = (At(0), t.AddMinutes(-10), At(0, 10), At(0, 5), t.AddMinutes(10), At(0, 5), At(0, 10)));
+            // Today on the example's profile
+            var month = logic.CrudService.GetByColumns<ProfileMonthScheduleDto>(new Dictionary<string, object> { { "Year", now.Year }, { "Month", now.Month } }).FirstOrDefault();
+            var days = month == null ? new MonthScheduleDto() : logic.CrudService.Get<MonthScheduleDto>(month.IdMonthSchedules);
+            typeof(MonthScheduleDto).GetProperty("Day" + now.Day).SetValue(days, schedule.IdSchedules);
+            if (month == null && logic.CrudService.Add(days))
+                logic.CrudService.Add(new ProfileMonthScheduleDto { IdMonthSchedules = days.IdMonthSchedules, IdProfile = Guid.Parse("0000000d-0000-4000-8000-000000000002"), Year = now.Year, Month = now.Month });
+            else
+                logic.CrudService.Update(days);
+            logic.CrudService.Add(new MovementDto { IdEmployee = TestStart.Rui, Date = now.AddMinutes(-2), MovimentType = AppIdentifiers.idMovimentsTypeEntryWork, IsTimeMoviment = true, Approved = true });
+
+            logic.Core.calcStatistics();
+            var statistic = Assert.Single(logic.CrudService.GetAll<StatisticDto>());
+            Assert.Equal((TestStart.Rui.ToString(), TestStart.Ana.ToString()), (statistic.EmployeesLate, statistic.EmployeesLateOut));
+        }
+
         [Fact]
         public void DayStatistics_LoadTheDaysSchedulesAndSortTodaysEmployees()
         {
@@ -337,6 +373,11 @@ namespace track.tests
             var schedule = Assert.IsType<CoreSchedules>(Assert.Single(day.CoreSchedules));
             Assert.Equal(new object[] { TestStart.Ana }, schedule.Employees.ToArray());
             Assert.Equal(new[] { 7, 9, 11, 16, 18, 22 }, schedule.Operations.Cast<CoreOperations>().Select(x => x.OperationTime.Hour).OrderBy(x => x));
+            // 4 December: Ana's approved change files her under the schedule she changed to
+            var late = CopyOfNormal(logic, s => s.Name = "Late");
+            logic.CrudService.Add(new ScheduleChangeDto { IdEmployee = TestStart.Ana, Date = new DateTime(2026, 12, 4), IdScheduleBefore = Normal, IdScheduleAfter = late.IdSchedules, Status = 1 });
+            Assert.Equal(new[] { (Normal.ToString(), TestStart.Rui), (late.IdSchedules.ToString(), TestStart.Ana) },
+                logic.Core.LoadDayInformation(new DateTime(2026, 12, 4)).CoreSchedules.Cast<CoreSchedules>().Select(x => (x.IdSchedule, x.Employees.Cast<Guid>().Single())));
             // A holiday has no schedules
             Assert.Empty(logic.Core.LoadDayInformation(new DateTime(2026, 12, 8)).CoreSchedules);
             Assert.Single(logic.Core.LoadDayInformation(new DateTime(2026, 12, 8)).HolidaysList);
