@@ -64,7 +64,7 @@ namespace track.console
             int dot = rest[0].LastIndexOf('.');
             string targetName = rest[0][..dot], methodName = rest[0][(dot + 1)..];
             var argTokens = rest.Skip(1).Select(ParseArg).ToList();
-            if (!TryGetTarget(logic, targetName, argTokens, out Type type, out object target))
+            if (!TryGetTarget(logic, targetName, methodName, argTokens, out Type type, out object target))
             {
                 Console.Error.WriteLine($"unknown target: {targetName}");
                 return 2;
@@ -103,8 +103,8 @@ namespace track.console
 
         // A target is an object of the context (Core, Parameters, UserService…), a report of ReportsManager,
         // a class built with what the context holds (else by its static factory from the first JSON arguments,
-        // e.g. AiLoginService.FromConfig(url)), or a static class of the library.
-        private static bool TryGetTarget(LogicContext logic, string name, List<JToken> args, out Type type, out object target)
+        // e.g. AiLoginService.FromConfig(url)), or a static class of the library; a static method is called with no object built.
+        private static bool TryGetTarget(LogicContext logic, string name, string method, List<JToken> args, out Type type, out object target)
         {
             target = null;
             if (name.StartsWith("Reports."))
@@ -112,7 +112,7 @@ namespace track.console
             else
                 target = typeof(LogicContext).GetProperty(name)?.GetValue(logic);
             type = target?.GetType() ?? typeof(Core).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && t.IsClass && t.IsPublic);
-            if (type == null || target != null || (type.IsAbstract && type.IsSealed))
+            if (type == null || target != null || (type.IsAbstract && type.IsSealed) || type.GetMethods(BindingFlags.Public | BindingFlags.Static).Any(m => m.Name == method))
                 return type != null;
 
             // A string parameter (a URL, a path) is never one of the context's strings

@@ -186,6 +186,31 @@ namespace track.tests
         }
 
         [Fact]
+        public void AccumulatedPerWeek_WritesAPartialRowAtEachChangeOfDoor()
+        {
+            var logic = Data();
+            var pairs = new[] { ("08:00", "12:00"), ("13:00", "15:00"), ("15:30", "18:00") };
+            foreach (var (employee, doors) in new[] { (TestStart.Ana, new[] { DoorB, DoorA, DoorA }), (TestStart.Rui, new[] { DoorA, DoorB, DoorA }) })
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    Mov(logic.CrudService, employee, "2026-12-10 " + pairs[i].Item1, i == 0 ? AppIdentifiers.idMovimentsTypeEntryWork : AppIdentifiers.idMovimentsTypeEntryAfterBreak, doors[i]);
+                    Mov(logic.CrudService, employee, "2026-12-10 " + pairs[i].Item2, i == 2 ? AppIdentifiers.idMovimentsTypeExitWork : AppIdentifiers.idMovimentsTypeExitForBreak, doors[i]);
+                }
+                Resume(logic.CrudService, employee, "2026-12-10", 480, 480, 30, 0, 1, "08:00", "12:00", "13:00", "15:00", "15:30", "18:00");
+            }
+            DataTable result = null, employees = null;
+
+            logicReportAccumulatedPerWeek.ConsultData(logic, Both, At("2026-12-10"), At("2026-12-10 23:59:59"), false, ref result, ref employees);
+
+            Assert.Equal(new[]
+            {
+                "Ana Silva 08:00 12:00   04:00 Door B", "Ana Silva 13:00 15:00 15:30 18:00 04:30 Door A",
+                "Rui Costa 08:00 12:00   04:00 Door A", "Rui Costa 13:00 15:00   02:00 Door B", "Rui Costa 15:30 18:00   02:30 Door A"
+            }, Lines(result, "name", "movEntry1", "movExit1", "movEntry2", "movExit2", "efectiveHours", "extraInfo").Where((line, i) => (string)result.Rows[i]["expectedHours"] == ""));
+        }
+
+        [Fact]
         public void Balance_AccumulatesEffectiveLessExpectedAndFillsTheDaysWithoutResume()
         {
             var logic = Data();

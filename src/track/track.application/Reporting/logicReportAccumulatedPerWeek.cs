@@ -690,7 +690,12 @@ namespace track.application.Reporting
                                             aMovements.Clear();
 
                                             lastMovementDevice = deviceName;
+                                            lastMovementDevice_tmp = movDto.Movement.Device.ToString();
 
+                                            aMovements.Add(movementDate);
+                                        }
+                                        else
+                                        {
                                             aMovements.Add(movementDate);
                                         }
 
