@@ -7,6 +7,7 @@ using track.application.Helpers;
 using track.application.Interfaces;
 using track.application.Models;
 using track.domain;
+using track.domain.Constants;
 using track.domain.Entities;
 using track.infrastructure.logging;
 
@@ -267,7 +268,7 @@ namespace track.application.Logic
                             var scheduleChangeList = _logic.CrudService.GetByFilters<ScheduleChangeDto>(new[]
                             {
                                 CrudFilter.Equal("IdEmployee", idEmployee),
-                                CrudFilter.Between("Date", res.Date.Date, res.Date.Date.AddDays(1).AddSeconds(-1)),
+                                CrudFilter.Between("Date", res.Date.Date, AppConstants.GetEndDay(res.Date)),
                                 CrudFilter.Equal("Status", (int)SchedulesChangeStatusEnum.Approved)
                             }).OrderByDescending(x => x.IdSchedulesChange).ToList();
 
