@@ -83,8 +83,7 @@ namespace track.application.Logic
             foreach (var existingVac in existingVacations)
             {
                 if (vacationDto.IdVacations == existingVac.IdVacations) continue;
-                if ((existingVac.StartDate >= startDate && existingVac.StartDate <= endDate) ||
-                    (existingVac.EndDate >= startDate && existingVac.EndDate <= endDate))
+                if (existingVac.StartDate <= endDate && existingVac.EndDate >= startDate)
                 {
                     return new ResultDto<List<VacationDto>>
                     {
