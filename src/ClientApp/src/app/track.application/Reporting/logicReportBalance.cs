@@ -287,6 +287,22 @@ namespace track.application.Reporting
                     // valor efectivo de trabalho - horas esperadas => + correto | - em falta
                     accumulatedMin += effectiveMin - expectedMin;
 
+                    // dias anteriores à data inicial: somar ao acumulado as ausências que contam como trabalho
+                    if (showAbsences && date < searchStart)
+                    {
+                        var lAbsencesPrev = pLogic.AbsenceRepository.GetAbsencesWithReasonListDto(new List<Guid>() { Guid.Parse(idEmpl) }, date.Date, date.Date.AddDays(1).AddSeconds(-1), null, 0, 1, false);
+                        if (lAbsencesPrev != null)
+                        {
+                            foreach (var absPrev in lAbsencesPrev)
+                            {
+                                if (absPrev.Reason.CountBalanceReport && absPrev.Reason.DiscountFromExpectedHours == 0)
+                                {
+                                    accumulatedMin += absPrev.Hours * 60 + absPrev.Minutes;
+                                }
+                            }
+                        }
+                    }
+
                     var accumTime = TimeSpan.FromMinutes(accumulatedMin);
                     string absStr = ((int)accumTime.TotalHours).ToString().Replace("-", "");
                     while (absStr.Length < 3)
