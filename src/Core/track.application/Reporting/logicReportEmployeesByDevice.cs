@@ -370,9 +370,9 @@ namespace track.application.Reporting
                                             m = 00;
                                         }
 
-                                        dtHourMin = new DateTime(dtHourMin.Year, dtHourMin.Month, dtHourMin.Day, h, m, 0);
+                                        dtHourMin = dtHourMin.Date.AddHours(h).AddMinutes(m);
 
-                                        switch (dtHourMin.DayOfWeek)
+                                        switch (mov.Movement.Date.DayOfWeek)
                                         {
                                             case DayOfWeek.Sunday:
                                                 sundayMovs.Add(dtHourMin);
