@@ -54,7 +54,7 @@ namespace track.application.Logic
                 var lastMoveDate = todayTimeMovementsList[todayTimeMovementsList.Count - 1].Date;
 
                 if (firstMoveDate < date.Date && firstMoveDate < schedule.StartEntryHourDate &&
-                    !schedule.EmployeeHasSchedule)
+                    !GetScheduleFromDate(idEmployees, date.AddDays(-1)).EmployeeHasSchedule)
                 {
                     for (int i = 0; i < todayTimeMovementsList.Count; i++)
                     {
@@ -92,7 +92,8 @@ namespace track.application.Logic
                     lastMoveDate > schedule.StopExitHourDate)
                 {
                     var nextDay = date.AddDays(1);
-                    if (!schedule.EmployeeHasSchedule)
+                    var scheduleNextDay = GetScheduleFromDate(idEmployees, nextDay);
+                    if (!scheduleNextDay.EmployeeHasSchedule)
                     {
                         for (int i = todayTimeMovementsList.Count - 1; i >= 0; i--)
                         {
@@ -176,7 +177,7 @@ namespace track.application.Logic
                 if (someThingToCheckYesterday && firstMoveDate < date.Date &&
                     firstMoveDate < schedule.StartEntryHourDate)
                 {
-                    if (!schedule.EmployeeHasSchedule)
+                    if (!GetScheduleFromDate(idEmployees, date.AddDays(-1)).EmployeeHasSchedule)
                     {
                         for (int i = 0; i < todayTimeMovementsList.Count; i++)
                         {
@@ -685,7 +686,7 @@ namespace track.application.Logic
                         {
                             if (ExtraHourSecondNight != null)
                             {
-                                var totalSecondNight = night + day - 1;
+                                var totalSecondNight = Math.Min(night, night + day - 1);
                                 if (totalSecondNight > 0)
                                 {
                                     AddExtraHoursDto(idEmployees, date, date, totalSecondNight,
@@ -700,7 +701,7 @@ namespace track.application.Logic
                         if (night > 0 && ExtraHourFirstNight != null &&
                             day < 1.0M)
                         {
-                            decimal totalNightAddedToDiurno = Convert.ToDecimal(1.0M) - day;
+                            decimal totalNightAddedToDiurno = Math.Min(night, Convert.ToDecimal(1.0M) - day);
                             AddExtraHoursDto(idEmployees, date, date, totalNightAddedToDiurno,
                                 ExtraHourFirstNight.IdTypeExtraHours,
                                 ExtraHourFirstNight.IdTypeExtraHoursByCountry);
