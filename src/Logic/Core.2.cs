@@ -544,7 +544,7 @@ namespace track.application.Logic
                 if (numHours > 0)
                 {
                     decimal numHoursAlreadyMove = 0;
-                    var firstDateOfExtraHoursProcess = new DateTime(date.Year, date.Month,
+                    var firstDateOfExtraHoursProcess = GetBeginLimitDate(date,
                         _logic.Parameters.ParametersDto
                             .FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
                     if (firstDateOfExtraHoursProcess > date)
@@ -605,7 +605,7 @@ namespace track.application.Logic
                 if (numHours > 0)
                 {
                     decimal numHoursAlreadyMove = 0;
-                    var firstDateOfExtraHoursProcess = new DateTime(date.Year, date.Month,
+                    var firstDateOfExtraHoursProcess = GetBeginLimitDate(date,
                         _logic.Parameters.ParametersDto
                             .FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
                     if (firstDateOfExtraHoursProcess > date)

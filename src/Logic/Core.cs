@@ -218,7 +218,7 @@ namespace track.application.Logic
                             if (diff > correctBreak.TsDuration)
                             {
                                 TimeSpan diffToCount = diff - correctBreak.TsDuration;
-                                if (diffToCount.TotalMinutes < correctBreak.StartEntryHourDate.TimeOfDay.TotalMinutes)
+                                if (diffToCount.TotalMinutes < (correctBreak.EntryHourDate - correctBreak.StartEntryHourDate).TotalMinutes)
                                 {
                                     workHours = workHours.Add(diffToCount);
                                 }
@@ -296,7 +296,7 @@ namespace track.application.Logic
                                 if (diff > correctBreak.TsDuration)
                                 {
                                     TimeSpan diffToCount = diff - correctBreak.TsDuration;
-                                    if (diffToCount.TotalMinutes < correctBreak.StartEntryHourDate.TimeOfDay.TotalMinutes)
+                                    if (diffToCount.TotalMinutes < (correctBreak.EntryHourDate - correctBreak.StartEntryHourDate).TotalMinutes)
                                     {
                                         workHours = workHours.Add(diffToCount);
                                     }

@@ -157,8 +157,8 @@ namespace track.tests
             var ana = Recalc(logic, TestStart.Ana, "2026-12-03");
             Assert.Equal((At(4), At(2), At(2), At(2)), (ana.ExtraHours, ana.ExtraDiurnal, ana.ExtraNight, ana.NightWork));
             Assert.Equal(new DateTime(2026, 12, 3, 20, 0, 0), ana.ExtraNightStart);
-            // the first hour as first extra hour, the rest as second night hour; 2h of night work (Nocturnal)
-            Assert.Equal(new[] { "11:2", "2:1", "6:3" }, Extra(logic, TestStart.Ana, "2026-12-03"));
+            // the first hour as first extra hour, the second as second extra hour, the 2h by night as second night hours; 2h of night work (Nocturnal)
+            Assert.Equal(new[] { "11:2", "2:1", "3:1", "6:2" }, Extra(logic, TestStart.Ana, "2026-12-03"));
 
             // Rui ends before 20:00: 1.5h as second extra hour beyond the first, the first hour as day hour
             Assert.Equal(At(1, 30), Recalc(logic, TestStart.Rui, "2026-12-03").ExtraHours);

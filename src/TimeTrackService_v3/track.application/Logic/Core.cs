@@ -62,7 +62,8 @@ namespace track.application.Logic
                                 {
                                     foreach (var breakDto in scheduleDto.BreaksList)
                                     {
-                                        if (movementDto.Date < breakDto.StartEntryHourDate)
+                                        if (movementDto.MovimentType == AppIdentifiers.idMovimentsTypeExitForBreak && movementDto.Date < breakDto.StartEntryHourDate
+                                            && !scheduleDto.BreaksList.Any(x => x.StartEntryHourDate < breakDto.StartEntryHourDate && x.StartEntryHourDate > movementDto.Date))
                                         {
                                             var newMovementDailyDtos = _logic.MovementRepository.GetList(new List<Guid> { idEmployees }, breakDto.StartEntryHourDate,
                                                     breakDto.StopEntryHourDate, true, false, 1, false);
@@ -71,7 +72,8 @@ namespace track.application.Logic
                                                     false, false, "Movimento criado com a rejeição de um movimento fora do horário",
                                                     _logic.EmployeeDetails.User.IdUsers);
                                         }
-                                        else if (movementDto.Date > breakDto.StopExitHourDate)
+                                        else if (movementDto.MovimentType == AppIdentifiers.idMovimentsTypeEntryAfterBreak && movementDto.Date > breakDto.StopExitHourDate
+                                            && !scheduleDto.BreaksList.Any(x => x.StopExitHourDate > breakDto.StopExitHourDate && x.StopExitHourDate < movementDto.Date))
                                         {
                                             var newMovementDailyDtos = _logic.MovementRepository.GetList(new List<Guid> { idEmployees }, breakDto.StartExitHourDate,
                                                 breakDto.StopExitHourDate, true, false, 1, false);
