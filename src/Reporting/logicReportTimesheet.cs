@@ -139,7 +139,7 @@ namespace track.application.Reporting
                             profession = employeeInfo.Profession;
                         }
 
-                        var percentage = Math.Round((1.0 / workResumeAggregateList.Count * 100), 2);
+                        var percentage = Math.Round((1.0 / workResumeAggregateList.Count(x => x.WorkResume.Date >= searchStart) * 100), 2);
                         var percentage2Decimals = Math.Round(percentage, 1).ToString("F1");
                         foreach (WorkResumeAggregateDto workResumeAgg in workResumeAggregateList)
                         {
@@ -659,7 +659,7 @@ namespace track.application.Reporting
                                 var plusWorkedHours = "";
                                 var plusWorkedHoursMonth = "";
                                 var extraWorkedHoursMonth = "";
-                                var floatDiff = expectedWorkedHoursFloat - efectiveWorkedHoursFloat;
+                                var floatDiff = efectiveWorkedHoursFloat - expectedWorkedHoursFloat;
                                 if (floatDiff < 0)
                                 {
                                     lessWorkedHours = TimeSpan.FromMinutes(floatDiff * -1).ToString(@"hh\:mm");
@@ -677,7 +677,7 @@ namespace track.application.Reporting
 
                                 foreach (var workResumeAggItem in workResumeAggregateList.Where(x => x.WorkResume.Date >= new DateTime(dateWorkResume.Year, dateWorkResume.Month, 1) && x.WorkResume.Date < dateWorkResume).ToList())
                                 {
-                                    floatDiff = workResumeAggItem.WorkResume.HoursExpectedWork - (workResumeAggItem.WorkResume.EfectiveWorkHoursManual ? workResumeAggItem.WorkResume.HoursEfectiveWorkManualValue : workResumeAggItem.WorkResume.FullEfectiveWorkHoursValue);
+                                    floatDiff = (workResumeAggItem.WorkResume.EfectiveWorkHoursManual ? workResumeAggItem.WorkResume.HoursEfectiveWorkManualValue : workResumeAggItem.WorkResume.FullEfectiveWorkHoursValue) - workResumeAggItem.WorkResume.HoursExpectedWork;
                                     if (floatDiff < 0)
                                     {
                                         lessClockMonthFloat += floatDiff;
@@ -800,10 +800,10 @@ namespace track.application.Reporting
                                     { }
                                 }
 
-                                lessWorkedHoursMonth = TimeSpan.FromMinutes(lessClockMonthFloat * -1).ToString(@"hh\:mm");
-                                plusWorkedHoursMonth = TimeSpan.FromMinutes(extraClockMonthFloat).ToString(@"hh\:mm");
+                                lessWorkedHoursMonth = FormatTotalHours(TimeSpan.FromMinutes(lessClockMonthFloat * -1));
+                                plusWorkedHoursMonth = FormatTotalHours(TimeSpan.FromMinutes(extraClockMonthFloat));
 
-                                extraWorkedHoursMonth = TimeSpan.FromHours(extraClockMonthTime).ToString(@"hh\:mm");
+                                extraWorkedHoursMonth = FormatTotalHours(TimeSpan.FromHours(extraClockMonthTime));
 
                                 var costAllocation = costCenterAllocationList
                                         .FirstOrDefault(a => dateWorkResume.Date >= a.StartDate.Date && (a.EndDate == default(DateTime) || dateWorkResume.Date <= a.EndDate.Date));
@@ -1085,6 +1085,11 @@ namespace track.application.Reporting
             }
 
             return (device, location, locationCode);
+        }
+
+        private static string FormatTotalHours(TimeSpan value)
+        {
+            return ((int)value.TotalHours).ToString("00") + ":" + value.ToString(@"mm");
         }
     }
 }

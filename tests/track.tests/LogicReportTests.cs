@@ -448,15 +448,15 @@ namespace track.tests
 
             logicReportTimesheet.ConsultData(logic, Both, At("2026-12-07"), At("2026-12-09"), ref result, ref employees, ref totals);
 
-            // lessHours: worked beyond the expected; plusHours: short of it; the month columns add the days before
+            // lessHours: short of the expected; plusHours: worked beyond it; the month columns add the days before
             Assert.Equal(new[]
             {
-                "RH1 2026-12-07 09:00 13:00 08:00 08:00 00:30 00:00 00:00 00:00 00:30 00:00 Door A General 0",
-                "RH1 2026-12-08 09:10 17:40 08:00 07:30 00:00 00:30 00:30 00:00 00:00 00:30 Door B General 0",
+                "RH1 2026-12-07 09:00 13:00 08:00 08:00 00:00 00:00 00:30 00:00 00:30 00:00 Door A General 0",
+                "RH1 2026-12-08 09:10 17:40 08:00 07:30 00:30 00:00 00:00 00:30 00:00 00:30 Door B General 0",
                 "RH1 2026-12-09 09:00 18:00 08:00 08:00 00:00 00:30 00:00 00:30 00:00 00:30 Door B General 0",
                 "RH2 2026-12-07 08:50 17:20 08:00 08:00 00:00 00:00 00:00 00:00 00:00 00:00 Door A  ",
-                "RH2 2026-12-08 09:00 12:00 08:00 03:00 00:00 00:00 05:00 00:00 00:00 00:00 Door A  ",
-                "RH2 2026-12-09 09:00 17:00 08:00 08:00 00:00 00:00 00:00 05:00 00:00 00:00 Door B  "
+                "RH2 2026-12-08 09:00 12:00 08:00 03:00 05:00 00:00 00:00 00:00 00:00 00:00 Door A  ",
+                "RH2 2026-12-09 09:00 17:00 08:00 08:00 00:00 05:00 00:00 00:00 00:00 00:00 Door B  "
             }, Lines(result, "rhEmployeeNumber", "date", "movEntry1", "movExit1", "expectedHours", "efectiveHours", "lessHours", "lessHoursMonth",
                 "plusHours", "plusHoursMonth", "extraHours", "extraHOursMonth", "devices", "affectation", "costCenterCode"));
             Assert.Equal(new[] { "RH1 Ana Silva", "RH2 Rui Costa" }, Lines(employees, "rhEmployeeNumber", "name"));
