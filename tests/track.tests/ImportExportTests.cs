@@ -363,7 +363,7 @@ namespace track.tests
             var filter = new MovementAggregateFilter { EmployeeIds = new List<Guid> { TestStart.Ana, TestStart.Rui }, StartDate = Dec7, EndDate = Dec7.AddDays(1) };
 
             // 0x78563412 = 2018915346; Rui has no card
-            Assert.Equal(new[] { "70000000000000000000000045261207080000", "70000000000000201891534645261207090005", "70000000000000201891534653261207183000" },
+            Assert.Equal(new[] { "00000000000700000000000045261207080000", "00000000000700201891534645261207090005", "00000000000700201891534653261207183000" },
                 Write(f => drarilin.GenerateFileDrarilin(f, drarilin.GetMovements(filter, true))));
             Assert.Equal("000305419896", drarilin.GetMovements(filter).Last().Card);
         }

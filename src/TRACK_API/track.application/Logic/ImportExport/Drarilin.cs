@@ -60,7 +60,7 @@ namespace track.application.Logic.ImportExport
 
                 drarilinMovement.EntryExit = optEntryExit;
                 var numDevice = optMovement_item.Device?.Number.ToString() ?? "";
-                while (numDevice.Length < 12) numDevice += "0";
+                while (numDevice.Length < 12) numDevice = "0" + numDevice;
                 drarilinMovement.Device = numDevice;
 
                 // Pega o cartão do funcionário através do dicionário dos cartões recuperados
