@@ -52,6 +52,10 @@ namespace track.application.Reporting
 
 
             List<WorkResumeAggregateDto> workResumes = pLogic.WorkResumeRepository.GetWorkResumeAggregate(idsEmployees, startDate, endDate, false, false, false, false, false, false, true);
+            // whole weeks around the period, used to spread weekly minimums over every work day of the week
+            DateTime weekStartDate = startDate.AddDays(-(((int)startDate.DayOfWeek + 6) % 7));
+            DateTime weekEndDate = endDate.AddDays(6 - (((int)endDate.DayOfWeek + 6) % 7));
+            List<WorkResumeAggregateDto> weekWorkResumes = pLogic.WorkResumeRepository.GetWorkResumeAggregate(idsEmployees, weekStartDate, weekEndDate, false, false, false, false, false, false, true) ?? new List<WorkResumeAggregateDto>();
             List<VacationDto> vacations = pLogic.VacationRepository.GetVacationListDto(idsEmployees, startDate, endDate, (int)EnumApprovalStatus.Approved);
             List<AbsenceWithReasonDto> absences = pLogic.AbsenceRepository.GetAbsencesWithReasonListDto(idsEmployees, startDate, endDate, null, (int)EnumDayPeriod.Both, (int)EnumApprovalStatus.Approved);
 
@@ -189,7 +193,7 @@ namespace track.application.Reporting
                                     filterEndDate = currentDate.AddDays(1).AddSeconds(-1);
                                     break;
                             }
-                            int numberOfWorkDaysInWeek = employeeWorkResumes.Where(x => x.WorkResume != null && x.WorkResume.Date >= filterStartDate && x.WorkResume.Date <= filterEndDate).Count();
+                            int numberOfWorkDaysInWeek = weekWorkResumes.Where(x => x.Employee != null && x.Employee.IdEmployees == employee.IdEmployees && x.WorkResume != null && x.WorkResume.Date >= filterStartDate && x.WorkResume.Date <= filterEndDate).Count();
                             int minWeekWorkTime = 0;
                             DateTime minWeekWorkHours = schedule.MinWeekWorkHours;
                             while (minWeekWorkHours.Day > 1)
