@@ -186,7 +186,7 @@ namespace track.application.Logic
                 {
                     if (DomainLogicHelper.IsExitMovement(movementType, false))
                     {
-                        List<MovementDto> nextMovementDate = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) }, movementDate.AddSeconds(1), movementDate.AddMinutes(_logic.Parameters.ParametersDto.TimeBetweenAccessMovs), false, false, 1, false).Where(m => m.Date.Date != movementDate.Date)?.ToList();
+                        List<MovementDto> nextMovementDate = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) }, movementDate.AddSeconds(1), movementDate.AddMinutes(_logic.Parameters.ParametersDto.TimeBetweenAccessMovs), false, false, 1, false).Where(m => m.Date > movementDate)?.ToList();
 
                         if (nextMovementDate.Count > 0)
                         {
