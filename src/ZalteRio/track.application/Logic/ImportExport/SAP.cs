@@ -69,6 +69,7 @@ namespace track.application.Logic.ImportExport
                 {
                     if (line.Length > 0)
                     {
+                        line = line.PadRight(32);
                         var number = line.Substring(0, 8);
                         var beginDate = line.Substring(8, 8);
                         var endDate = line.Substring(16, 8);
@@ -114,7 +115,7 @@ namespace track.application.Logic.ImportExport
                         var scaleExists = _logic.CrudService.GetByFilters<EmployeeProfileDto>
                         (
                             CrudFilter.Equal("IdEmployee", id),
-                            CrudFilter.LessThanOrEqual("DataInit", dateFormatted.Date),
+                            CrudFilter.LessThanOrEqual("DataInit", endDateFormatted.Date),
                             CrudFilter.GreaterThanOrEqual("DataEnd", dateFormatted.Date)
                         ).FirstOrDefault();
 
@@ -169,6 +170,7 @@ namespace track.application.Logic.ImportExport
                 {
                     if (line.Length > 0)
                     {
+                        line = line.PadRight(36);
                         var departmentCode = line.Substring(0, 8);
                         var father = line.Substring(8, 8);
                         var departmentName = line.Substring(16, 20);
@@ -278,6 +280,7 @@ namespace track.application.Logic.ImportExport
                 {
                     if (line.Length > 0)
                     {
+                        line = line.PadRight(83);
                         var code = line.Substring(0, 4);
                         var name = line.Substring(4, 15);
                         var beginDate = line.Substring(19, 8);
@@ -601,6 +604,7 @@ namespace track.application.Logic.ImportExport
                 {
                     if (line.Length > 0)
                     {
+                        line = line.PadRight(59);
                         var code = line.Substring(0, 8);
                         var seq = line.Substring(8, 3);
                         var seg = line.Substring(11, 4);

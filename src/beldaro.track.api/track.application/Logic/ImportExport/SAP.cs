@@ -212,6 +212,7 @@ namespace track.application.Logic.ImportExport
                 {
                     if (line.Length > 0)
                     {
+                        line = line.PadRight(888);
                         string d1 = line.Substring(0, 8);
                         string d2 = line.Substring(8, 8);
                         string numFunc = line.Substring(16, 8);
@@ -668,6 +669,7 @@ namespace track.application.Logic.ImportExport
                 {
                     if (line.Length > 0)
                     {
+                        line = line.PadRight(16);
                         string numFunc = line.Substring(0, 8);
                         string depcode = line.Substring(8, 8);
 

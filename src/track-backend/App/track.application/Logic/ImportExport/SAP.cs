@@ -40,6 +40,7 @@ namespace track.application.Logic.ImportExport
                 {
                     if (line.Length > 0)
                     {
+                        line = line.PadRight(153);
                         string li_seq = line.Substring(0, 4);
                         string li_ot = line.Substring(4, 2);
                         string li_code = line.Substring(6, 45);
