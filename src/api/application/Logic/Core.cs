@@ -64,7 +64,7 @@ namespace track.application.Logic
                 {
                     decimal totalSum = 0;
 
-                    DateTime beginLimit = new DateTime(date.Year, date.Month, _logic.Parameters.ParametersDto.FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
+                    DateTime beginLimit = GetBeginLimitDate(date, _logic.Parameters.ParametersDto.FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
                     if (beginLimit > date)
                     {
                         beginLimit = beginLimit.AddMonths(-1);
@@ -114,7 +114,7 @@ namespace track.application.Logic
                 {
                     decimal totalSum = 0;
 
-                    DateTime beginLimit = new DateTime(date.Year, date.Month, _logic.Parameters.ParametersDto.FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
+                    DateTime beginLimit = GetBeginLimitDate(date, _logic.Parameters.ParametersDto.FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
                     if (beginLimit > date)
                     {
                         beginLimit = beginLimit.AddMonths(-1);
@@ -336,6 +336,17 @@ namespace track.application.Logic
                 }
             }
             return totalBreaksAbsence;
+        }
+
+        private static DateTime GetBeginLimitDate(DateTime date, int firstDay)
+        {
+            DateTime begin = new DateTime(date.Year, date.Month, Math.Min(firstDay, DateTime.DaysInMonth(date.Year, date.Month)));
+            if (begin > date)
+            {
+                DateTime prev = new DateTime(date.Year, date.Month, 1).AddMonths(-1);
+                begin = new DateTime(prev.Year, prev.Month, Math.Min(firstDay, DateTime.DaysInMonth(prev.Year, prev.Month)));
+            }
+            return begin;
         }
     }
 }
