@@ -97,7 +97,7 @@ namespace track.application.Reporting
 
                                     // Se resumo aprovado e apenas 1 registro detalhado:
                                     // usar ExtraHoursToDisplay do resumo
-                                    if (extraHoursDetail.Count == 1 && isDayApproved || hoursApproved == 1)
+                                    if (extraHoursDetail.Count == 1 && isDayApproved || !isDayApproved && hoursApproved == 1)
                                     {
                                         string extraHoursToDisplay = wr.WorkResume.ExtraHoursToDisplay;
                                         if (extraHoursToDisplay != extraHours.ToString("HH:mm"))
