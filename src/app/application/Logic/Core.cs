@@ -75,14 +75,14 @@ namespace track.application.Logic
                     //como o intervalo tem um tempo fixo, se o mesmo for compreendido entre o horario de abono deve ser descontado do tempo de abono
                     foreach (var br in schedule.BreaksList)
                     {
-                        if (startAbsenceDate < br.ExitHourDate)
+                        if (startAbsenceDate < br.EntryHourDate)
                         {
                             tsNewAbsences = tsNewAbsences.Subtract(br.TsDuration);
                             startAbsenceDate = startAbsenceDate.Add(br.TsDuration);
                         }
-                        else if (startAbsenceDate < br.EntryHourDate)
+                        else if (startAbsenceDate < br.ExitHourDate)
                         {
-                            TimeSpan tsSubtract = br.EntryHourDate - startAbsenceDate;
+                            TimeSpan tsSubtract = br.ExitHourDate - startAbsenceDate;
                             if (tsSubtract > br.TsDuration)
                             {
                                 tsNewAbsences = tsNewAbsences.Subtract(br.TsDuration);
@@ -91,7 +91,7 @@ namespace track.application.Logic
                             else
                             {
                                 tsNewAbsences = tsNewAbsences.Subtract(tsSubtract);
-                                startAbsenceDate = br.EntryHourDate;
+                                startAbsenceDate = br.ExitHourDate;
                             }
                         }
                     }
@@ -186,7 +186,7 @@ namespace track.application.Logic
                             if (tsOtherTime.TotalMinutes > 0)
                             {
                                 dtEndTemp = schedule.ExitHourDate;
-                                dtStartTemp = dtEndTemp.AddMinutes(-ts.TotalMinutes);
+                                dtStartTemp = dtEndTemp.AddMinutes(-tsOtherTime.TotalMinutes);
                             }
                             else
                             {
