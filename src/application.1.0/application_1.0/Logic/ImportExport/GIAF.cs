@@ -82,8 +82,10 @@ namespace track.application.Logic.ImportExport
                 string dtDemission = dtResult.Rows[j]["datedemission"].ToString().Replace("'", "");
                 string department = dtResult.Rows[j]["department"].ToString().Replace("'", "");
 
-                DateTime JoinDate = DateTime.ParseExact(dtAdmission, "yyyyMMdd", CultureInfo.InvariantCulture);
-                DateTime ExitDate = DateTime.ParseExact(dtDemission, "yyyyMMdd", CultureInfo.InvariantCulture);
+                DateTime JoinDate;
+                DateTime.TryParseExact(dtAdmission, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out JoinDate);
+                DateTime ExitDate;
+                DateTime.TryParseExact(dtDemission, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out ExitDate);
 
                 DepartmentDto depart = _logic.AuxiliarTables.Departments.FirstOrDefault(x => x.Name == department);
                 Guid idDepartment = depart?.IdDepartment ?? AppIdentifiers.idDepartment;
