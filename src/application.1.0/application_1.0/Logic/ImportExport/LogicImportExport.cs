@@ -59,7 +59,7 @@ namespace track.application.Logic.ImportExport
                         double quantity = Math.Round(time.TotalHours, 2);
 
                         dtResult.Rows.Add(employee.RhEmployeeNumber, employee.Name, item.StartDate,
-                            "F", item.Reason.Code, quantity.ToString().Replace('.', ','), time.Hours, time.Minutes, employee.CompanyNumber, 0);
+                            "F", item.Reason.Code, quantity.ToString().Replace('.', ','), (int)time.TotalHours, time.Minutes, employee.CompanyNumber, 0);
                     }
                 }
             }
