@@ -55,7 +55,7 @@ namespace track.application.Helpers
       foreach (DateTime bankHoliday in bankHolidays)
       {
         DateTime bh = bankHoliday.Date;
-        if (firstDay <= bh && bh <= lastDay)
+        if (firstDay <= bh && bh <= lastDay && !IsWeekend(bh))
           --businessDays;
       }
 
