@@ -32,7 +32,7 @@ namespace track.application.Logic
 
             DateTime dayOfProccess = schedule != null ? schedule.Date : absenceStart.Date;
             string stringDatesProccessed = DateTimeHelper.DateTimeToStringOnlyDate(dayOfProccess);
-            var workResume = workResumeList.FirstOrDefault(x => x.WorkResume.Date == dayOfProccess);
+            var workResume = workResumeList.FirstOrDefault(x => x.WorkResume != null && x.WorkResume.Date == dayOfProccess);
 
             if (workResume != null && workResume.WorkResume != null && CheckIfDayIsLocked(workResume.WorkResume, idEmployee, dayOfProccess))
             {
