@@ -373,11 +373,11 @@ namespace track.application.Logic
                 {
                     if (cs.ScheduleDto != null && cs.ScheduleDto.Isento) // todo o dia
                     {
-                        if (cs.Date.Day < DateToday.Day)
+                        if (cs.Date.Date < DateToday.Date)
                         {
                             continue;
                         }
-                        if (cs.Date.Day > DateToday.Day) //tem que entrar amanha ou mais tarde
+                        if (cs.Date.Date > DateToday.Date) //tem que entrar amanha ou mais tarde
                         {
                             notStartedSchedulesCoreId.Add(cs.Id);
                         }
