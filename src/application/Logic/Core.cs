@@ -539,8 +539,8 @@ namespace track.application.Logic
                                 }
                                 else
                                 {
-                                    AddMovement(schedule.ExitHourDate, idEmployees, nameEmployee, schedule.IdSchedules.ToString()
-                                        , AppIdentifiers.idMovimentsTypeEntryAfterBreak, idDevice, string.Empty, $"Employee -{nameEmployee} Schedule OUT on date: {schedule.ExitHourDate}",
+                                    AddMovement(movementDate, idEmployees, nameEmployee, schedule.IdSchedules.ToString()
+                                        , AppIdentifiers.idMovimentsTypeEntryAfterBreak, idDevice, string.Empty, $"Employee -{nameEmployee} Schedule OUT on date: {movementDate}",
                                         workCode, tnaEvent, reasonDto, "");
                                 }
                             }
