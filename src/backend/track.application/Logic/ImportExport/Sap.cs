@@ -170,6 +170,10 @@ namespace track.application.Logic.ImportExport
                                 if (profileMonthSchedule != null && profileMonthSchedule.Count > 1)
                                 {
                                     _logic.CrudService.DeleteByColumn<ProfileMonthScheduleDto>(Guid.Parse(idMonthScheduleExists), "IdMonthSchedules");
+                                    foreach (var other in profileMonthSchedule.Where(x => x.IdProfile != tmpProfile.IdProfile))
+                                    {
+                                        _logic.CrudService.Add(new ProfileMonthScheduleDto { Year = other.Year, Month = other.Month, IdProfile = other.IdProfile, IdMonthSchedules = other.IdMonthSchedules });
+                                    }
                                     idMonthScheduleExists = "0";
                                 }
                             }
@@ -331,6 +335,7 @@ namespace track.application.Logic.ImportExport
                     if (aux.Length > 0)
                     {
 
+                        aux = aux.PadRight(1152);
                         string slice_1 = aux.Substring(0, 8);
                         string slice_2 = aux.Substring(8, 80);
                         string slice_3 = aux.Substring(88, 8);
