@@ -400,6 +400,7 @@ namespace track.application.Logic.ImportExport
                 }
                 catch
                 {
+                    Enter = DateTime.MinValue;
                 }
 
                 try
@@ -603,7 +604,7 @@ namespace track.application.Logic.ImportExport
                     emp.IdentityTicketCity = AppIdentifiers.idCity;
                     emp.PassportNumberDecrypt = "0";
                     emp.PassportCountry = AppIdentifiers.idCountry;
-                    emp.JoinDateDecrypt = Enter;
+                    emp.JoinDateDecrypt = Enter == DateTime.MinValue ? DateTime.Now.Date : Enter;
                     emp.Nationality = AppIdentifiers.idNationality;
                     emp.AddressDecrypt = Address;
                     emp.PostalCodeDecrypt = ZipCode;
