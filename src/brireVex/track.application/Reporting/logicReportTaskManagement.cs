@@ -170,8 +170,7 @@ namespace track.application.Reporting
 					var listMovements = vaMovements.Where(m => m.Movement != null && DomainLogicHelper.IsWorkCodeMovement(m.Movement.WorkCode ?? "0")).ToList();
 					if(listMovements.Count == 0)
 					{
-						hasMoviments = false;
-						return new TimeSpan(0);
+						continue;
 					}
 					else
 					{
