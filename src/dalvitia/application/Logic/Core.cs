@@ -167,7 +167,7 @@ namespace track.application.Logic
                 {
                     return -1;
                 }
-                else if (alreadyExistsAbsences(idEmployee, startDate, endDate) && idTypeVac == "0")
+                else if (alreadyExistsAbsences(idEmployee, startDate, endDate) && idTypeVac == AppIdentifiers.idVacationsDay.ToString())
                 {
                     return -2;
                 }
@@ -356,7 +356,7 @@ namespace track.application.Logic
 
                                 }
 
-                                validateFraction = idVac != "-1" ? 0 : -1;
+                                validateFraction = idVac != "-1" ? validateFraction : -1;
 
                                 AddOrUpdateApprovals("vacations", idVac, _logic.EmployeeDetails.Employee.IdEmployees.ToString(), idEmployee, approved, true);
 
@@ -377,6 +377,10 @@ namespace track.application.Logic
                             {
                                 return 2;
                             }
+                        }
+                        else
+                        {
+                            return -8;
                         }
                     }
                     else
@@ -494,6 +498,7 @@ namespace track.application.Logic
             catch (Exception e)
             {
                 AppLog.Log.Error("", e);
+                return -8;
             }
 
             return 1;
