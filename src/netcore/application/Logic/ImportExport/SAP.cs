@@ -685,9 +685,10 @@ namespace track.application.Logic.ImportExport
                                 if (additionalMovementCheck)
                                 {
                                     var dayBeforeNightTo = nightTo.AddDays(-1);
-                                    if (lastEntrance < dayBeforeNightTo)
+                                    var morningNightEnd = date < dayBeforeNightTo ? date : dayBeforeNightTo;
+                                    if (lastEntrance < morningNightEnd)
                                     {
-                                        totalWorkTime += (dayBeforeNightTo - lastEntrance);
+                                        totalWorkTime += (morningNightEnd - lastEntrance);
                                     }
                                     additionalMovementCheck = false;
                                 }
@@ -697,7 +698,7 @@ namespace track.application.Logic.ImportExport
 
                     if (totalWorkTime.Minutes > 55)
                     {
-                        totalWorkTime += new TimeSpan(1, 0, 0);
+                        totalWorkTime = new TimeSpan(totalWorkTime.Days, totalWorkTime.Hours + 1, 0, 0);
                     }
 
                     if (totalWorkTime.Hours > 0)
