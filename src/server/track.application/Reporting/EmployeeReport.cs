@@ -206,7 +206,7 @@ namespace track.application.Reporting
                     CompanyPhone = x.Employee.CompanyPhoneDecrypt,
                     CompanyMobilePhone = x.Employee.CompanyMobilePhoneDecrypt,
 
-                    Password = x.Employee.Password,
+                    Password = string.Empty,
                     RfidCard = string.Empty,
                     FingerPrint = string.Empty,
 
