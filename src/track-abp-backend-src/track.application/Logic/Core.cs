@@ -148,7 +148,7 @@ public partial class Core
 			}
 			if (totalMinutesPeriodo + workResume.ExtraHoursTimeSpan.TotalMinutes > maxMinutes)
 			{
-				var minutesToReceive = maxMinutes - totalMinutesPeriodo;
+				var minutesToReceive = Math.Max(0, maxMinutes - totalMinutesPeriodo);
 				workResume.ExtraHoursTimeSpan = TimeSpan.FromMinutes(minutesToReceive);
 			}
 		}
@@ -175,7 +175,7 @@ public partial class Core
 			}
 			if (totalMinutesPeriodo + workResume.ExtraHoursTimeSpan.TotalMinutes > maxMinutes)
 			{
-				var minutesToReceive = maxMinutes - totalMinutesPeriodo;
+				var minutesToReceive = Math.Max(0, maxMinutes - totalMinutesPeriodo);
 				workResume.ExtraHoursTimeSpan = TimeSpan.FromMinutes(minutesToReceive);
 			}
 		}
@@ -203,7 +203,7 @@ public partial class Core
 			}
 			if (totalMinutesPeriodo + workResume.ExtraHoursTimeSpan.TotalMinutes > maxMinutes)
 			{
-				var minutesToReceive = maxMinutes - totalMinutesPeriodo;
+				var minutesToReceive = Math.Max(0, maxMinutes - totalMinutesPeriodo);
 				workResume.ExtraHoursTimeSpan = TimeSpan.FromMinutes(minutesToReceive);
 			}
 		}
@@ -255,7 +255,7 @@ public partial class Core
 		var schedules = GetSchedulesDictionary(employeesWorkResumeInformation.Employee.IdEmployees,
 			start.AddDays(-1), end.AddDays(1).GetEndDay(), false);
 
-		if (start.Month < date.Month)
+		if (start.Month != date.Month)
 		{
 			foreach (var item in schedules)
 			{
@@ -263,11 +263,11 @@ public partial class Core
 				{
 					break;
 				}
-				if ((start.DayOfWeek == DayOfWeek.Monday) ||
-				    (start.DayOfWeek == DayOfWeek.Tuesday) ||
-				    (start.DayOfWeek == DayOfWeek.Wednesday) ||
-				    (start.DayOfWeek == DayOfWeek.Thursday) ||
-				    (start.DayOfWeek == DayOfWeek.Friday))
+				if ((item.Key.DayOfWeek == DayOfWeek.Monday) ||
+				    (item.Key.DayOfWeek == DayOfWeek.Tuesday) ||
+				    (item.Key.DayOfWeek == DayOfWeek.Wednesday) ||
+				    (item.Key.DayOfWeek == DayOfWeek.Thursday) ||
+				    (item.Key.DayOfWeek == DayOfWeek.Friday))
 				{
 					sumTime = sumTime.Subtract(TimeSpan.FromHours(fullDayWorkHoursToSubtract));
 				}
@@ -338,7 +338,7 @@ public partial class Core
 			if (end < DateTime.Now)
 			{
 				diff *= -1;
-				var fullDayWorkHours = (int)fullDayWorkHoursToSubtract * 60;
+				var fullDayWorkHours = (int)(fullDayWorkHoursToSubtract * 60);
 				var tempDate = end.Date;
 				while (diff > 0 && tempDate >= start)
 				{
