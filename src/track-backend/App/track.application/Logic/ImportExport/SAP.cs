@@ -258,7 +258,7 @@ namespace track.application.Logic.ImportExport
                     dependentResume = dependentResult;
                 }
 
-                int vacationDays = 0;
+                int vacationDays = -1;
                 if (int.TryParse(DiasFerias, out int vacationResult))
                 {
                     vacationDays = vacationResult;
