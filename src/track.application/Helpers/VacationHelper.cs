@@ -109,21 +109,21 @@ namespace track.application.Helpers
                     if (groupConsecutivePeriods && (vacationsDays[i] - currentDay) < 5)
                     {
                         // Verifica os dias do horário dentro do intervalo
-                        bool allDaysHaveSchedule = true;
+                        bool noDayHasSchedule = true;
                         for (int j = currentDay + 1; j < vacationsDays[i]; j++)
                         {
                             var schedule = logic.Core.GetScheduleFromDate(
                                 idEmployees,
                                 new DateTime(year, month, j));
 
-                            if (schedule != null && !schedule.EmployeeHasSchedule)
+                            if (schedule != null && schedule.EmployeeHasSchedule)
                             {
-                                allDaysHaveSchedule = false;
+                                noDayHasSchedule = false;
                                 break;
                             }
                         }
 
-                        if (allDaysHaveSchedule)
+                        if (noDayHasSchedule)
                         {
                             // Estende o intervalo e conta o dia de férias seguinte
                             count++;
