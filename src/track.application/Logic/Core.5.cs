@@ -98,9 +98,9 @@ namespace track.application.Logic
 
                                 Dictionary<DateTime, ScheduleDto> dicSchedules = GetSchedulesDictionary(employee.IdEmployees, dtCheck.Date, AppConstants.GetEndDay(dtCheck), false);
 
-                                if (dicSchedules.ContainsKey(date.Date) && dicSchedules[date.Date].EmployeeHasSchedule)
+                                if (dicSchedules.ContainsKey(dtCheck.Date) && dicSchedules[dtCheck.Date].EmployeeHasSchedule)
                                 {
-                                    if (dicSchedules[date.Date].MonthIsento || dicSchedules[date.Date].WeekSchedule)
+                                    if (dicSchedules[dtCheck.Date].MonthIsento || dicSchedules[dtCheck.Date].WeekSchedule)
                                     {
                                         if (schedule.MonthIsento)
                                         {
@@ -580,14 +580,14 @@ namespace track.application.Logic
                                     valueToUpdate = maxDiscountDay;
                                 }
 
-                                if (valueToUpdate + monthValue < employeeParameters.HourPackageMaxMonthMinutesNegative && employeeParameters.HourPackageMaxMonthMinutesNegative < 0)
+                                if (valueToUpdate + monthValue < maxDiscountMonth && maxDiscountMonth < 0)
                                 {
-                                    valueToUpdate = employeeParameters.HourPackageMaxMonthMinutesNegative - monthValue;
+                                    valueToUpdate = maxDiscountMonth - monthValue;
                                 }
 
-                                if (valueToUpdate + yearValue < employeeParameters.HourPackageMaxYearMinutesNegative && employeeParameters.HourPackageMaxYearMinutesNegative < 0)
+                                if (valueToUpdate + yearValue < maxDiscountYear && maxDiscountYear < 0)
                                 {
-                                    valueToUpdate = employeeParameters.HourPackageMaxYearMinutesNegative - yearValue;
+                                    valueToUpdate = maxDiscountYear - yearValue;
                                 }
                             }
                             else if (valueToUpdate >= employeeParameters.HourPackageMinDayMinutes)
@@ -603,7 +603,7 @@ namespace track.application.Logic
                                     }
                                     else if (_logic.Parameters.ParametersDto.HourPackageRoundHigher == true)
                                     {
-                                        valueToUpdate = valueToUpdate + (minutesToRound - roundHour);
+                                        valueToUpdate = valueToUpdate + (roundHour == 0 ? 0 : minutesToRound - roundHour);
                                     }
                                     else if (_logic.Parameters.ParametersDto.HourPackageRoundUp == true)
                                     {

@@ -491,7 +491,7 @@ namespace track.application.Logic
 
             List<HourPackageResumeDto> listHourPackages = _logic.HourPackageRepository.GetHourPackageResumeListDto(new List<Guid>() { employeeDto.IdEmployees }, firstDayOfMonth, lastDayOfMonth);
 
-            int result = GetTotalHourPackage(employeeDto, date, listHourPackages, parameters.HourPackageMaxMonthMinutes, parameters.HourPackageMaxMonthPass, parameters.HourPackageMaxQuarterPass, parameters.HourPackageMaxMonthMinutesNegative, parameters.HourPackageMaxYearMinutes, parameters.HourPackageYearTransitionMinutes, parameters.HourPackageMaxYearMinutesNegative);
+            int result = GetTotalHourPackage(employeeDto, date, listHourPackages, parameters.HourPackageMaxMonthMinutes, parameters.HourPackageMaxMonthPass, parameters.HourPackageMaxQuarterPass, -Math.Abs(parameters.HourPackageMaxMonthMinutesNegative), parameters.HourPackageMaxYearMinutes, parameters.HourPackageYearTransitionMinutes, -Math.Abs(parameters.HourPackageMaxYearMinutesNegative));
 
             return result;
         }
