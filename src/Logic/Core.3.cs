@@ -68,7 +68,7 @@ namespace track.application.Logic
 
                         if (hourPackageMaxQuarterPass > 0)
                         {
-                            if (date.Month == 1 || date.Month == 5 || date.Month == 9)
+                            if (date.Month == 1 || date.Month == 4 || date.Month == 7 || date.Month == 10)
                             {
                                 if (balanceLastMonth > hourPackageMaxQuarterPass && hourPackageMaxQuarterPass > 0)
                                 {

@@ -48,7 +48,7 @@ namespace track.application.Logic
             DetermineColors(listAbsencesOfDay, workResume, date, new List<MovementDto>());
 
             //Marcar a falta caso exista falta a sistema
-            workResume.Fault = listAbsencesOfDay.Where(x => DomainLogicHelper.IsSystemFault(x.Reason.IdReasons, false)).Count() > 0;
+            workResume.Fault = listAbsencesOfDay.Where(x => x.Reason != null && DomainLogicHelper.IsSystemFault(x.Reason.IdReasons, false)).Count() > 0;
 
             //Update work resume absences description
             _logic.CrudService.Update<WorkResumeDto>(workResume);
@@ -96,7 +96,7 @@ namespace track.application.Logic
             var schedulesPackage = GetSchedulesDictionary(employee.IdEmployees, auxDate, endDate);
             if (schedulesPackage == null) return false;
 
-            if (auxDate.Month < date.Month) //Calcula os dias inferiores ao mês corrente para os dias que não estão em opção "A" ou em "M"
+            if (auxDate.Year < date.Year || auxDate.Month < date.Month) //Calcula os dias inferiores ao mês corrente para os dias que não estão em opção "A" ou em "M"
             {
                 while ((!schedulesPackage.ContainsKey(auxDate) || !schedulesPackage[auxDate].EmployeeHasSchedule) && auxDate < date)
                 {
@@ -371,7 +371,7 @@ namespace track.application.Logic
                 {
                     //NO final do ano passa o trimestre 
                     //Máximo em Positivo Trimestre
-                    if (date.Month == 1 || date.Month == 5 || date.Month == 9)
+                    if (date.Month == 1 || date.Month == 4 || date.Month == 7 || date.Month == 10)
                     {
                         if (lastMonthBalance > employeeParameters.HourPackageMaxQuarterPass && employeeParameters.HourPackageMaxQuarterPass > 0)
                         {

@@ -437,7 +437,7 @@ namespace track.application.Reporting
 
                                 if (employeesParams.HourPackageMaxQuarterPass > 0)
                                 {
-                                    if (currentDate.Month == 1 || currentDate.Month == 5 || currentDate.Month == 9)
+                                    if (currentDate.Month == 1 || currentDate.Month == 4 || currentDate.Month == 7 || currentDate.Month == 10)
                                     {
                                         if (balanceTotalMinute > employeesParams.HourPackageMaxQuarterPass && employeesParams.HourPackageMaxQuarterPass > 0)
                                             balanceTotalMinute = employeesParams.HourPackageMaxQuarterPass;
