@@ -597,12 +597,22 @@ namespace track.application.Logic
             if (!absenceDto.IsNew && absenceDto.Reason != idReason)
             {
                 reasonChanged = true;
-                DeleteEmployeeContingent(absenceDto.Reason.ToString(), idEmployee.ToString(), startDate, endDate, consecutiveDays);
             }
             string contingentError = CheckReasonsContingent(idEmployee.ToString(), employee.Number.ToString(), idReason.ToString(), startDate, endDate, consecutiveDays, absenceDto.IsNew, reasonChanged, absenceDto.IdAbsences.ToString());
             if (contingentError != "")
             {
                 return new ResultDto<List<AbsenceDto>>() { Success = false, ErrorType = ErrorType.ReasonContingentExceeded, ErrorMessage = contingentError };
+            }
+
+            DurationValidationResult durationValidation = ValidateAbsenceDuration(reason, startDate, endDate, employee);
+            if (durationValidation != null)
+            {
+                return new ResultDto<List<AbsenceDto>>() { Success = false, ErrorType = durationValidation.ErrorType, ErrorMessage = durationValidation.ErrorMessage };
+            }
+
+            if (reasonChanged)
+            {
+                DeleteEmployeeContingent(absenceDto.Reason.ToString(), idEmployee.ToString(), startDate, endDate, consecutiveDays);
             }
 
             if (!absenceDto.IsNew && this._logic.EmployeeDetails.Employee.IdEmployees == idEmployee)
@@ -631,12 +641,6 @@ namespace track.application.Logic
                 {
                     comments = "Editada em " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " por " + employee.Name;
                 }
-            }
-
-            DurationValidationResult durationValidation = ValidateAbsenceDuration(reason, startDate, endDate, employee);
-            if (durationValidation != null)
-            {
-                return new ResultDto<List<AbsenceDto>>() { Success = false, ErrorType = durationValidation.ErrorType, ErrorMessage = durationValidation.ErrorMessage };
             }
 
             Dictionary<DateTime, ScheduleDto> schedules = GetSchedulesDictionary(idEmployee, startDate.AddDays(-2), AppConstants.GetEndDay(endDate.AddDays(1)), false, null, null, null, null, null, null, null, null, null, null, null, false, null, null);
