@@ -713,21 +713,25 @@ namespace track.application.Logic
             {
                 if (workResume.ExtraHoursTimeSpan.TotalSeconds > 0)
                 {
+                    var entryToleranceRemoved = false;
+                    var exitToleranceRemoved = false;
                     foreach (var time in todayTimeMovementsList)
                     {
                         var movementTime =
                             DomainLogicHelper.GetCorrectMovementDate(
                                 _logic.Parameters.ParametersDto.IgnoreSecondsOfMovements, time);
 
-                        if (movementTime <= schedule.StartEntryHourDate)
+                        if (movementTime <= schedule.StartEntryHourDate && !entryToleranceRemoved)
                         {
+                            entryToleranceRemoved = true;
                             workResume.ExtraHoursTimeSpan =
                                 workResume.ExtraHoursTimeSpan.Subtract(schedule.EntryHourDate -
                                                                        schedule.StartEntryHourDate);
                         }
 
-                        if (movementTime >= schedule.StopExitHourDate)
+                        if (movementTime >= schedule.StopExitHourDate && !exitToleranceRemoved)
                         {
+                            exitToleranceRemoved = true;
                             workResume.ExtraHoursTimeSpan =
                                 workResume.ExtraHoursTimeSpan.Subtract(schedule.StopExitHourDate -
                                                                        schedule.ExitHourDate);
