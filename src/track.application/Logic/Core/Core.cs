@@ -241,6 +241,7 @@ namespace track.application.Logic
                             if (reasonSeparateFixedPeriod)
                             {
                                 /*FIRST ELIPSE*/
+                                var updateExisting = !insert;
                                 var adjustedEntry = workScheduleDay.FixedStart1Date; //initial
                                 var adjustedExit = workScheduleDay.FixedStop1Date; // end
 
@@ -254,13 +255,32 @@ namespace track.application.Logic
                                 if (adjustedEntry < adjustedExit)
                                 {
                                     absenceTime = CalculateAbsenceTime(workScheduleDay, currentDate, adjustedEntry, adjustedExit, breakHours);
-                                    AbsenceDto absenceDto = AddAbsence(idEmployees, idReasons, currentDate, adjustedEntry, adjustedExit, absenceTime, justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
-
-                                    if (absenceDto != null)
+                                    if (updateExisting)
                                     {
-                                        resultCode.Add(absenceDto);
-                                        idAbsencesList.Add(absenceDto.IdAbsences);
-                                        RecalcEmployeeContingentValues(idEmployees, currentDate, idReasons);
+                                        updateExisting = false;
+                                        var updated = UpdateAbsence(idAbsences, idEmployees, idReasons, currentDate, adjustedEntry, adjustedExit, absenceTime, justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
+
+                                        if (updated != null)
+                                        {
+                                            resultCode.Add(updated);
+                                            RecalcEmployeeContingentValues(idEmployees, currentDate, idReasons);
+                                        }
+
+                                        AddOrUpdateApprovals("absences", idAbsences.ToString(), idEmployeeToDoTheAction, idEmployees.ToString(), approved, isToApprove);
+                                        CheckTrackingRequests(idAbsences.ToString(), "absences", idEmployees.ToString(), approved, false, idEmployeeToDoTheAction);
+                                    }
+                                    else
+                                    {
+                                        AbsenceDto absenceDto = AddAbsence(idEmployees, idReasons, currentDate, adjustedEntry, adjustedExit, absenceTime, justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
+
+                                        if (absenceDto != null)
+                                        {
+                                            resultCode.Add(absenceDto);
+                                            idAbsencesList.Add(absenceDto.IdAbsences);
+                                            RecalcEmployeeContingentValues(idEmployees, currentDate, idReasons);
+                                            AddOrUpdateApprovals("absences", absenceDto.IdAbsences.ToString(), idEmployeeToDoTheAction, idEmployees.ToString(), approved, isToApprove);
+                                            CheckTrackingRequests(absenceDto.IdAbsences.ToString(), "absences", idEmployees.ToString(), approved, false, idEmployeeToDoTheAction);
+                                        }
                                     }
                                 }
 
@@ -278,13 +298,32 @@ namespace track.application.Logic
                                 if (adjustedEntry < adjustedExit)
                                 {
                                     absenceTime = CalculateAbsenceTime(workScheduleDay, currentDate, adjustedEntry, adjustedExit, breakHours);
-                                    AbsenceDto absenceDto = AddAbsence(idEmployees, idReasons, currentDate, adjustedEntry, adjustedExit, absenceTime, justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
-
-                                    if (absenceDto != null)
+                                    if (updateExisting)
                                     {
-                                        resultCode.Add(absenceDto);
-                                        idAbsencesList.Add(absenceDto.IdAbsences);
-                                        RecalcEmployeeContingentValues(idEmployees, currentDate, idReasons);
+                                        updateExisting = false;
+                                        var updated = UpdateAbsence(idAbsences, idEmployees, idReasons, currentDate, adjustedEntry, adjustedExit, absenceTime, justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
+
+                                        if (updated != null)
+                                        {
+                                            resultCode.Add(updated);
+                                            RecalcEmployeeContingentValues(idEmployees, currentDate, idReasons);
+                                        }
+
+                                        AddOrUpdateApprovals("absences", idAbsences.ToString(), idEmployeeToDoTheAction, idEmployees.ToString(), approved, isToApprove);
+                                        CheckTrackingRequests(idAbsences.ToString(), "absences", idEmployees.ToString(), approved, false, idEmployeeToDoTheAction);
+                                    }
+                                    else
+                                    {
+                                        AbsenceDto absenceDto = AddAbsence(idEmployees, idReasons, currentDate, adjustedEntry, adjustedExit, absenceTime, justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
+
+                                        if (absenceDto != null)
+                                        {
+                                            resultCode.Add(absenceDto);
+                                            idAbsencesList.Add(absenceDto.IdAbsences);
+                                            RecalcEmployeeContingentValues(idEmployees, currentDate, idReasons);
+                                            AddOrUpdateApprovals("absences", absenceDto.IdAbsences.ToString(), idEmployeeToDoTheAction, idEmployees.ToString(), approved, isToApprove);
+                                            CheckTrackingRequests(absenceDto.IdAbsences.ToString(), "absences", idEmployees.ToString(), approved, false, idEmployeeToDoTheAction);
+                                        }
                                     }
                                 }
 
