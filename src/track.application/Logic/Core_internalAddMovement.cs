@@ -189,7 +189,7 @@ namespace track.application.Logic
                                         if (_logic.Parameters.ParametersDto.TimeBetweenAccessMovs > 0)
                                         {
                                             List<MovementDto> movementsEmployeeList = _logic.MovementRepository.GetList(new List<Guid> { Guid.Parse(idEmployee) }, date.AddMinutes(-_logic.Parameters.ParametersDto.TimeBetweenAccessMovs), date.AddMinutes(_logic.Parameters.ParametersDto.TimeBetweenAccessMovs), false, false, 1)
-                                                .Where(m => m.Date.Date != date.Date)
+                                                .Where(m => m.Date.Date == date.Date)
                                                 .ToList();
 
                                             if (movementsEmployeeList.Count > 0)
@@ -358,7 +358,7 @@ namespace track.application.Logic
                         }
                     }
 
-                    Guid idMovement = AddMovementDto(date, Guid.Parse(idEmployee), MovementSource.Device, moveType, Guid.Parse(idDevice), photo, idUser: _logic.EmployeeDetails.User.IdUsers, workCode: workCode, infoString: "", insertType: insertType, approved: AddMovement, isTimeMoviment: addTimeMoviment, isAccessMoviment: addAccessMoviment).Data.IdMoviments;
+                    Guid idMovement = AddMovementDto(date, Guid.Parse(idEmployee), MovementSource.Device, moveType, Guid.Parse(idDevice), photo, idUser: _logic.EmployeeDetails.User.IdUsers, workCode: workCode, infoString: infoString, insertType: insertType, approved: AddMovement, isTimeMoviment: addTimeMoviment, isAccessMoviment: addAccessMoviment).Data.IdMoviments;
 
                     return idMovement.ToString();
                 }
