@@ -279,7 +279,7 @@ namespace track.application.Logic
 
             if (actualType == typeof(double))
             {
-                if (double.TryParse(normalized, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double doubleValue) ||
+                if (double.TryParse(normalized, NumberStyles.Float, CultureInfo.InvariantCulture, out double doubleValue) ||
                     double.TryParse(normalized, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out doubleValue))
                 {
                     convertedValue = doubleValue;
@@ -291,7 +291,7 @@ namespace track.application.Logic
 
             if (actualType == typeof(decimal))
             {
-                if (decimal.TryParse(normalized, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal decimalValue) ||
+                if (decimal.TryParse(normalized, NumberStyles.Number & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out decimal decimalValue) ||
                     decimal.TryParse(normalized, NumberStyles.Number, CultureInfo.CurrentCulture, out decimalValue))
                 {
                     convertedValue = decimalValue;
