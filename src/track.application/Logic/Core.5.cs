@@ -607,7 +607,7 @@ namespace track.application.Logic
                                     }
                                     else if (_logic.Parameters.ParametersDto.HourPackageRoundUp == true)
                                     {
-                                        if (roundHour >= minutesToRound / 2)
+                                        if (roundHour * 2 >= minutesToRound)
                                         {
                                             valueToUpdate = valueToUpdate + (minutesToRound - roundHour);
                                         }

@@ -308,7 +308,7 @@ namespace track.application.Reporting
                                                 {
                                                     if (pLogic.Parameters.ParametersDto.RoundExtraHoursUp)
                                                     {
-                                                        var halfTimeForExtraHours = (pLogic.Parameters.ParametersDto.MinTimeForExtraHours / 2);
+                                                        var halfTimeForExtraHours = (pLogic.Parameters.ParametersDto.MinTimeForExtraHours / 2.0);
 
                                                         if (extraHoursApprovedDate.Minute >= halfTimeForExtraHours)
                                                         {//Se valor da hora estiver superior a 30 = 45 >= (60 / 2) && <= 60
@@ -334,7 +334,7 @@ namespace track.application.Reporting
                                                 {
                                                     if (pLogic.Parameters.ParametersDto.RoundExtraHoursUp)
                                                     {
-                                                        var halfTimeForExtraHours = (pLogic.Parameters.ParametersDto.MinTimeForExtraHours / 2);
+                                                        var halfTimeForExtraHours = (pLogic.Parameters.ParametersDto.MinTimeForExtraHours / 2.0);
                                                         var verifyMinutes = extraHoursApprovedDate.Minute - (timeMaxIncrement * idx);
                                                         if (verifyMinutes >= halfTimeForExtraHours)
                                                         {

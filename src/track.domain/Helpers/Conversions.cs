@@ -260,7 +260,7 @@ namespace track.domain.Helpers
                 if (remainder != 0)
                 {
                     minutes -= remainder;
-                    if (roundUp && remainder >= minTime / 2)
+                    if (roundUp && remainder * 2 >= minTime)
                         minutes = Math.Min(minutes + minTime, 60);
                 }
 
