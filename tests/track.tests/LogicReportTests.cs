@@ -364,7 +364,7 @@ namespace track.tests
 
             logicReportPackageHoursTotalsPeriod.ConsultData(logic, Both, At("2026-12-07"), At("2026-12-09"), ref result, ref employees);
 
-            Assert.Equal(new[] { "Ana Silva 2026-12-05 01:15 2026-12-06 01:15 -00:50 00:30 2026-12-09 00:55", "Rui Costa 2026-12-05 -01:40 2026-12-06 -01:40 00:00 00:40 2026-12-09 -01:00" },
+            Assert.Equal(new[] { "Ana Silva 2026-12-03 01:15 2026-12-06 01:15 -00:50 00:30 2026-12-09 00:55", "Rui Costa 2026-12-03 -01:40 2026-12-06 -01:40 00:00 00:40 2026-12-09 -01:00" },
                 Lines(result, "name", "dateBeforeLast", "strBalanceBeforeLast", "dateLast", "strBalanceLast", "strNegativeLast", "strPositiveLast", "date", "strBalance"));
         }
 

@@ -56,7 +56,7 @@ namespace track.application.Reporting
                 endDate = endDate.Date.AddDays(1).AddSeconds(-1);
 
                 int days = (endDate.Date - startDate).Days;
-                DateTime dateOfLastPeriod = endDate.AddDays(-(days * 2));
+                DateTime dateOfLastPeriod = endDate.AddDays(-(days * 2) - 2);
                 DateTime dateOfLast = dateOfLastPeriod.AddDays(1).Date;
                 DateTime dateOfBeforeLast = endDate.AddDays(-days - 1);
 
