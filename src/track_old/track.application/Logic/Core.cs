@@ -71,7 +71,7 @@ namespace track.application.Logic
                 {
                     idEmployeesList.Add(Guid.Parse(idEmployees));
                 }
-                else if (selectedIdEmployees.Count > 0)
+                else if (selectedIdEmployees != null && selectedIdEmployees.Count > 0)
                 {
                     idEmployeesList = selectedIdEmployees.Cast<string>().Select(Guid.Parse).ToList();
                 }
