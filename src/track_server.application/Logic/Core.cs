@@ -416,7 +416,9 @@ namespace track.application.Logic
                                 {
                                     foreach (BreakDto item in schedule.BreaksList)
                                     {
-                                        if (movementDate < item.StartEntryHourDate) //EntryHour
+                                        if ((tipMovement == AppIdentifiers.idMovimentsTypeExitForBreak.ToString())
+                                            && (movementDate < item.StartEntryHourDate)
+                                            && !schedule.BreaksList.Any(x => x.StartEntryHourDate < item.StartEntryHourDate && x.StartEntryHourDate > movementDate)) //EntryHour
                                         {
                                             List<MovementDto> movements = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) },
                                                 item.StartEntryHourDate, item.StopEntryHourDate, true);
@@ -435,7 +437,9 @@ namespace track.application.Logic
                                                     _logic.EmployeeDetails.User.IdUsers);
                                             }
                                         }
-                                        else if (movementDate > item.StopExitHourDate)
+                                        else if ((tipMovement == AppIdentifiers.idMovimentsTypeEntryAfterBreak.ToString())
+                                            && (movementDate > item.StopExitHourDate)
+                                            && !schedule.BreaksList.Any(x => x.StopExitHourDate > item.StopExitHourDate && x.StopExitHourDate < movementDate))
                                         {
                                             List<MovementDto> movements = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) },
                                                                     item.StartExitHourDate, item.StopExitHourDate, true);
