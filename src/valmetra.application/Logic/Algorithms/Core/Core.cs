@@ -139,7 +139,12 @@ namespace track.application.Logic
                         startHour = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, startHour.Hour, startHour.Minute, startHour.Second);
                         endHour = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, endHour.Hour, endHour.Minute, endHour.Second);
                         if (endHour < startHour)
-                            endHour = endHour.AddDays(1);
+                        {
+                            if (DateTime.Now <= endHour)
+                                startHour = startHour.AddDays(-1);
+                            else
+                                endHour = endHour.AddDays(1);
+                        }
                         
                         if(DateTime.Now >= startHour && DateTime.Now <= endHour)
                             return idZone;
