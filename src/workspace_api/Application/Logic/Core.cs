@@ -121,7 +121,7 @@ namespace track.application.Logic
                 };
             }
 
-            if (_logic.Parameters.ParametersDto.ValidateEmployeeAptitudeExams && !employee.Enable)
+            if (_logic.Parameters.ParametersDto.ValidateEmployeeAptitudeExams)
             {
                 var list = _logic.EmployeeRepository.GetAptitudeExamEmployeeListDto(new List<Guid> { idEmployees });
                 bool exist = false;
@@ -365,9 +365,9 @@ namespace track.application.Logic
 
                 if (DomainLogicHelper.IsManualMovement(movementSource))
                 {
-                    AddOrUpdateApprovals("moviments", result.Data.IdMoviments, _logic.EmployeeDetails.Employee.IdEmployees, idEmployees, approved, false, null);
+                    AddOrUpdateApprovals("moviments", result.Data.IdMoviments, _logic.EmployeeDetails?.Employee?.IdEmployees ?? idEmployeeWhoMadeRequest.Value, idEmployees, approved, false, null);
 
-                    CheckTrackingRequests(result.Data.IdMoviments, "moviments", idEmployees, approved, false, _logic.EmployeeDetails.Employee.IdEmployees);
+                    CheckTrackingRequests(result.Data.IdMoviments, "moviments", idEmployees, approved, false, _logic.EmployeeDetails?.Employee?.IdEmployees ?? idEmployeeWhoMadeRequest.Value);
 
                     if (!approved)
                     {
