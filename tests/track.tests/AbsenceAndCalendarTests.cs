@@ -131,6 +131,34 @@ namespace track.tests
         }
 
         [Fact]
+        public void ProcessAbsencesToDB_SeparatesTheFixedPeriodsAndEditsTheGivenAbsence()
+        {
+            // The schedule with two fixed periods, 09:00-13:00 and 14:00-18:00; Doctor adjusts to them and separates them
+            var logic = Open(crud =>
+            {
+                var schedule = crud.Get<ScheduleDto>(Guid.Parse("0000000d-0000-4000-8000-000000000001"));
+                (schedule.Fixed1, schedule.Fixed2) = (true, true);
+                (schedule.FixedStart1, schedule.FixedStop1) = (new DateTime(2000, 1, 1, 9, 0, 0), new DateTime(2000, 1, 1, 13, 0, 0));
+                (schedule.FixedStart2, schedule.FixedStop2) = (new DateTime(2000, 1, 1, 14, 0, 0), new DateTime(2000, 1, 1, 18, 0, 0));
+                crud.Update(schedule);
+                var reason = crud.Get<ReasonDto>(Doctor);
+                reason.AdjustFixedPeriod = reason.SeparateFixedPeriod = 1;
+                crud.Update(reason);
+            });
+
+            logic.Core.ProcessAbsencesToDB(TestStart.Ana, D(12, 9), D(12, 9, 23, 59), Doctor, "exam", true, true, Guid.Empty, false, "", true, false, out var ids);
+
+            Assert.Equal(new[] { (9, 13), (14, 18) }, Absences(logic, TestStart.Ana).Select(a => (a.StartDate.Hour, a.EndDate.Hour)));
+            Assert.All(ids, id => Assert.True(logic.CrudService.GetByColumn<ApprovalDto>(id, "IdGeneral").Single().Approved));
+
+            // Editing the morning absence to 10:00-12:00 changes that row and adds none
+            logic.Core.ProcessAbsencesToDB(TestStart.Ana, D(12, 9, 10), D(12, 9, 12), Doctor, "exam", true, false, ids[0], false, "", true, false, out _);
+
+            Assert.Equal(new[] { (10, 12), (14, 18) }, Absences(logic, TestStart.Ana).Select(a => (a.StartDate.Hour, a.EndDate.Hour)));
+            Assert.Equal(ids[0], Absences(logic, TestStart.Ana).First().IdAbsences);
+        }
+
+        [Fact]
         public void SystemFaults_AddedWhereNoAbsenceIsAndRemovedWhenNotCommented()
         {
             var logic = Open();
@@ -238,6 +266,19 @@ namespace track.tests
         }
 
         [Fact]
+        public void CheckVacationsToAddOrEdit_RefusesARequestInsideAnExistingVacation()
+        {
+            var logic = Open();
+            logic.Core.CheckVacationsToAddOrEdit(null, TestStart.Ana, D(1, 4), D(1, 4, 23, 59), AppIdentifiers.idVacationsDay, "", "");
+
+            // the day taken runs 09:00-18:00; a morning asked for 10:00-12:00 lies inside it
+            var result = logic.Core.CheckVacationsToAddOrEdit(null, TestStart.Ana, D(1, 4, 10), D(1, 4, 12), AppIdentifiers.idVacationsMorning, "", "");
+
+            Assert.Equal(ErrorType.ThereAreAlreadyHolidaysInThisTimePeriodForTheEmployee, result.ErrorType);
+            Assert.Single(logic.CrudService.GetByColumn<VacationDto>(TestStart.Ana, "IdEmployees"));
+        }
+
+        [Fact]
         public void SaveNewVacations_AndVacationHelper_SkipWeekendsAndHolidays()
         {
             var logic = Open(crud => crud.Add(new VacationResumeDto { IdEmployee = TestStart.Ana, Year = 2027, Total = 2, ManualyClassified = true }));
@@ -253,6 +294,16 @@ namespace track.tests
             // Mon 21 Dec to Fri 8 Jan: 13 working days, the half-day holiday counts a half, the two holidays nothing
             Assert.Equal(13.5, VacationHelper.CalculateNumbDaysVacations(logic, TestStart.Ana.ToString(), D(12, 21), D(1, 8), AppIdentifiers.idVacationsDay.ToString()));
             Assert.Equal(0.5, VacationHelper.CalculateNumbDaysVacations(logic, TestStart.Ana.ToString(), D(1, 4), D(1, 4), AppIdentifiers.idVacationsMorning.ToString()));
+        }
+
+        [Fact]
+        public void SaveNewVacations_RefusesFullDaysOverAnApprovedAbsence()
+        {
+            var logic = Open();
+            logic.Core.AddAbsence(TestStart.Rui, Doctor, D(1, 5), D(1, 5, 9), D(1, 5, 11), TimeSpan.FromHours(2));
+
+            Assert.Equal(-2, logic.Core.SaveNewVacations("", TestStart.Rui.ToString(), "2", D(1, 4), D(1, 6), "", true, AppIdentifiers.idVacationsDay.ToString()));
+            Assert.Empty(logic.VacationRepository.GetVacationListDto(new List<Guid> { TestStart.Rui }, D(1, 1), D(1, 31), 1));
         }
 
         [Fact]
@@ -312,6 +363,20 @@ namespace track.tests
             var value = logic.CrudService.GetByColumn<EmployeeContingentValueDto>(TestStart.Ana, "IdEmployees").Single();
             Assert.Equal((2f, 2f, D(12, 31, 23, 59).AddSeconds(59)), (value.BalanceDays, value.UsedDays, value.EndDate));
             Assert.Equal(new[] { 9, 10 }, Absences(logic, TestStart.Ana).Select(a => a.StartDate.Day));
+        }
+
+        [Fact]
+        public void Contingent_RefusedChangeOfReasonKeepsTheUsedDay()
+        {
+            var logic = Open(TrainingContingent);
+            Assert.True(logic.Core.CheckAbsencesToAddOrEdit(null, TestStart.Ana, D(12, 9, 9), D(12, 9, 18), Training, "", false, "", "").Success);
+            var stored = Absences(logic, TestStart.Ana).Single();
+            logic.AuxiliarTables.Reasons.Single(r => r.IdReasons == Doctor).NeedContingent = 1;
+
+            // Training changed to Doctor, for which Ana has no contingent: refused, and Training's day stays used
+            var edited = logic.Core.CheckAbsencesToAddOrEdit(stored, TestStart.Ana, D(12, 9, 9), D(12, 9, 18), Doctor, "", false, "", "");
+            Assert.Equal((false, ErrorType.ReasonContingentExceeded), (edited.Success, edited.ErrorType));
+            Assert.Equal(1f, logic.CrudService.GetByColumn<EmployeeContingentValueDto>(TestStart.Ana, "IdEmployees").Single().UsedDays);
         }
 
         [Fact]

@@ -89,6 +89,19 @@ namespace track.tests
         }
 
         [Fact]
+        public void CheckMovementToAdd_WithoutASignedInUser_RecordsTheApprovalOfAManualClocking()
+        {
+            var logic = TestStart.Open(TestStart.DataFile(), password: "wrong");
+            logic.LoadDetails();
+            var at = new DateTime(2026, 12, 7, 9, 0, 0);
+
+            var result = logic.Core.CheckMovementToAdd(TestStart.Ana, MovementSource.ManualEventManualOnline, at);
+
+            Assert.True(result.Success);
+            Assert.True(logic.CrudService.GetByColumn<ApprovalDto>(result.Data.IdMoviments, "IdGeneral").Single().Approved);
+        }
+
+        [Fact]
         public void CheckMovementsParameters_StartAssiduityBeforeATask_AndCloseTheTaskOnTheNextClocking()
         {
             var logic = TestStart.Open(TestStart.DataFile());
@@ -143,6 +156,24 @@ namespace track.tests
             var rows = logic.MovementRepository.GetList(new List<Guid> { TestStart.Rui }, day, day.AddDays(1), false, false, 0);
             Assert.Equal(new[] { true, false, true }, rows.Select(m => m.IsTimeMoviment));
             Assert.Equal(AppIdentifiers.idMovimentsTypeAccessAllowed, rows[1].MovimentType);
+        }
+
+        [Fact]
+        public void AddMovement_TwoClockingsWithinTheAccessTimeOfEachOtherAreAccessOnly_AndKeepTheirInfo()
+        {
+            var logic = TestStart.Open(TestStart.DataFile());
+            logic.Parameters.ParametersDto.TimeBetweenAccessMovs = 5;
+            var device = AddDevice(logic, access: true);
+            var day = new DateTime(2026, 12, 10);
+            var rui = logic.Core.GetScheduleFromMovementDate(TestStart.Rui, day.AddHours(9)).IdSchedules.ToString();
+
+            // 09:00 and 09:03 on the same day: the earlier one becomes an access, the later is stored as access only
+            logic.Core.AddMovement(day.AddHours(9), TestStart.Rui.ToString(), "Rui Costa", rui, Entry, device.IdDevices.ToString(), "", "door 1", "0", -1);
+            logic.Core.AddMovement(day.AddHours(9).AddMinutes(3), TestStart.Rui.ToString(), "Rui Costa", rui, Entry, device.IdDevices.ToString(), "", "door 2", "0", -1);
+
+            var rows = logic.MovementRepository.GetList(new List<Guid> { TestStart.Rui }, day, day.AddDays(1), false, false, 0);
+            Assert.Equal(new[] { (false, AppIdentifiers.idMovimentsTypeAccessAllowed, "door 1"), (false, Entry, "door 2") },
+                rows.Select(m => (m.IsTimeMoviment, m.MovimentType, m.InfoString)));
         }
 
         [Fact]

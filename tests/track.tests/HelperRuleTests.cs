@@ -38,5 +38,13 @@ namespace track.tests
             Assert.Equal(0, BusinessCalendarHelper.BusinessDaysUntil(new DateTime(2026, 12, 12), new DateTime(2026, 12, 13), new DateTime[0]));
             Assert.Throws<ArgumentException>(() => BusinessCalendarHelper.BusinessDaysUntil(new DateTime(2026, 12, 8), new DateTime(2026, 12, 7), new DateTime[0]));
         }
+
+        [Fact]
+        public void RoundTimeSpan_RoundsUpFromHalfABlock()
+        {
+            // blocks of 15 minutes: 7 over the hour is under half a block and goes down, 8 goes up
+            Assert.Equal(TimeSpan.FromMinutes(60), track.domain.Helpers.Conversions.RoundTimeSpan(TimeSpan.FromMinutes(67), 15, true));
+            Assert.Equal(TimeSpan.FromMinutes(75), track.domain.Helpers.Conversions.RoundTimeSpan(TimeSpan.FromMinutes(68), 15, true));
+        }
     }
 }

@@ -399,5 +399,32 @@ namespace track.tests
                 Sheet(Path("dynamic.xlsx")));
             Assert.Equal("000RH2|202612070800|0007", string.Join("|", book.Worksheet("fixed").Row(6).Cells(1, 3).Select(c => c.GetFormattedString())));
         }
+
+        [Fact]
+        public void SapFilesIn_ALineWhoseTrailingBlanksWereTrimmedIsRead()
+        {
+            var sap = new SAP(_logic);
+            // The name is the last field: a short one leaves the line short once its blanks are trimmed
+            Assert.Equal(1, sap.importDataTableDepartments(sap.importFileDepartments(Input("dep.txt", "D100    00000000Sales"))));
+            Assert.Equal("Sales", Department("D100").Name);
+        }
+
+        [Fact]
+        public void Giaf_ImportsAnEmployeeStillEmployedWithNoExitDate()
+        {
+            var giaf = new GIAF(_logic);
+            Assert.Equal(1, giaf.ImportDataTableEmployees(giaf.ImportFileEmployees(Input("giaf.txt", "G100;Pedro Giaf;A;20260101;20250301;;P;D;General;S"))));
+            Assert.Equal((new DateTime(2025, 3, 1), DateTime.MinValue), (Employee("G100").JoinDateDecrypt, Employee("G100").ExitDateDecrypt));
+        }
+
+        [Fact]
+        public void SapEmployeesAo_AnEmptyVacationDaysFieldKeepsTheVacationTotal()
+        {
+            var sap = new SAP(_logic);
+            Assert.Equal(2, sap.importDataTableEmployeesAO(sap.importFileEmployeesAO(Input("ao.txt",
+                "501|Maria AO|Maria|12345|C|Cargo|A|Area|SA|Sub|G|Grupo|SG|Sub|OU1|Unit|U|Unid|F|2|22|maria@x.pt|2025-03-01|2100-12-31|1991-05-05",
+                "501|Maria AO|Maria|12345|C|Cargo|A|Area|SA|Sub|G|Grupo|SG|Sub|OU1|Unit|U|Unid|F|2||maria@x.pt|2025-03-01|2100-12-31|1991-05-05"))));
+            Assert.Equal(22, _logic.CrudService.GetByFilters<VacationResumeDto>(CrudFilter.Equal("IdEmployee", Employee("501").IdEmployees), CrudFilter.Equal("Year", DateTime.Now.Year)).Single().Total);
+        }
     }
 }

@@ -230,6 +230,21 @@ namespace track.tests
         }
 
         [Fact]
+        public void Balance_CountsTheAbsencesOfTheMonthsDaysBeforeTheStart()
+        {
+            var logic = Data();
+            var medical = new ReasonDto { IdReasons = Guid.NewGuid(), Code = "M", Name = "Medical", CountBalanceReport = true };
+            logic.CrudService.Add(medical);
+            logic.CrudService.Add(new AbsenceDto { IdEmployees = TestStart.Rui, Reason = medical.IdReasons, StartDate = At("2026-12-08 13:00"), EndDate = At("2026-12-08 18:00"), Hours = 5, Approved = true });
+            DataTable result = null, employees = null;
+
+            // Rui's short Tuesday is made up by the absence, also when the report starts on Wednesday
+            logicReportBalance.ConsultData(logic, $"'{TestStart.Rui}'", At("2026-12-09"), At("2026-12-09 23:59:59"), true, false, ref result, ref employees);
+
+            Assert.Equal(new[] { "2026-12-09 +000:00 +000:00" }, Lines(result, "date", "difference", "accumulated"));
+        }
+
+        [Fact]
         public void EmployeesByDevice_TotalsHalfHourRoundedClockingsPerWeekDay()
         {
             var logic = Data();
@@ -246,6 +261,22 @@ namespace track.tests
             }, Lines(result, "deviceName", "name", "mondayMovsStr", "tuesdayMovsStr", "wednesdayMovsStr", "total"));
             Assert.Equal(2730, total);
             Assert.Equal(new[] { "Door A 50 2026-12-07 2026-12-13", "Door B 50 2026-12-07 2026-12-13" }, Lines(weeks, "name", "number", "monday", "sunday"));
+        }
+
+        [Fact]
+        public void EmployeesByDevice_RoundsAClockingLateInTheEveningToMidnightOfItsDay()
+        {
+            var logic = Data();
+            Mov(logic.CrudService, TestStart.Rui, "2026-12-10 14:00", AppIdentifiers.idMovimentsTypeEntryWork, DoorB);
+            Mov(logic.CrudService, TestStart.Rui, "2026-12-10 23:50", AppIdentifiers.idMovimentsTypeExitWork, DoorB);
+            DataTable result = null, weeks = null;
+            int total = 0;
+
+            logicReportEmployeesByDevice.ConsultData(logic, new Dictionary<string, string> { { DoorB.ToString(), "Door B" } },
+                new ArrayList { General.ToString() }, BothList, $"'{DoorB}'", At("2026-12-07"), At("2026-12-13"), ref result, ref weeks, ref total);
+
+            Assert.Equal(new[] { "General  0", "Ana Silva  1050", "Rui Costa 14:00 - 00:00 1080", "Total  2130" }, Lines(result, "name", "thursdayMovsStr", "total"));
+            Assert.Equal(2130, total);
         }
 
         [Fact]

@@ -121,6 +121,15 @@ namespace track.tests
         }
 
         [Fact]
+        public void VacationReport_GroupsPeriodsAcrossDaysOffButNotAcrossWorkingDays()
+        {
+            // Ana also takes Thu 12 Nov: Wed 11 (a working day) lies between, only the weekend between 6 and 9
+            var reports = Reports(Data(db => db.Add(new VacationDto { IdEmployees = Ana, DateOfProccess = Nov(12), StartDate = Nov(12), EndDate = Nov(12, 23, 59), NumberDays = 1f, Approved = true, ApprovedBySuperior = true }))).Absence;
+
+            Assert.Equal("5-10 [4]; 12 [1]", reports.GetVacationReport(Both, 2026, true, true)[0].GridColumnEmployee11);
+        }
+
+        [Fact]
         public void AbsenceReports_EmptyListsReasonOptionsAndPeriods()
         {
             var reports = Reports(Data()).Absence;

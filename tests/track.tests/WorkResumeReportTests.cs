@@ -136,6 +136,20 @@ namespace track.tests
         }
 
         [Fact]
+        public void GetMonthResumeWithExtraHoursReport_SpreadsAWeeklyMinimumOverTheWorkDaysOfTheWholeWeek()
+        {
+            var report = Data(out var logic);
+            var normal = logic.CrudService.Get<ScheduleDto>(Guid.Parse("0000000d-0000-4000-8000-000000000001"));
+            (normal.WeekSchedule, normal.MinWeekWorkHours) = (true, new DateTime(2000, 1, 1, 16, 0, 0));
+            logic.CrudService.Update(normal);
+
+            // Ana works Monday and Tuesday: a report of the Tuesday alone gives it half of the week's 16h
+            var ana = report.GetMonthResumeWithExtraHoursReport(Employees, Monday.AddDays(1), Monday.AddDays(1)).Employees[0];
+
+            Assert.Equal("8h 0min", ana.MinWorkHours);
+        }
+
+        [Fact]
         public void GetEmployeeTreatmentViewModel_GivesTheStoredDaysByNumberAndDate()
         {
             var rows = Data(out _).GetEmployeeTreatmentViewModel(Ids, Monday, Monday.AddDays(4));

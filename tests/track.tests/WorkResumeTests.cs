@@ -170,6 +170,44 @@ namespace track.tests
         }
 
         [Fact]
+        public void ResumeWorkHours_CountsExtraHoursUntilTheLimitFromADayThatAShortMonthLacks()
+        {
+            var logic = TestStart.Open(TestStart.DataFile());
+            Param(logic, "FirstDayOfProcessingExtraHoursUntilAndAfterLimit", "31");
+            Change<TypeExtraHourDto>(logic, AppIdentifiers.idTypeExtraHoursUntilLimit, t => t.NumberHours = 10);
+            Clock(logic, TestStart.Ana, "2026-11-26", "09:00", "13:00", "14:00", "19:00");
+
+            // November has no 31st: the period starts on 31 October and Ana's 1h extra is under the 10h limit
+            Assert.Equal(At(1), Recalc(logic, TestStart.Ana, "2026-11-26").ExtraHours);
+            Assert.Equal(new[] { "7:1" }, Extra(logic, TestStart.Ana, "2026-11-26"));
+        }
+
+        [Fact]
+        public void ResumeWorkHours_RemovesTheExitToleranceFromExtraHoursOnce()
+        {
+            var logic = TestStart.Open(TestStart.DataFile());
+            Param(logic, "RemoveToleranceTimeFromExtraHours", "True");
+            Change<ScheduleDto>(logic, Normal, s => s.StopExitHour = At(1));
+            Clock(logic, TestStart.Ana, "2026-12-03", "09:00", "13:00", "14:00", "20:00", "20:30", "21:00");
+
+            // 2h30 after 18:00 less the exit tolerance of 1h (18:00-19:00), taken once though three clockings are after 19:00
+            Assert.Equal(At(1, 30), Recalc(logic, TestStart.Ana, "2026-12-03").ExtraHours);
+        }
+
+        [Fact]
+        public void ResumeWorkHours_WeekLimitAlreadyReachedLeavesNoExtraHours()
+        {
+            var logic = TestStart.Open(TestStart.DataFile());
+            Clock(logic, TestStart.Ana, "2026-12-07", "09:00", "13:00", "14:00", "20:00");
+            Clock(logic, TestStart.Ana, "2026-12-08", "09:00", "13:00", "14:00", "19:00");
+            Assert.Equal(At(2), Recalc(logic, TestStart.Ana, "2026-12-07").ExtraHours);
+
+            // At most 1h a week, and Monday already has 2h: Tuesday gets none
+            Param(logic, "MaxExtraHoursWeek", "1");
+            Assert.Equal(At(0), Recalc(logic, TestStart.Ana, "2026-12-08").ExtraHours);
+        }
+
+        [Fact]
         public void ResumeWorkHours_RemovesTheLunchBreakAndCountsBreaksTaken()
         {
             var logic = TestStart.Open(TestStart.DataFile());
