@@ -1,4 +1,4 @@
-// Stands in for the AI login server AiLoginService (src/Time.Track/track.application/Logic/AiLoginService.cs) signs in to:
+// Stands in for the AI login server AiLoginService (src/track.application/Logic/AiLoginService.cs) signs in to:
 // POST {base}/api/TokenAuth/Login with JSON {tenancyName, usernameOrEmailAddress, password, appName}.
 // A posted tenancyName/usernameOrEmailAddress/password found in its user list gets 200
 // {"userDto": {"accessToken", "refreshToken"}} with fresh tokens; an unknown user or wrong password gets 401, a body

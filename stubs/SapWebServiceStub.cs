@@ -1,6 +1,6 @@
 // Stands in for the SAP web services (SOAP over RFC function modules ZHR_WS_*) that SAP.ImportSchedulesToWS,
-// ImportAbsencesFromWS, ExportToWSAllocation (src/Logic/ImportExport/SAP.cs), ExportToWS, ExportToWSExtraHours and
-// ExportToWSCostCenterAllocation (src/Services/Server/track.application/Logic/ImportExport/SAP.cs) call.
+// ImportAbsencesFromWS, ExportToWSAllocation (src/track.application/Logic/ImportExport/SAP.WebService.cs), ExportToWS, ExportToWSExtraHours and
+// ExportToWSCostCenterAllocation (src/track.application/Logic/ImportExport/SAP.PelbevoExport.cs) call.
 // The URL is the caller's argument: here {BaseUrl}sap/bc/srt/rfc/sap/<service>, see Url(operation).
 // Each call POSTs a SOAP envelope (1.2 for the two listings, 1.1 for the exports) whose Body holds urn:<operation>;
 // the caller's NetworkCredential goes as HTTP Basic once a 401 challenges it.
