@@ -212,8 +212,8 @@ namespace track.application.Logic
             if (schedule.WeekSchedule && minWorkHours.Hour == 0 && minWorkHours.Minute == 0 && minWorkHours.Second == 0 && day.DayOfWeek != DayOfWeek.Saturday && day.DayOfWeek != DayOfWeek.Sunday)
             {
                 var tsMinutesMinWeek = TimeSpan.FromMinutes(schedule.MinutesMinWeekWorkHours);
-                var minutesPerDay = tsMinutesMinWeek.TotalHours / 5;
-                minWorkHours = minWorkHours.AddHours(minutesPerDay);
+                var hoursPerDay = tsMinutesMinWeek.TotalHours / 5;
+                minWorkHours = minWorkHours.AddHours(hoursPerDay);
             }
 
             TimeSpan totalAbsence = GetAbsenceDurationWithSchedule(schedule.EntryHourDate, schedule.ExitHourDate, absenceStart, absenceStop, schedule.Isento);

@@ -497,23 +497,21 @@ namespace track.application.Logic
                 //caso letra H (day off)
                 else if (diasSeguidos)
                 {
-                    DateTime randomTime;
+                    DateTime middleOfDayTime;
                 
                     if (!schedules.ContainsKey(currentDate.Date))
                     {
-                        randomTime = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day, 12, 0, 0);
+                        middleOfDayTime = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day, 12, 0, 0);
                     }
                     else
                     {
                         var schedule = schedules[currentDate.Date];
-                        var halfDayTime = schedule.StartOfDay + TimeSpan.FromTicks((schedule.EndOfDay - schedule.StartOfDay).Ticks / 2);
-
-                        randomTime = halfDayTime;
+                        middleOfDayTime = schedule.StartOfDay + TimeSpan.FromTicks((schedule.EndOfDay - schedule.StartOfDay).Ticks / 2);
                     }
                 
                     if (insert)
                     {
-                        AbsenceDto absenceDto = AddAbsence(idEmployees, idReasons, currentDate, randomTime, randomTime, new TimeSpan(0, 0, 0, 0), justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
+                        AbsenceDto absenceDto = AddAbsence(idEmployees, idReasons, currentDate, middleOfDayTime, middleOfDayTime, new TimeSpan(0, 0, 0, 0), justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
                         if (absenceDto != null)
                         {
                             idAbsences = absenceDto.IdAbsences;
@@ -527,7 +525,7 @@ namespace track.application.Logic
                     }
                     else
                     {
-                        var absenceDto = UpdateAbsence(idAbsences, idEmployees, idReasons, currentDate, randomTime, randomTime, new TimeSpan(0, 0, 0, 0), justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
+                        var absenceDto = UpdateAbsence(idAbsences, idEmployees, idReasons, currentDate, middleOfDayTime, middleOfDayTime, new TimeSpan(0, 0, 0, 0), justification, approved, false, "", approvedBySuperior, absenceJustificationPath);
 
                         if (absenceDto != null)
                         {

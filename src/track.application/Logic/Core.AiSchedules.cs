@@ -57,9 +57,9 @@ namespace track.application.Logic
         }
 
         /// <summary>
-        /// b) Tenta escolher a melhor escala entre os candidatos para um dia.
-        ///    Compara os movimentos reais com cada opção e escolhe a que mais combina.
-        ///    Retorna Guid.Empty se nenhum candidato tiver compatibilidade razoável.
+        /// Tenta escolher a melhor escala entre os candidatos para um dia.
+        /// Compara os movimentos reais com cada opção e escolhe a que mais combina.
+        /// Retorna Guid.Empty se nenhum candidato tiver compatibilidade razoável.
         ///    
         /// Lógica de compatibilidade:
         ///   - Para cada candidato, pega os movimentos dentro da janela
@@ -108,7 +108,7 @@ namespace track.application.Logic
         }
 
         /// <summary>
-        /// e) Atualiza os campos calculados da escala para um dia específico
+        /// Atualiza os campos calculados da escala para um dia específico
         /// (usado para candidatos que ainda não foram processados)
         /// </summary>
         private void GetCorrectSchedule(DateTime day, ScheduleDto s)
@@ -236,8 +236,8 @@ namespace track.application.Logic
         }
 
         /// <summary>
-        /// k+l) Varre todos os dias do período verificando os blocos de consecutivos
-        ///      e aplica a escala manual escolhida pelo usuário para corrigir violações.
+        /// Varre todos os dias do período verificando os blocos de consecutivos
+        /// e aplica a escala manual escolhida pelo usuário para corrigir violações.
         /// </summary>
         private void ApplyConsecutiveDaysRules(
             Dictionary<DateTime, track.domain.Entities.ScheduleDto> baseline,
@@ -369,8 +369,8 @@ namespace track.application.Logic
         }
 
         /// <summary>
-        /// n) Após gerar a escala AI final, verifica se algum dia ainda gera sobreposição
-        ///    e aplica as regras b/c como segunda passagem.
+        /// Após gerar a escala AI final, verifica se algum dia ainda gera sobreposição
+        /// e aplica as regras de sobreposição como segunda passagem.
         /// </summary>
         private void ApplyOverlapRulesToAiSchedules(
             Dictionary<DateTime, track.domain.Entities.ScheduleDto> baseline,
@@ -382,18 +382,18 @@ namespace track.application.Logic
                 var day = days[i];
                 if (!baseline.TryGetValue(day, out var cur)) continue;
 
-                // Regra c: sobreposição com dia anterior
+                // Sobreposição com dia anterior
                 if (prev != null && cur.StartOfDay < prev.EndOfDay)
                 {
                     if (prev.EmployeeHasSchedule || !cur.EmployeeHasSchedule)
                         cur.StartOfDay = prev.EndOfDay.AddSeconds(1);
                 }
 
-                // Regra c: se ficou com intervalo inválido (End < Start) → corrigir
+                // Se ficou com intervalo inválido (End < Start) → corrigir
                 if (cur.EndOfDay < cur.StartOfDay)
                     cur.EndOfDay = cur.StartOfDay;
 
-                // Regra b: dia de folga no meio de dois dias de escala → end = início do próximo - 1s
+                // Dia de folga no meio de dois dias de escala → end = início do próximo - 1s
                 if (!cur.EmployeeHasSchedule && i < days.Count - 1)
                 {
                     var next = days[i + 1];
@@ -403,7 +403,7 @@ namespace track.application.Logic
                                        .AddDays(nextS.StartPreviousDay ? -1 : 0)
                                        .AddSeconds(-1);
 
-                        // Regra e: se prev não tem escala e o dia de folga ficou com 24h ou mais → start = end - 23:59:59
+                        // Se prev não tem escala e o dia de folga ficou com 24h ou mais → start = end - 23:59:59
                         if (prev == null || !prev.EmployeeHasSchedule)
                         {
                             if ((cur.EndOfDay - cur.StartOfDay).TotalHours >= 24)
@@ -433,7 +433,7 @@ namespace track.application.Logic
                 {
                     CrudFilter.In(nameof(ScheduleChangeDto.IdEmployee), idEmployeesList),
                     CrudFilter.Between(nameof(ScheduleChangeDto.Date), startDateWide, endDateWide),
-                    CrudFilter.Equal(nameof(ScheduleChangeDto.Status), 1)
+                    CrudFilter.Equal(nameof(ScheduleChangeDto.Status), (int)SchedulesChangeStatusEnum.Approved)
                 },
                 new []
                 {

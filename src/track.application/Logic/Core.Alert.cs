@@ -198,26 +198,26 @@ namespace track.application.Logic
                                                             idAlertsType == AppIdentifiers.idAlertsTypeExpensesApprovedRejected)
                                                         {
                                                             send = false;
-                                                            string expenseId = "";
+                                                            string requestTypeCode = "";
                                                             if (idAlertsType == AppIdentifiers.idAlertsTypeApproveAbences || idAlertsType == AppIdentifiers.idAlertsTypeMarkAbsences)
                                                             {
-                                                                expenseId = "0";
+                                                                requestTypeCode = "0";
                                                             }
                                                             else if (idAlertsType == AppIdentifiers.idAlertsTypeApproveVacations || idAlertsType == AppIdentifiers.idAlertsTypeMarkVacations || idAlertsType == AppIdentifiers.idAlertsTypeUnmarkVacations)
                                                             {
-                                                                expenseId = "1";
+                                                                requestTypeCode = "1";
                                                             }
                                                             else if (idAlertsType == AppIdentifiers.idAlertsTypeApproveMoviments || idAlertsType == AppIdentifiers.idAlertsTypeMarkMoviments)
                                                             {
-                                                                expenseId = "2";
+                                                                requestTypeCode = "2";
                                                             }
                                                             else if (idAlertsType == AppIdentifiers.idAlertsTypeExpensesApprovedRejected || idAlertsType == AppIdentifiers.idAlertsTypeExpensesRequest)
                                                             {
-                                                                expenseId = "3";
+                                                                requestTypeCode = "3";
                                                             }
-                                                            if (expenseId != "")
+                                                            if (requestTypeCode != "")
                                                             {
-                                                                if (superiorType.Contains(expenseId))
+                                                                if (superiorType.Contains(requestTypeCode))
                                                                 {
                                                                     send = true;
                                                                 }

@@ -317,7 +317,7 @@ namespace track.application.Logic
                         {
                             foreach (WorkResumeDto item2 in records1)
                             {
-                                if ((int)item2.Date.DayOfWeek == 0)
+                                if (item2.Date.DayOfWeek == DayOfWeek.Sunday)
                                 {
                                     balanceValue += Convert.ToSingle(item2.ExtraHoursTimeSpan.TotalMinutes);
                                 }

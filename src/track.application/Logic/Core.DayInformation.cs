@@ -276,18 +276,18 @@ namespace track.application.Logic
                             {
                                 employeesOnSchedule.Remove(employeesListCopy[j]);
 
-                                var idScheduleBefore = scheduleChangeList[0].IdScheduleAfter;
+                                var idScheduleAfter = scheduleChangeList[0].IdScheduleAfter;
 
-                                if (unscheduledEmployees[idScheduleBefore] == null)
+                                if (unscheduledEmployees[idScheduleAfter] == null)
                                 {
                                     var lista = new ArrayList() { idEmployee };
-                                    unscheduledEmployees.Add(idScheduleBefore, lista);
+                                    unscheduledEmployees.Add(idScheduleAfter, lista);
                                 }
                                 else
                                 {
-                                    var lista = (ArrayList)unscheduledEmployees[idScheduleBefore];
+                                    var lista = (ArrayList)unscheduledEmployees[idScheduleAfter];
                                     lista.Add(idEmployee);
-                                    unscheduledEmployees[idScheduleBefore] = lista;
+                                    unscheduledEmployees[idScheduleAfter] = lista;
                                 }
                             }
                         }

@@ -66,7 +66,7 @@ namespace track.application.Logic
                             if (i + 1 <= todayTimeMovementsList.Count - 1)
                             {
                                 DateTime movementDateOther =
-                                    Convert.ToDateTime(todayTimeMovementsList[i + 1].Date);
+                                    todayTimeMovementsList[i + 1].Date;
                                 if (movementDateOther > date)
                                     movementDateOther = date;
                                 var horasTrabalhadas = movementDateOther - movementDate;
@@ -701,7 +701,7 @@ namespace track.application.Logic
                         if (night > 0 && ExtraHourFirstNight != null &&
                             day < 1.0M)
                         {
-                            decimal totalNightAddedToDiurno = Math.Min(night, Convert.ToDecimal(1.0M) - day);
+                            decimal totalNightAddedToDiurno = Math.Min(night, 1.0M - day);
                             AddExtraHoursDto(idEmployees, date, date, totalNightAddedToDiurno,
                                 ExtraHourFirstNight.IdTypeExtraHours,
                                 ExtraHourFirstNight.IdTypeExtraHoursByCountry);

@@ -1,5 +1,6 @@
 using track.application.Helpers;
 using track.domain;
+using track.domain.Constants;
 using track.domain.Entities;
 using System;
 using System.Collections.Generic;
@@ -64,7 +65,7 @@ namespace track.application.Logic
 
                                             if (extraMinutesDoneToday >= fromMovToEntryHourTimeSpan)
                                             {
-                                                var extraHour = new DateTime(2000, 1, 1);
+                                                var extraHour = AppConstants.GetMinimunDate();
                                                 extraHour = extraHour.AddMinutes(fromMovToEntryHourTimeSpan);
 
                                                 var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -93,7 +94,7 @@ namespace track.application.Logic
                                             {
                                                 var newMov = movementDate.AddMinutes(extraMinutesDoneToday);
                                                 var extraHourValue = movementDate.AddMinutes(extraMinutesDoneToday);
-                                                var extraHour = new DateTime(2000, 1, 1);
+                                                var extraHour = AppConstants.GetMinimunDate();
                                                 extraHour = extraHour.Add(extraHourValue - movementDate);
 
                                                 var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -126,7 +127,7 @@ namespace track.application.Logic
                                                 (int)(nextMovementDate - movementDate).TotalMinutes;
                                             if (extraMinutesDoneToday >= fromMovToNextMovTimeSpan)
                                             {
-                                                var extraHour = new DateTime(2000, 1, 1);
+                                                var extraHour = AppConstants.GetMinimunDate();
                                                 extraHour = extraHour.AddMinutes(fromMovToNextMovTimeSpan);
 
                                                 var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -155,7 +156,7 @@ namespace track.application.Logic
                                             {
                                                 var newMov = movementDate.AddMinutes(extraMinutesDoneToday);
                                                 var extraHourValue = movementDate.AddMinutes(extraMinutesDoneToday);
-                                                var extraHour = new DateTime(2000, 1, 1);
+                                                var extraHour = AppConstants.GetMinimunDate();
                                                 extraHour = extraHour.Add(extraHourValue - movementDate);
 
                                                 var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -206,7 +207,7 @@ namespace track.application.Logic
 
                                                 if (extraMinutesDoneToday >= fromMovToEntryHourTimeSpan)
                                                 {
-                                                    var extraHour = new DateTime(2000, 1, 1);
+                                                    var extraHour = AppConstants.GetMinimunDate();
                                                     extraHour = extraHour.AddMinutes(fromMovToEntryHourTimeSpan);
 
                                                     var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -234,7 +235,7 @@ namespace track.application.Logic
                                                 else
                                                 {
                                                     var newMov = movementDate.AddMinutes(-extraMinutesDoneToday);
-                                                    var extraHour = new DateTime(2000, 1, 1);
+                                                    var extraHour = AppConstants.GetMinimunDate();
                                                     extraHour = extraHour.AddMinutes(extraMinutesDoneToday);
 
                                                     var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -267,7 +268,7 @@ namespace track.application.Logic
 
                                             if (extraMinutesDoneToday >= fromExitHourToMov)
                                             {
-                                                var extraHour = new DateTime(2000, 1, 1);
+                                                var extraHour = AppConstants.GetMinimunDate();
                                                 extraHour = extraHour.AddMinutes(fromExitHourToMov);
 
                                                 var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -295,7 +296,7 @@ namespace track.application.Logic
                                             else
                                             {
                                                 var newMov = movementDate.AddMinutes(-extraMinutesDoneToday);
-                                                var extraHour = new DateTime(2000, 1, 1);
+                                                var extraHour = AppConstants.GetMinimunDate();
                                                 extraHour = extraHour.AddMinutes(extraMinutesDoneToday);
 
                                                 var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -330,7 +331,7 @@ namespace track.application.Logic
 
                                             if (extraMinutesDoneToday >= fromMovToPrevMovTimeSpan)
                                             {
-                                                var extraHour = new DateTime(2000, 1, 1);
+                                                var extraHour = AppConstants.GetMinimunDate();
                                                 extraHour = extraHour.AddMinutes(fromMovToPrevMovTimeSpan);
 
                                                 var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -358,7 +359,7 @@ namespace track.application.Logic
                                             else
                                             {
                                                 var newMov = movementDate.AddMinutes(-extraMinutesDoneToday);
-                                                var extraHour = new DateTime(2000, 1, 1);
+                                                var extraHour = AppConstants.GetMinimunDate();
                                                 extraHour = extraHour.AddMinutes(extraMinutesDoneToday);
 
                                                 var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -410,7 +411,7 @@ namespace track.application.Logic
                                                 
                                                 if (extraMinutesDoneToday >= fromMovToEntryHourTimeSpan)
                                                 {
-                                                    var extraHour = new DateTime(2000, 1, 1);
+                                                    var extraHour = AppConstants.GetMinimunDate();
                                                     extraHour = extraHour.AddMinutes(fromMovToEntryHourTimeSpan);
 
                                                     var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -438,7 +439,7 @@ namespace track.application.Logic
                                                 else
                                                 {
                                                     var newMov = movementDate.AddMinutes(-extraMinutesDoneToday);
-                                                    var extraHour = new DateTime(2000, 1, 1);
+                                                    var extraHour = AppConstants.GetMinimunDate();
                                                     extraHour = extraHour.AddMinutes(extraMinutesDoneToday);
 
                                                     var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -472,7 +473,7 @@ namespace track.application.Logic
 
                                                 if (extraMinutesDoneToday >= fromMovToEntryHourTimeSpan)
                                                 {
-                                                    var extraHour = new DateTime(2000, 1, 1);
+                                                    var extraHour = AppConstants.GetMinimunDate();
                                                     extraHour = extraHour.AddMinutes(fromMovToEntryHourTimeSpan);
 
                                                     var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -500,7 +501,7 @@ namespace track.application.Logic
                                                 else
                                                 {
                                                     var newMov = nextMovementDate.AddMinutes(extraMinutesDoneToday);
-                                                    var extraHour = new DateTime(2000, 1, 1);
+                                                    var extraHour = AppConstants.GetMinimunDate();
                                                     extraHour = extraHour.AddMinutes(extraMinutesDoneToday);
 
                                                     var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -539,7 +540,7 @@ namespace track.application.Logic
                             if (extraMinutesDoneToday > 0)
                             {
                                 var newMov = lastMovementDate.AddMinutes(-extraMinutesDoneToday);
-                                var extraHour = new DateTime(2000, 1, 1);
+                                var extraHour = AppConstants.GetMinimunDate();
                                 extraHour = extraHour.AddMinutes(extraMinutesDoneToday);
 
                                 var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -589,7 +590,7 @@ namespace track.application.Logic
                                             (int)(nextMovementDate - movementDate).TotalMinutes;
                                         if (extraMinutesDoneToday >= fromMovToNextMovTimeSpan)
                                         {
-                                            var extraHour = new DateTime(2000, 1, 1);
+                                            var extraHour = AppConstants.GetMinimunDate();
                                             extraHour = extraHour.AddMinutes(fromMovToNextMovTimeSpan);
 
                                             var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>
@@ -618,7 +619,7 @@ namespace track.application.Logic
                                         {
                                             var newMov = movementDate.AddMinutes(extraMinutesDoneToday);
                                             var extraHourValue = movementDate.AddMinutes(extraMinutesDoneToday);
-                                            var extraHour = new DateTime(2000, 1, 1);
+                                            var extraHour = AppConstants.GetMinimunDate();
                                             extraHour = extraHour.Add(extraHourValue - movementDate);
 
                                             var wrdEntryWork = workResumeExtraHoursList.FirstOrDefault(x =>

@@ -236,13 +236,13 @@ namespace track.application.Logic
             }
             else
             {
-                bool noAbsencesAdded = false;
+                bool absenceAdded = false;
                 for (var i = 0; i < todayTimeMovementsList.Count; i++)
                 {
-                    MovementDto hour = todayTimeMovementsList[i];
-                    DateTime dateMovimentToCheck = hour.Date;
+                    MovementDto movement = todayTimeMovementsList[i];
+                    DateTime dateMovimentToCheck = movement.Date;
                     DateTime dateMovimentToCheckWithOutSeconds = _logic.Parameters.ParametersDto.IgnoreSecondsOfMovements ? Conversions.IgnoreSeconds(dateMovimentToCheck) : dateMovimentToCheck;
-                    if (DomainLogicHelper.IsEntryMovement(hour.MovimentType))
+                    if (DomainLogicHelper.IsEntryMovement(movement.MovimentType))
                     {
                         if (dateMovimentToCheckWithOutSeconds > startFixedDate && dateMovimentToCheckWithOutSeconds < stopFixedDate)
                         {
@@ -256,7 +256,7 @@ namespace track.application.Logic
                             TimeSpan tsMissingWork = CheckIfCanAddAbsence(idEmployees, dateFixedToCheck, dateMovimentToCheckWithOutSeconds, AppIdentifiers.idReasonsFaultFixedSchedule, false, false, schedule, listAbsencesOfDay, ref tsTotalAbsences, workResume);
                             if (tsMissingWork.TotalMinutes > 0)
                             {
-                                noAbsencesAdded = true;
+                                absenceAdded = true;
                             }
                         }
                         else if (i == 0 && dateMovimentToCheckWithOutSeconds > stopFixedDate)
@@ -264,11 +264,11 @@ namespace track.application.Logic
                             TimeSpan tsMissingWork = CheckIfCanAddAbsence(idEmployees, startFixedDate, stopFixedDate, AppIdentifiers.idReasonsFaultFixedSchedule, false, false, schedule, listAbsencesOfDay, ref tsTotalAbsences, workResume);
                             if (tsMissingWork.TotalMinutes > 0)
                             {
-                                noAbsencesAdded = true;
+                                absenceAdded = true;
                             }
                         }
                     }
-                    else if (DomainLogicHelper.IsExitMovement(hour.MovimentType))
+                    else if (DomainLogicHelper.IsExitMovement(movement.MovimentType))
                     {
                         if (dateMovimentToCheckWithOutSeconds > startFixedDate && dateMovimentToCheckWithOutSeconds < stopFixedDate)
                         {
@@ -282,19 +282,19 @@ namespace track.application.Logic
                             TimeSpan tsMissingWork = CheckIfCanAddAbsence(idEmployees, dateMovimentToCheckWithOutSeconds, dateFixedToCheck, AppIdentifiers.idReasonsFaultFixedSchedule, false, false, schedule, listAbsencesOfDay, ref tsTotalAbsences, workResume);
                             if (tsMissingWork.TotalMinutes > 0)
                             {
-                                noAbsencesAdded = true;
+                                absenceAdded = true;
                             }
                         }
                         else if (i == todayTimeMovementsList.Count - 1 && dateMovimentToCheckWithOutSeconds < startFixedDate)
                         {
                             if (CheckIfCanAddAbsence(idEmployees, startFixedDate, stopFixedDate, AppIdentifiers.idReasonsFaultFixedSchedule, false, false, schedule, listAbsencesOfDay, ref tsTotalAbsences, workResume).TotalMinutes > 0)
                             {
-                                noAbsencesAdded = true;
+                                absenceAdded = true;
                             }
                         }
                     }
                 }
-                if (!noAbsencesAdded)
+                if (!absenceAdded)
                 {
                     var listMovimentsBeforeStart = todayTimeMovementsList.Where(m => m.Date <= startFixedDate).ToList();
                     if (listMovimentsBeforeStart != null && listMovimentsBeforeStart.Count > 0)
@@ -482,11 +482,11 @@ namespace track.application.Logic
                             //if possible get the previous move
                             if (i > 0)
                             {
-                                MovementDto nextMove = todayTimeMovementsList[i - 1];
-                                DateTime dateNextMove = DomainLogicHelper.GetCorrectMovementDate(_logic.Parameters.ParametersDto.IgnoreSecondsOfMovements, nextMove);
-                                if (dateNextMove > schedule.ExitHourDate && DomainLogicHelper.IsEntryMovement(nextMove.MovimentType))
+                                MovementDto previousMove = todayTimeMovementsList[i - 1];
+                                DateTime datePreviousMove = DomainLogicHelper.GetCorrectMovementDate(_logic.Parameters.ParametersDto.IgnoreSecondsOfMovements, previousMove);
+                                if (datePreviousMove > schedule.ExitHourDate && DomainLogicHelper.IsEntryMovement(previousMove.MovimentType))
                                 {
-                                    extrahoursStartDate = dateNextMove;
+                                    extrahoursStartDate = datePreviousMove;
                                 }
                             }
                             workResume.ExtraHoursTimeSpan = workResume.ExtraHoursTimeSpan.Add(dateMove - extrahoursStartDate);

@@ -266,7 +266,7 @@ namespace track.application.Logic
                             {
                                 ScheduleDto schedule = schedules[startDate.Date];
                                 DateTime minWorkingSchedule = schedule.MinWorkHours;
-                                int interval = Convert.ToInt32(minWorkingSchedule.Hour) / 2;
+                                int interval = minWorkingSchedule.Hour / 2;
 
                                 if (schedule.Isento)
                                 {
@@ -400,7 +400,7 @@ namespace track.application.Logic
                         {
                             ScheduleDto schedule = schedules[startDate.Date];
                             DateTime minWorkingSchedule = schedule.MinWorkHours;
-                            int interval = Convert.ToInt32(minWorkingSchedule.Hour) / 2;
+                            int interval = minWorkingSchedule.Hour / 2;
 
                             if (schedule.Isento)
                             {

@@ -257,7 +257,7 @@ namespace track.application.Logic
                                                 {
                                                     var dtMoveBreakExit = DomainLogicHelper.GetCorrectMovementDate(_logic.Parameters.ParametersDto.IgnoreSecondsOfMovements, todayTimeMovementsList[i - 1]);
                                                     TimeSpan tsBetweenMovedates = dtEntryTemp - dtMoveBreakExit;
-                                                    var breakTimeDuration = new TimeSpan(Convert.ToInt32(br.Duration.Hour), Convert.ToInt32(br.Duration.Minute), Convert.ToInt32(br.Duration.Second));
+                                                    var breakTimeDuration = new TimeSpan(br.Duration.Hour, br.Duration.Minute, br.Duration.Second);
 
                                                     if (tsBetweenMovedates > breakTimeDuration)
                                                     {
@@ -393,7 +393,7 @@ namespace track.application.Logic
 
             if (_logic.Parameters.ParametersDto.RoundParamExtraHours)
             {
-                var roundValue = Convert.ToInt32(_logic.Parameters.ParametersDto.MinTimeForExtraHours);
+                var roundValue = _logic.Parameters.ParametersDto.MinTimeForExtraHours;
 
                 var quantityRounded = 60 / roundValue;
 
@@ -470,7 +470,7 @@ namespace track.application.Logic
 
             if (_logic.Parameters.ParametersDto.RoundExtraHoursPeriod)
             {
-                var roundValue = Convert.ToInt32(_logic.Parameters.ParametersDto.MinTimeForExtraHours);
+                var roundValue = _logic.Parameters.ParametersDto.MinTimeForExtraHours;
 
                 var quantityRounded = 60 / roundValue;
 
@@ -606,15 +606,13 @@ namespace track.application.Logic
             nightEndTimeNextDay = nightEndTimeNextDay.AddDays(1);
             nightEndTimeNextDay = AdjustToDayBounds(nightEndTimeNextDay, schedule.StartOfDay, schedule.EndOfDay);
 
-            var nightPeriods = new DateTime[]
+            return new DateTime[]
             {
                 nightStartTimePrevDay,
                 nightEndTimePrevDay,
                 nightStartTimeNextDay,
                 nightEndTimeNextDay
             };
-
-            return nightPeriods;
         }
 
         public bool IsWithinNightPeriods(DateTime dateTimeToCheck, DateTime[] nightPeriods)

@@ -242,7 +242,7 @@ namespace track.application.Logic
 
                                                 if (_logic.Parameters.ParametersDto.RoundExtraHours)
                                                 {
-                                                    var minTimeExtra = Convert.ToInt32(_logic.Parameters.ParametersDto.MinTimeForExtraHours);
+                                                    var minTimeExtra = _logic.Parameters.ParametersDto.MinTimeForExtraHours;
                                                     var blocks = 60 / minTimeExtra;
 
                                                     for (int i = 0; i < blocks; i++)

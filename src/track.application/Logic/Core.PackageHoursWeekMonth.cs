@@ -220,8 +220,8 @@ namespace track.application.Logic
 
             //Total do Mês Valor default para os packages
             var totalMounthWork = schedule.MinMonthWorkHours;
-            var yiar = schedule.MinMonthWorkHours.Year == 2000 ? AppConstants.GetMinimunDate() : new System.DateTime(2001, 1, 1);
-            var time = totalMounthWork - yiar;
+            var baseDate = schedule.MinMonthWorkHours.Year == 2000 ? AppConstants.GetMinimunDate() : new System.DateTime(2001, 1, 1);
+            var time = totalMounthWork - baseDate;
             var timeAuxTolerance = schedule.ToleranceMonthIsento.TimeOfDay; //Para efeitos do calculo de balance hours tolerance
 
             DateTime[] eventsDates = new DateTime[0];

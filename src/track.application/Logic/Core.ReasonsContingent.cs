@@ -75,7 +75,7 @@ namespace track.application.Logic
                     }
                     var totalHoursAbsence = (double)0;
                     var loopDate = startDate;
-                    var oneWeek = new TimeSpan(7, 0, 0);
+                    var sevenHours = new TimeSpan(7, 0, 0);
                     while (loopDate <= endDate)
                     {
                         var schedule = GetScheduleFromDate(idEmployee, loopDate);
@@ -132,7 +132,7 @@ namespace track.application.Logic
                             {
                                 if (diasSeguidos)
                                 {
-                                    periodAbsence = oneWeek;
+                                    periodAbsence = sevenHours;
                                 } else
                                 {
                                     periodAbsence = CalculateAbsenceTime(schedule, loopDate, startAbsence, stopAbsence, TimeSpan.FromSeconds(0));

@@ -404,7 +404,7 @@ namespace track.application.Logic
                 workResume.IsOnAbsences = true;
             }
 
-            #region ApprovalStatus Workresume - TA-767
+            #region ApprovalStatus Workresume
 
             GetApprovalStatus(employeesWorkResumeInformation.Employee.IdEmployees, workResume, date);
 

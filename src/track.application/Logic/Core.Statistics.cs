@@ -670,10 +670,10 @@ namespace track.application.Logic
                 bool? ignoreHoliday = _logic.Parameters.ParametersDto.IgnoreHolidays;
                 Guid idCity = AppIdentifiers.idCity;
                 //Verificar se e afferido pelos feriados
-                var employees = _logic.AuxiliarTables.Employees.FirstOrDefault(emp => emp.IdEmployees == idEmployees);
-                if (employees != null)
+                var employee = _logic.AuxiliarTables.Employees.FirstOrDefault(emp => emp.IdEmployees == idEmployees);
+                if (employee != null)
                 {
-                    ignoreHoliday = employees.IgnoreHolidays;
+                    ignoreHoliday = employee.IgnoreHolidays;
                     // ve a tabela de cidades
                     var employeeWorkCity = _logic.AuxiliarTables.EmployeeWorkCities
                         .FirstOrDefault(empC => empC.IdEmployee == idEmployees);

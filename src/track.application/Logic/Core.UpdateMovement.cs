@@ -54,7 +54,7 @@ namespace track.application.Logic
             MovementDto? movementDbCrud = _logic.CrudService.Get<MovementDto>(movement.IdMoviments);
             if (movementDbCrud is not null)
             {
-                movementDbCrud.MovimentType = Guid.Parse(movementType.ToString());
+                movementDbCrud.MovimentType = movementType;
                 _logic.CrudService.Update<MovementDto>(movementDbCrud);
             }
 
@@ -125,8 +125,8 @@ namespace track.application.Logic
                 //check if is an Entry Movement, if yes, look for absences (between schedule.StartOfDay and movementDate)
                 if (DomainLogicHelper.IsEntryMovement(movementType, false))
                 {
-                    List<MovementDto> teste = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) }, schedule.StartOfDay, movementDate.AddSeconds(-1), false, false, 1, false);
-                    if (teste.Where(m => !DomainLogicHelper.IsTaskMovement(m.MovimentType)).ToList().Count == 0
+                    List<MovementDto> movementsBeforeDate = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) }, schedule.StartOfDay, movementDate.AddSeconds(-1), false, false, 1, false);
+                    if (movementsBeforeDate.Where(m => !DomainLogicHelper.IsTaskMovement(m.MovimentType)).ToList().Count == 0
                         && movementDate > schedule.EntryHourDate)
                     {
 #pragma warning disable CS1998
@@ -141,9 +141,9 @@ namespace track.application.Logic
                 }
                 else if (DomainLogicHelper.IsExitMovement(movementType, false))//check if is an Exit Movement, if yes, look for absences (between movementDate and schedule.ExitHourDate)
                 {
-                    var test1 = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) }, movementDate.AddSeconds(1), schedule.EndOfDay, false, false, 1, false);
+                    var movementsAfterDate = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) }, movementDate.AddSeconds(1), schedule.EndOfDay, false, false, 1, false);
 
-                    if (test1.Where(m => !DomainLogicHelper.IsTaskMovement(m.MovimentType)).ToList().Count == 0
+                    if (movementsAfterDate.Where(m => !DomainLogicHelper.IsTaskMovement(m.MovimentType)).ToList().Count == 0
                         && movementDate < schedule.ExitHourDate)
                     {
 #pragma warning disable CS1998
@@ -186,12 +186,12 @@ namespace track.application.Logic
                 {
                     if (DomainLogicHelper.IsExitMovement(movementType, false))
                     {
-                        List<MovementDto> nextMovementDate = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) }, movementDate.AddSeconds(1), movementDate.AddMinutes(_logic.Parameters.ParametersDto.TimeBetweenAccessMovs), false, false, 1, false).Where(m => m.Date > movementDate)?.ToList();
+                        List<MovementDto> nextMovements = _logic.MovementRepository.GetList(new List<Guid>() { Guid.Parse(idEmployees) }, movementDate.AddSeconds(1), movementDate.AddMinutes(_logic.Parameters.ParametersDto.TimeBetweenAccessMovs), false, false, 1, false).Where(m => m.Date > movementDate)?.ToList();
 
-                        if (nextMovementDate.Count > 0)
+                        if (nextMovements.Count > 0)
                         {
                             bool foundAutomaticMovement = false;
-                            foreach (MovementDto mov in nextMovementDate)
+                            foreach (MovementDto mov in nextMovements)
                             {
                                 if (!mov.ManualyClassified)
                                 {
@@ -388,7 +388,7 @@ namespace track.application.Logic
                             
                             if (!IsDuplicatedMoviment(startWordDayMovDate, idEmployees, false))
                             {
-                                AddMovementDto(startWordDayMovDate, Guid.Parse(idEmployees), MovementSource.App, null, null, "", false, true, "Inicio de assiduidade automático", null, "0", 1, null, "", 0, (double)Conversions.GetDouble(latitude, 0), (double)Conversions.GetDouble(longitude, 0), 0, true, "", null, null, -1, true, false, true, -1, "", "", "", "", "", false, "", false, null, false, false, null, false);
+                                AddMovementDto(startWordDayMovDate, Guid.Parse(idEmployees), MovementSource.App, null, null, "", false, true, "Inicio de assiduidade automático", null, "0", 1, null, "", 0, Conversions.GetDouble(latitude, 0), Conversions.GetDouble(longitude, 0), 0, true, "", null, null, -1, true, false, true, -1, "", "", "", "", "", false, "", false, null, false, false, null, false);
                             }
                         }
                     }
@@ -408,7 +408,7 @@ namespace track.application.Logic
                                 
                                 if (!IsDuplicatedMoviment(startDateMovement, idEmployees, false))
                                 {
-                                    AddMovementDto(startDateMovement, Guid.Parse(idEmployees), MovementSource.App, null, null, "", false, true, "Inicio de assiduidade automático", null, "0", 1, null, "", 0, (double)Conversions.GetDouble(latitude, 0), (double)Conversions.GetDouble(longitude, 0), 0, true, "", null, null, -1, true, false, true, -1, "", "", "", "", "", false, "", false, null, false, false, null, false);
+                                    AddMovementDto(startDateMovement, Guid.Parse(idEmployees), MovementSource.App, null, null, "", false, true, "Inicio de assiduidade automático", null, "0", 1, null, "", 0, Conversions.GetDouble(latitude, 0), Conversions.GetDouble(longitude, 0), 0, true, "", null, null, -1, true, false, true, -1, "", "", "", "", "", false, "", false, null, false, false, null, false);
                                 }
                             }
                         }
@@ -431,7 +431,7 @@ namespace track.application.Logic
                             {
                                 DateTime stopMovDate = date.AddSeconds(-1);
                                 
-                                AddMovementDto(stopMovDate, Guid.Parse(idEmployees), MovementSource.App, AppIdentifiers.idMovimentsTypeTaskStop, null, "", false, true, "Fecho de tarefa automático com movimento de assiduidade", null, lastMovimentBeforeDate.WorkCode, 1, null, "", 0, (double)Conversions.GetDouble(latitude, 0), (double)Conversions.GetDouble(longitude, 0), 0, true, "", null, null, -1, true, false, true, -1, "", "", "", "", "", false, "", false, null, false, false, null, false);
+                                AddMovementDto(stopMovDate, Guid.Parse(idEmployees), MovementSource.App, AppIdentifiers.idMovimentsTypeTaskStop, null, "", false, true, "Fecho de tarefa automático com movimento de assiduidade", null, lastMovimentBeforeDate.WorkCode, 1, null, "", 0, Conversions.GetDouble(latitude, 0), Conversions.GetDouble(longitude, 0), 0, true, "", null, null, -1, true, false, true, -1, "", "", "", "", "", false, "", false, null, false, false, null, false);
                             }
                         }
 
@@ -491,9 +491,7 @@ namespace track.application.Logic
 
             List<HourPackageResumeDto> listHourPackages = _logic.HourPackageRepository.GetHourPackageResumeListDto(new List<Guid>() { employeeDto.IdEmployees }, firstDayOfMonth, lastDayOfMonth);
 
-            int result = GetTotalHourPackage(employeeDto, date, listHourPackages, parameters.HourPackageMaxMonthMinutes, parameters.HourPackageMaxMonthPass, parameters.HourPackageMaxQuarterPass, -Math.Abs(parameters.HourPackageMaxMonthMinutesNegative), parameters.HourPackageMaxYearMinutes, parameters.HourPackageYearTransitionMinutes, -Math.Abs(parameters.HourPackageMaxYearMinutesNegative));
-
-            return result;
+            return GetTotalHourPackage(employeeDto, date, listHourPackages, parameters.HourPackageMaxMonthMinutes, parameters.HourPackageMaxMonthPass, parameters.HourPackageMaxQuarterPass, -Math.Abs(parameters.HourPackageMaxMonthMinutesNegative), parameters.HourPackageMaxYearMinutes, parameters.HourPackageYearTransitionMinutes, -Math.Abs(parameters.HourPackageMaxYearMinutesNegative));
         }
         public bool ResumePackageHours(Guid idEmployee, DateTime date)
         {

@@ -322,18 +322,18 @@ namespace track.application.Logic
                             //valores teoricos apenas - O calculo está depois de aprovar as ferias
                             DateTime shedEnd = schedule.EndOfDay.AddMinutes(1);
                             DateTime shedStart = schedule.StartOfDay;
-                            var halfOfList = shedStart.AddTicks((shedEnd - schedule.StartOfDay).Ticks / 2);
+                            var middleOfDay = shedStart.AddTicks((shedEnd - schedule.StartOfDay).Ticks / 2);
                             var halfHours = new TimeSpan(schedule.MinWorkHours.TimeOfDay.Ticks / 2);
 
                             if (idTypeVac == AppIdentifiers.idVacationsMorning)
                             {
-                                vacationStart = halfOfList - halfHours;
-                                vacationEnd = halfOfList;
+                                vacationStart = middleOfDay - halfHours;
+                                vacationEnd = middleOfDay;
                             }
                             else if (idTypeVac == AppIdentifiers.idVacationsAfternoon)
                             {
-                                vacationStart = halfOfList;
-                                vacationEnd = halfOfList + halfHours;
+                                vacationStart = middleOfDay;
+                                vacationEnd = middleOfDay + halfHours;
                             }
                         }
                         else

@@ -87,12 +87,12 @@ namespace track.application.Logic
                             {
                                 double lat = Conversions.GetDouble(coordinates[0].Trim(), 0.0);
                                 double lng = Conversions.GetDouble(coordinates[1].Trim(), 0.0);
-                                double d = Conversions.GetDouble(item.radius.Trim(), 0.0);
+                                double radius = Conversions.GetDouble(item.radius.Trim(), 0.0);
 
                                 double lat2 = Conversions.GetDouble(latitude, 0.0);
                                 double lng2 = Conversions.GetDouble(longitude, 0.0);
 
-                                if (Helpers.MathHelper.GetDistance(lat2, lng2, lat, lng) * 1000 < d)
+                                if (Helpers.MathHelper.GetDistance(lat2, lng2, lat, lng) * 1000 < radius)
                                 {
                                     idZone = item.idZones.ToString();
                                     AppLog.Log.Debug((_logic.UseCloud ? _logic.ClientId + " " : "") + "idZones: " + idZone);
@@ -591,11 +591,11 @@ namespace track.application.Logic
             
             var holidaysToday = VerifyHolidays(date, idEmployees); 
 
-            var absence = IsEmployeeOnVacations(idEmployees, date, out int abscenceResumeStatus);
+            var onVacations = IsEmployeeOnVacations(idEmployees, date, out int vacationDays);
 
-            var abscenceReason = IsEmployeeOnAbsenceForDate(idEmployees, date, schedule.StartOfDay, schedule.EndOfDay, schedule.Isento);
+            var onAbsence = IsEmployeeOnAbsenceForDate(idEmployees, date, schedule.StartOfDay, schedule.EndOfDay, schedule.Isento);
 
-            return !holidaysToday && !absence && !abscenceReason;
+            return !holidaysToday && !onVacations && !onAbsence;
         }
     }
 }

@@ -173,8 +173,8 @@ namespace track.application.Logic
 
                     if (scheduleIdToUse != Guid.Empty && empMovements != null)
                     {
-                        foreach (var offender in empMovements.Where(m => m.Date.Date == day).ToList())
-                            empMovements.Remove(offender);
+                        foreach (var movement in empMovements.Where(m => m.Date.Date == day).ToList())
+                            empMovements.Remove(movement);
                     }
 
                     SaveConsecutiveDaysChange(aiScheduleDict, day, scheduleIdToUse == Guid.Empty ? AppIdentifiers.idSchedules : scheduleIdToUse, idEmployees);
@@ -418,8 +418,8 @@ namespace track.application.Logic
                                 var currentScheduleEmployeeMovements = movements.Where(x => x.IdEmployee == idEmployees && x.Date >= current.StartOfDay && x.Date <= current.EndOfDay).ToList();
                                 if (currentScheduleEmployeeMovements.Count % 2 != 0 && currentScheduleEmployeeMovements.Count > 0)
                                 {
-                                    var ess = currentScheduleEmployeeMovements[currentScheduleEmployeeMovements.Count - 1].Date;
-                                    var searchEnd = ess.AddHours(_logic.Parameters.ParametersDto.HoursToGetNextDayMovements);
+                                    var lastMovementDate = currentScheduleEmployeeMovements[currentScheduleEmployeeMovements.Count - 1].Date;
+                                    var searchEnd = lastMovementDate.AddHours(_logic.Parameters.ParametersDto.HoursToGetNextDayMovements);
 
                                     var nextMovementException = movements.Where(x => x.IdEmployee == idEmployees && x.Date > current.EndOfDay && x.Date <= searchEnd).FirstOrDefault();
                                     if (nextMovementException != null)

@@ -56,7 +56,7 @@ namespace track.application.Logic
                                         // Coloca tolerância de -10 até +10 para não duplicar caso tenha pego as 2 batidas no arquivo (entrada e anterior saída alguns minutos depois da entrada).
                                         DateTime tolerenciaInferior = limiteEntradaAutomatica.AddMinutes(-10);
                                         DateTime tolerenciaSuperior = date.AddMinutes(10);
-                                        List<AbsenceWithReasonDto> UsersAbsencesList = _logic.AbsenceRepository.GetAbsencesWithReasonListDto(new List<Guid> { Guid.Parse(idEmployee.ToString()) }, tolerenciaInferior, tolerenciaSuperior);
+                                        List<AbsenceWithReasonDto> UsersAbsencesList = _logic.AbsenceRepository.GetAbsencesWithReasonListDto(new List<Guid> { Guid.Parse(idEmployee) }, tolerenciaInferior, tolerenciaSuperior);
 
                                         if (UsersAbsencesList == null || UsersAbsencesList.Count == 0)
                                         {
@@ -80,7 +80,7 @@ namespace track.application.Logic
                                         // Coloca tolerância de -10 até +10 para não duplicar caso tenha pego as 2 batidas no arquivo (saída e anterior entrada alguns minutos depois da saída).
                                         DateTime tolerenciaInferior = date.AddMinutes(-10);
                                         DateTime tolerenciaSuperior = limiteSaidaAutomatica.AddMinutes(10);
-                                        List<AbsenceWithReasonDto> UsersAbsencesList = _logic.AbsenceRepository.GetAbsencesWithReasonListDto(new List<Guid> { Guid.Parse(idEmployee.ToString()) }, tolerenciaInferior, tolerenciaSuperior);
+                                        List<AbsenceWithReasonDto> UsersAbsencesList = _logic.AbsenceRepository.GetAbsencesWithReasonListDto(new List<Guid> { Guid.Parse(idEmployee) }, tolerenciaInferior, tolerenciaSuperior);
 
                                         if (UsersAbsencesList == null || UsersAbsencesList.Count == 0)
                                         {
@@ -276,7 +276,7 @@ namespace track.application.Logic
                         }
                     }
 
-                    bool AddMovement = true;
+                    bool approved = true;
 
                     if (idSchedule != AppIdentifiers.idSchedules.ToString())
                     {
@@ -330,7 +330,7 @@ namespace track.application.Logic
 
                                 if (movementDate < startEntryHourDate || movementDate > stopExitHourDate)
                                 {
-                                    AddMovement = false;
+                                    approved = false;
                                 }
                                 else if (moveType == AppIdentifiers.idMovimentsTypeEntryAfterBreak || moveType == AppIdentifiers.idMovimentsTypeExitForBreak)
                                 {
@@ -341,7 +341,7 @@ namespace track.application.Logic
                                     {
                                         if (movementDate < breakDto.StartEntryHourDate || movementDate > breakDto.StopExitHourDate)
                                         {
-                                            AddMovement = false;
+                                            approved = false;
                                         }
                                         else
                                         {
@@ -349,16 +349,16 @@ namespace track.application.Logic
                                         }
                                     }
 
-                                    if (hasBreak == true && AddMovement == false)
+                                    if (hasBreak == true && approved == false)
                                     {
-                                        AddMovement = true;
+                                        approved = true;
                                     }
                                 }
                             }
                         }
                     }
 
-                    Guid idMovement = AddMovementDto(date, Guid.Parse(idEmployee), MovementSource.Device, moveType, Guid.Parse(idDevice), photo, idUser: _logic.EmployeeDetails.User.IdUsers, workCode: workCode, infoString: infoString, insertType: insertType, approved: AddMovement, isTimeMoviment: addTimeMoviment, isAccessMoviment: addAccessMoviment).Data.IdMoviments;
+                    Guid idMovement = AddMovementDto(date, Guid.Parse(idEmployee), MovementSource.Device, moveType, Guid.Parse(idDevice), photo, idUser: _logic.EmployeeDetails.User.IdUsers, workCode: workCode, infoString: infoString, insertType: insertType, approved: approved, isTimeMoviment: addTimeMoviment, isAccessMoviment: addAccessMoviment).Data.IdMoviments;
 
                     return idMovement.ToString();
                 }
