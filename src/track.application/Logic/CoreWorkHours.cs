@@ -157,7 +157,7 @@ namespace track.application.Logic
                 workResume.IsPackageHoursDay = employeesWorkResumeInformation.EmployeeParameters.PackageHourDay ? 1 : 0;
                 var absencesList = employeesWorkResumeInformation.AbsencesList.Where(x => x.Absence.StartDate >= schedule.StartOfDay && x.Absence.StartDate <= schedule.EndOfDay && x.Absence.EndDate >= schedule.StartOfDay && x.Absence.EndDate <= schedule.EndOfDay).ToList();
                 workResume.IsOnAbsences = absencesList.Count > 0;
-                var enJouirTime = new TimeSpan();
+                var totalAbsencesTime = new TimeSpan();
                 var isSystemFault = false;
                 if (workResume.IsOnAbsences)
                 {
@@ -185,7 +185,7 @@ namespace track.application.Logic
 
                 if (!workResume.IsOnVacancies && (!workResume.IsHoliday || (workResume.IsHoliday && _logic.Parameters.ParametersDto.HolidayAsNormalDayIfEmployeeHasSchedule &&
                                                                             schedule.EmployeeHasSchedule)) && (schedule.EmployeeHasSchedule && !schedule.Isento))
-                    ProccessTimeAndMovsFromBreaks(employeesWorkResumeInformation.Employee.IdEmployees, schedule, movementsListTmp, absencesList, ref enJouirTime, workResume);
+                    ProccessTimeAndMovsFromBreaks(employeesWorkResumeInformation.Employee.IdEmployees, schedule, movementsListTmp, absencesList, ref totalAbsencesTime, workResume);
 
                 if (hasMovments && !schedule.IgnoreBreakHours && !employeesWorkResumeInformation.EmployeeParameters.OneMoveADay)
                     CalculateBreakHours(workResume, movementsListTmp);
@@ -458,7 +458,7 @@ namespace track.application.Logic
                 workResume.FullEfectiveWorkHoursTimeSpan = TimeRoundingHelper.RoundEffectiveHours(_logic, workResume.FullEfectiveWorkHoursTimeSpan);
                 workResume.EfectiveWorkHoursTimeSpan = TimeRoundingHelper.RoundEffectiveHours(_logic, workResume.EfectiveWorkHoursTimeSpan);
 
-                return SaveWorkResume(employeesWorkResumeInformation, absencesList, workResume, date, movementsListTmp, absencesTime, isHalfHoliday, schedule, enJouirTime, isSystemFault);
+                return SaveWorkResume(employeesWorkResumeInformation, absencesList, workResume, date, movementsListTmp, absencesTime, isHalfHoliday, schedule, totalAbsencesTime, isSystemFault);
             }
             catch (Exception err)
             {

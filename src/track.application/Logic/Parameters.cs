@@ -317,8 +317,7 @@ namespace track.application.Logic
             {
                 try
                 {
-                    object enumValue = Enum.Parse(actualType, normalized, true);
-                    convertedValue = enumValue;
+                    convertedValue = Enum.Parse(actualType, normalized, true);
                     return true;
                 }
                 catch

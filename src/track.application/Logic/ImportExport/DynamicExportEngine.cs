@@ -533,12 +533,12 @@ namespace track.application.Logic.ImportExport
 
             // Replace placeholders: "HH" = total hours, "hh" = hours component, "mm" = minutes.
             var outStr = normalizedFormat.Replace("'", string.Empty); // quotes only mark literal characters such as 'h'
-            var hhStr = hh.ToString("00", CultureInfo.InvariantCulture);
-            var HHStr = ts.Hours.ToString("00", CultureInfo.InvariantCulture);
+            var totalHoursStr = hh.ToString("00", CultureInfo.InvariantCulture);
+            var hoursStr = ts.Hours.ToString("00", CultureInfo.InvariantCulture);
             var mmStr = mm.ToString("00", CultureInfo.InvariantCulture);
 
-            outStr = outStr.Replace("HH", hhStr)
-                           .Replace("hh", HHStr)
+            outStr = outStr.Replace("HH", totalHoursStr)
+                           .Replace("hh", hoursStr)
                            .Replace("mm", mmStr);
 
             formatted = outStr;
@@ -900,7 +900,7 @@ namespace track.application.Logic.ImportExport
             if (extraHoursList == null)
                 return new List<DynamicExportReportViewModel>();
 
-            var currentViewModel = _logic.WorkResumeRepository.GetWorkResumeAggregate(idsEmployees, startDate, endDate, false, false, true, true, false, false, false);
+            var workResumes = _logic.WorkResumeRepository.GetWorkResumeAggregate(idsEmployees, startDate, endDate, false, false, true, true, false, false, false);
             var results = new List<DynamicExportReportViewModel>();
 
             foreach (var idEmployee in idsEmployees)
@@ -916,7 +916,7 @@ namespace track.application.Logic.ImportExport
                 foreach (var extra in extraHoursList.Where(x => x.IdEmployees == idEmployee).ToList())
                 {
                     if (DomainLogicHelper.IsTypeExtraHoursToIgnoreApproved(extra.IdTypeExtraHours)
-                        || currentViewModel.FirstOrDefault(wr => wr.WorkResume.IdEmployee == idEmployee && wr.WorkResume.Date.Date == extra.DateOfProccess.Date) != null)
+                        || workResumes.FirstOrDefault(wr => wr.WorkResume.IdEmployee == idEmployee && wr.WorkResume.Date.Date == extra.DateOfProccess.Date) != null)
                     {
                         var quantity = decimal.Round(extra.Quantity, 2);
                         if (minExtraHrsToExport > 0)

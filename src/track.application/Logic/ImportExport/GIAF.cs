@@ -26,19 +26,19 @@ namespace track.application.Logic.ImportExport
 
         public DataTable ImportFileEmployees(string path)
         {
-            DataTable altal = new DataTable();
-            altal.Columns.Add("number", typeof(string));
-            altal.Columns.Add("name", typeof(string));
-            altal.Columns.Add("situation", typeof(string));
-            altal.Columns.Add("datesituation", typeof(string));
-            altal.Columns.Add("dateadmission", typeof(string));
-            altal.Columns.Add("datedemission", typeof(string));
-            altal.Columns.Add("portfolio", typeof(string));
-            altal.Columns.Add("direction", typeof(string));
-            altal.Columns.Add("department", typeof(string));
-            altal.Columns.Add("sector", typeof(string));
-            if (altal != null)
-                altal.Rows.Clear();
+            DataTable dtResult = new DataTable();
+            dtResult.Columns.Add("number", typeof(string));
+            dtResult.Columns.Add("name", typeof(string));
+            dtResult.Columns.Add("situation", typeof(string));
+            dtResult.Columns.Add("datesituation", typeof(string));
+            dtResult.Columns.Add("dateadmission", typeof(string));
+            dtResult.Columns.Add("datedemission", typeof(string));
+            dtResult.Columns.Add("portfolio", typeof(string));
+            dtResult.Columns.Add("direction", typeof(string));
+            dtResult.Columns.Add("department", typeof(string));
+            dtResult.Columns.Add("sector", typeof(string));
+            if (dtResult != null)
+                dtResult.Rows.Clear();
 
             using (StreamReader file = new StreamReader(path, Encoding.GetEncoding("iso-8859-1")))
             {
@@ -50,22 +50,22 @@ namespace track.application.Logic.ImportExport
                     {
                         string[] sDatos = sLinea.Split(';');
 
-                        altal.Rows.Add();
-                        altal.Rows[altal.Rows.Count - 1]["number"] = sDatos.Length > 0 ? sDatos[0].Trim() : "";
-                        altal.Rows[altal.Rows.Count - 1]["name"] = sDatos.Length > 1 ? sDatos[1].Trim() : "";
-                        altal.Rows[altal.Rows.Count - 1]["situation"] = sDatos.Length > 2 ? sDatos[2].Trim() : "";
-                        altal.Rows[altal.Rows.Count - 1]["datesituation"] = sDatos.Length > 3 ? sDatos[3].Trim() : "";
-                        altal.Rows[altal.Rows.Count - 1]["dateadmission"] = sDatos.Length > 4 ? sDatos[4].Trim() : "";
-                        altal.Rows[altal.Rows.Count - 1]["datedemission"] = sDatos.Length > 5 ? sDatos[5].Trim() : "";
-                        altal.Rows[altal.Rows.Count - 1]["portfolio"] = sDatos.Length > 6 ? sDatos[6].Trim() : "";
-                        altal.Rows[altal.Rows.Count - 1]["direction"] = sDatos.Length > 7 ? sDatos[7].Trim() : "";
-                        altal.Rows[altal.Rows.Count - 1]["department"] = sDatos.Length > 8 ? sDatos[8].Trim() : "";
-                        altal.Rows[altal.Rows.Count - 1]["sector"] = sDatos.Length > 9 ? sDatos[9].Trim() : "";
+                        dtResult.Rows.Add();
+                        dtResult.Rows[dtResult.Rows.Count - 1]["number"] = sDatos.Length > 0 ? sDatos[0].Trim() : "";
+                        dtResult.Rows[dtResult.Rows.Count - 1]["name"] = sDatos.Length > 1 ? sDatos[1].Trim() : "";
+                        dtResult.Rows[dtResult.Rows.Count - 1]["situation"] = sDatos.Length > 2 ? sDatos[2].Trim() : "";
+                        dtResult.Rows[dtResult.Rows.Count - 1]["datesituation"] = sDatos.Length > 3 ? sDatos[3].Trim() : "";
+                        dtResult.Rows[dtResult.Rows.Count - 1]["dateadmission"] = sDatos.Length > 4 ? sDatos[4].Trim() : "";
+                        dtResult.Rows[dtResult.Rows.Count - 1]["datedemission"] = sDatos.Length > 5 ? sDatos[5].Trim() : "";
+                        dtResult.Rows[dtResult.Rows.Count - 1]["portfolio"] = sDatos.Length > 6 ? sDatos[6].Trim() : "";
+                        dtResult.Rows[dtResult.Rows.Count - 1]["direction"] = sDatos.Length > 7 ? sDatos[7].Trim() : "";
+                        dtResult.Rows[dtResult.Rows.Count - 1]["department"] = sDatos.Length > 8 ? sDatos[8].Trim() : "";
+                        dtResult.Rows[dtResult.Rows.Count - 1]["sector"] = sDatos.Length > 9 ? sDatos[9].Trim() : "";
                     }
                 }
             }
 
-            return altal;
+            return dtResult;
         }
 
         public int ImportDataTableEmployees(DataTable dtResult)

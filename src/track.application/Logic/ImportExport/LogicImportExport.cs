@@ -55,7 +55,7 @@ namespace track.application.Logic.ImportExport
                 {
                     foreach (var item in list)
                     {
-                        TimeSpan time = new TimeSpan(Convert.ToInt32(item.Hours), Convert.ToInt32(item.Minutes), 0);
+                        TimeSpan time = new TimeSpan(item.Hours, item.Minutes, 0);
                         double quantity = Math.Round(time.TotalHours, 2);
 
                         dtResult.Rows.Add(employee.RhEmployeeNumber, employee.Name, item.StartDate,

@@ -151,9 +151,7 @@ namespace track.application.Logic.ImportExport
             if (Year == string.Empty)
                 Year = "  ";
 
-            string toReturn = Day + Month + Year;
-
-            return toReturn;
+            return Day + Month + Year;
         }
 
         #endregion

@@ -324,7 +324,7 @@ namespace track.application.Logic.ImportExport
                 string ZipCode = dtResult.Rows[i]["postalCode"].ToString().Replace("'", "");
                 int dependences = 0;
                 int vigilant = 0;
-                DateTime Begin = DateTime.Now.Date.AddYears(-30);
+                DateTime birthDate = DateTime.Now.Date.AddYears(-30);
                 DateTime Enter = DateTime.Now.Date;
                 string photo = "Imagem_default.svg";
                 int gender = 0;
@@ -345,8 +345,8 @@ namespace track.application.Logic.ImportExport
                 if (SpouseMobile == "" && SpouseMobile2 != "") { SpouseMobile = SpouseMobile2; SpouseMobile2 = ""; }
                 if (SpouseMobile == "" && SpouseMobile3 != "") { SpouseMobile = SpouseMobile3; SpouseMobile3 = ""; }
 
-                string WorkCity = "0";
-                string WorkCountry = string.Empty;
+                string existingEmployeeId = "0";
+                string deviceName = string.Empty;
                 string nib = "";
                 string nib2 = "";
                 string nib3 = "";
@@ -354,7 +354,7 @@ namespace track.application.Logic.ImportExport
                 int status = -1;
                 if (hashAllEmployess.ContainsKey(RhEmployeeNumber))
                 {
-                    WorkCity = hashAllEmployess[RhEmployeeNumber].ToString();
+                    existingEmployeeId = hashAllEmployess[RhEmployeeNumber].ToString();
                 }
 
                 string enable = dtResult.Rows[i]["number"].ToString();
@@ -365,9 +365,9 @@ namespace track.application.Logic.ImportExport
                         DateTime endDate = DateTime.ParseExact(dtResult.Rows[i]["endDate"].ToString(), "yyyyMMdd", CultureInfo.InvariantCulture).Date;
                         if (endDate < DateTime.Now.Date) // ignora funcionários já caducados...
                         {
-                            if (WorkCity != "0") // se o funcionario já existe, desativa-o!
+                            if (existingEmployeeId != "0") // se o funcionario já existe, desativa-o!
                             {
-                                EmployeeDto empOld = _logic.CrudService.Get<EmployeeDto>(Guid.Parse(WorkCity));
+                                EmployeeDto empOld = _logic.CrudService.Get<EmployeeDto>(Guid.Parse(existingEmployeeId));
                                 if (empOld != null)
                                 {
                                     empOld.Enable = false;
@@ -405,7 +405,7 @@ namespace track.application.Logic.ImportExport
 
                 try
                 {
-                    Begin = DateTime.ParseExact(dtResult.Rows[i]["dateBirth"].ToString(), "yyyyMMdd", CultureInfo.InvariantCulture);
+                    birthDate = DateTime.ParseExact(dtResult.Rows[i]["dateBirth"].ToString(), "yyyyMMdd", CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -475,7 +475,7 @@ namespace track.application.Logic.ImportExport
                     city = ct.IdCity.ToString();
                 }
 
-                if (WorkCity != "0" && Guid.TryParse(WorkCity, out Guid employeeId))  // se o funcionario já existe
+                if (existingEmployeeId != "0" && Guid.TryParse(existingEmployeeId, out Guid employeeId))  // se o funcionario já existe
                 {
                     EmployeeDto emp = _logic.CrudService.Get<EmployeeDto>(employeeId);
                     if (emp != null)
@@ -510,7 +510,7 @@ namespace track.application.Logic.ImportExport
                             if (SpouseMobile == "") { SpouseMobile = emp.PersonalMobilePhoneDecrypt; }
                             if (SpouseMobile3 == "") { SpouseMobile3 = emp.CompanyMobilePhoneDecrypt; }
                             if (SpouseMobile2 == "") { SpouseMobile2 = emp.CompanyPhoneDecrypt; }
-                            if (WorkCountry == "") { WorkCountry = emp.DeviceName; }
+                            if (deviceName == "") { deviceName = emp.DeviceName; }
                             if (nib == "") { nib = emp.NibDecrypt; }
                             if (Mail == "") { Mail = emp.PersonalEmailDecrypt; }
                             if (nib2 == "") { nib2 = emp.Nib2Decrypt; }
@@ -551,7 +551,7 @@ namespace track.application.Logic.ImportExport
                             emp.Name = Name;
                             emp.Gender = gender;
                             emp.Deficiency = deficiency;
-                            emp.DateBirthDecrypt = Begin;
+                            emp.DateBirthDecrypt = birthDate;
                             emp.FiscalNumberDecrypt = fiscalnumber;
                             emp.IdentityTicketDecrypt = ident;
                             emp.IdentityTicketDateDecrypt = identDate;
@@ -568,7 +568,7 @@ namespace track.application.Logic.ImportExport
                             emp.CompanyEmailDecrypt = Mail;
                             emp.EmergencyName1Decrypt = SpouseName;
                             emp.SocialSecurityDecrypt = socialnumber;
-                            emp.DeviceName = WorkCountry;
+                            emp.DeviceName = deviceName;
                             emp.RhEmployeeNumber = RhEmployeeNumber;
                             emp.MaritalStatus = status;
                             emp.VigilantNumber = vigilant;
@@ -597,7 +597,7 @@ namespace track.application.Logic.ImportExport
                     emp.Name = Name;
                     emp.Gender = gender;
                     emp.Deficiency = deficiency;
-                    emp.DateBirthDecrypt = Begin;
+                    emp.DateBirthDecrypt = birthDate;
                     emp.FiscalNumberDecrypt = fiscalnumber;
                     emp.IdentityTicketDecrypt = ident;
                     emp.IdentityTicketDateDecrypt = identDate;
@@ -626,7 +626,7 @@ namespace track.application.Logic.ImportExport
                     emp.SocialSecurityDecrypt = socialnumber;
                     emp.IdAcademicDegree = AppIdentifiers.idAcademicDegree;
                     emp.WorkType = "Full-Time";
-                    emp.DeviceName = WorkCountry;
+                    emp.DeviceName = deviceName;
                     emp.DevicePrivilege = 1;
                     emp.RhEmployeeNumber = RhEmployeeNumber;
                     emp.HoursPackage = Convert.ToInt32(_logic.Parameters.ParametersDto.UseHourPackage);

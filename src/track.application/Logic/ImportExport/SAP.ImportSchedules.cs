@@ -237,10 +237,10 @@ namespace track.application.Logic.ImportExport
                         _logic.CrudService.Update(department);
                         
                         //Atualiza o nome nos outros lugares
-                        var emp = _logic.EmployeeDetails.DepartmentList.FirstOrDefault(d => d.IdDepartment == department.IdDepartment);
-                        if (emp != null)
+                        var listedDepartment = _logic.EmployeeDetails.DepartmentList.FirstOrDefault(d => d.IdDepartment == department.IdDepartment);
+                        if (listedDepartment != null)
                         {
-                            emp.UpdateFrom(department);
+                            listedDepartment.UpdateFrom(department);
                         }
                     }
                 } 

@@ -403,19 +403,19 @@ namespace track.application.Logic.ImportExport
 
 
 
-                StringBuilder abscencePelbevo = new StringBuilder();
-                foreach (SapExtraHourPelbevo absencePelbevo in dataList)
+                StringBuilder extraHoursPelbevo = new StringBuilder();
+                foreach (SapExtraHourPelbevo extraHourPelbevo in dataList)
                 {
-                    abscencePelbevo.Append(
+                    extraHoursPelbevo.Append(
                         @"
                             <item>
-                               <Pernr>" + absencePelbevo.RhEmployeeNumber + @"</Pernr>
-                               <Subty>" + absencePelbevo.Code + @"</Subty>
-                               <Beguz>" + absencePelbevo.StartTime + @"</Beguz>
-                               <Enduz>" + absencePelbevo.EndTime + @"</Enduz>
-                               <Anzhl>" + absencePelbevo.Quantity.Replace(',','.') + @"</Anzhl>
-                               <Begda>" + absencePelbevo.StartDate + @"</Begda>
-                               <Endda>" + absencePelbevo.EndDate + @"</Endda>
+                               <Pernr>" + extraHourPelbevo.RhEmployeeNumber + @"</Pernr>
+                               <Subty>" + extraHourPelbevo.Code + @"</Subty>
+                               <Beguz>" + extraHourPelbevo.StartTime + @"</Beguz>
+                               <Enduz>" + extraHourPelbevo.EndTime + @"</Enduz>
+                               <Anzhl>" + extraHourPelbevo.Quantity.Replace(',','.') + @"</Anzhl>
+                               <Begda>" + extraHourPelbevo.StartDate + @"</Begda>
+                               <Endda>" + extraHourPelbevo.EndDate + @"</Endda>
                             </item>");
                 }
 
@@ -429,7 +429,7 @@ namespace track.application.Logic.ImportExport
                    <soapenv:Body>
                       <urn:ZhrWsHorasextra>
                          <ItData>
-                            " + abscencePelbevo.ToString() + @"
+                            " + extraHoursPelbevo.ToString() + @"
                          </ItData>
                       </urn:ZhrWsHorasextra>
                    </soapenv:Body>
@@ -487,7 +487,7 @@ namespace track.application.Logic.ImportExport
                     .GetWorkResumeAggregate(new List<Guid>() { idEmployeeGuid }, startDate, endDate, false, false, false, false, false, false, false);
 
                 List<EmployeeCostCenterAllocationDto> costCenterAllocations = _logic.CrudService
-                    .GetByColumn<EmployeeCostCenterAllocationDto>((object)idEmployeeGuid, "IdEmployees")
+                    .GetByColumn<EmployeeCostCenterAllocationDto>(idEmployeeGuid, "IdEmployees")
                     .Where(x => x.StartDate <= endDate && (x.EndDate == default(DateTime) || x.EndDate >= startDate))
                     .ToList();
 

@@ -589,14 +589,14 @@ namespace track.application.Logic.ImportExport
                         var typeExtraHour = _logic.AuxiliarTables.TypeExtraHours.FirstOrDefault(x => 
                             x.IdTypeExtraHours == extraHour.IdTypeExtraHours);
                         
-                        string description = typeExtraHour?.Code ?? string.Empty;
-                        string name = typeExtraHour?.Description ?? string.Empty;
+                        string code = typeExtraHour?.Code ?? string.Empty;
+                        string description = typeExtraHour?.Description ?? string.Empty;
 
                         dtData.Rows.Add(
                             number, 
                             emplName, 
-                            description, 
-                            name,
+                            code, 
+                            description,
                             extraHour.DateOfProccess.ToString("yyyyMMdd"), 
                             extraHour.Quantity.ToString(),
                             TimeSpan.Zero);

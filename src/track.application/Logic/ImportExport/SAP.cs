@@ -494,12 +494,12 @@ namespace track.application.Logic.ImportExport
                     stop);
                 if (employee != null)
                 {
-                    foreach (var represga in employeeSchedulechanges)
+                    foreach (var change in employeeSchedulechanges)
                     {
                         SapChangeSchedule sapchangeschedule = new SapChangeSchedule();
                         sapchangeschedule.RhEmployeeNumber = employee.RhEmployeeNumber;
-                        sapchangeschedule.Date = represga.ScheduleChange.Date.ToString("yyyy-MM-dd HH:mm:ss");
-                        sapchangeschedule.Code = represga.ScheduleAfter.Code;
+                        sapchangeschedule.Date = change.ScheduleChange.Date.ToString("yyyy-MM-dd HH:mm:ss");
+                        sapchangeschedule.Code = change.ScheduleAfter.Code;
                         returnData.Add(sapchangeschedule);
                     }
                 }
