@@ -37,7 +37,7 @@ namespace track.application.Reporting
                 {
                     CrudFilter.In<Guid>("IdEmployee", employeeIds),
                     CrudFilter.Between("Date", startDate, endDate),
-                    CrudFilter.Equal("Status", 1)
+                    CrudFilter.Equal("Status", (int)SchedulesChangeStatusEnum.Approved)
                 },
                 new[] { CrudOrderBy.Ascending("IdEmployee"), CrudOrderBy.Ascending("Date") });
 
@@ -402,7 +402,7 @@ namespace track.application.Reporting
             var careerFunctionList = pLogic.EmployeeRepository.GetEmployeeCareerFunctionListDto(employeeReportList.Select(x => x.IdEmployees).ToList()).Where(x => x.StartDate <= date && x.EndDate >= date);
 
             // Pre-build lookups to avoid N×M linear searches
-            var careerFunctionsByIdEmployee = (pLogic.AuxiliarTables.CareerFunctions ?? new List<CareerFunctionDto>())
+            var careerFunctionsById = (pLogic.AuxiliarTables.CareerFunctions ?? new List<CareerFunctionDto>())
                 .ToDictionary(cf => cf.IdCareerFunction, cf => cf);
 
             var employeeById = employeeReportList.ToDictionary(e => e.IdEmployees, e => e);
@@ -411,7 +411,7 @@ namespace track.application.Reporting
             {
                 if (employeeById.TryGetValue(item.IdEmployee, out var employee))
                 {
-                    careerFunctionsByIdEmployee.TryGetValue(item.IdCareerFunction, out var careerFunction);
+                    careerFunctionsById.TryGetValue(item.IdCareerFunction, out var careerFunction);
                     result.Add(new CareerFunctionReportViewModel
                     {
                         IdEmployee = employee.IdEmployees,

@@ -62,7 +62,7 @@ namespace track.application.Reporting {
             List<ScheduleChangeDto> employeeSchedueChangeList = pLogic.CrudService.GetByFilters<ScheduleChangeDto>(new[] {
                 CrudFilter.In("IdEmployee", idEmployeeList),
                 CrudFilter.Between("Date", startDate, endDate),
-                CrudFilter.Equal("Status", 1)
+                CrudFilter.Equal("Status", (int)track.domain.SchedulesChangeStatusEnum.Approved)
             }, new[] {
                 CrudOrderBy.Ascending("IdEmployee"),
                 CrudOrderBy.Ascending("Date")
@@ -208,7 +208,7 @@ namespace track.application.Reporting {
             List<ScheduleChangeDto> employeeSchedueChangeList = pLogic.CrudService.GetByFilters<ScheduleChangeDto>(new[] {
                 CrudFilter.In("IdEmployee", idEmployeeList),
                 CrudFilter.Between("Date", startDate, endDate),
-                CrudFilter.Equal("Status", 1)
+                CrudFilter.Equal("Status", (int)track.domain.SchedulesChangeStatusEnum.Approved)
             }, new[] { CrudOrderBy.Ascending("IdEmployee"), CrudOrderBy.Ascending("Date") });
 
             List<ScheduleChangeRequestDto> employeeScheduleChangeRequestList = pLogic.ScheduleChangeRepository.GetScheduleChangeRequestListDto(idEmployeeList, startDate, endDate);
@@ -432,7 +432,7 @@ namespace track.application.Reporting {
             List<ScheduleChangeDto> employeeSchedueChangeList = pLogic.CrudService.GetByFilters<ScheduleChangeDto>(new[] {
                 CrudFilter.In("IdEmployee", idEmployeeList),
                 CrudFilter.Between("Date", startDate, endDate),
-                CrudFilter.Equal("Status", 1)
+                CrudFilter.Equal("Status", (int)track.domain.SchedulesChangeStatusEnum.Approved)
             }, new[] { CrudOrderBy.Ascending("IdEmployee"), CrudOrderBy.Ascending("Date") });
 
             List<ScheduleChangeRequestDto> employeeScheduleChangeRequestList = pLogic.ScheduleChangeRepository.GetScheduleChangeRequestListDto(idEmployeeList, startDate, endDate);

@@ -1089,7 +1089,7 @@ namespace track.application.Reporting
                     string m3 = item4.M3;
                     string m4 = item4.M4;
                     (string Reason, int
-                     MinutesDiff) timeDifferenceAsDays = item4.TimeDifference;
+                     MinutesDiff) timeDifference = item4.TimeDifference;
                     if (workResumeId == Guid.Empty && string.IsNullOrEmpty(m1))
                     {
                         list.Add(new EmployeeTreatmentViewModel
@@ -1142,11 +1142,11 @@ namespace track.application.Reporting
                             StartOfDay = date.Date,
                             EndOfDay = date.Date.AddDays(1).AddSeconds(-1),
                             MinWorkHours = AppConstants.GetMinimunDate().AddHours(8),
-                            EfectiveWorkHours = AppConstants.GetMinimunDate().Add(TimeSpan.FromMinutes(timeDifferenceAsDays.MinutesDiff)),
+                            EfectiveWorkHours = AppConstants.GetMinimunDate().Add(TimeSpan.FromMinutes(timeDifference.MinutesDiff)),
                             BackColor = "#FF0000",
                             TextColor = "#000000",
-                            Observations = timeDifferenceAsDays.Reason,
-                            AbsenceDescription = timeDifferenceAsDays.Reason,
+                            Observations = timeDifference.Reason,
+                            AbsenceDescription = timeDifference.Reason,
                             IsNew = false,
                             ExtraHoursAproved = (!pLogic.Parameters.ParametersDto.ApprovalExtraHoursRequired)
                         },
@@ -1264,7 +1264,7 @@ namespace track.application.Reporting
                 {
                     DateTime date = DateTime.Parse($"2021-01-{index:D2}");
                     bool
-                        isCurrentBackColor = (index == 23 || index == 24 || index == 30 || index == 31);
+                        isRest = (index == 23 || index == 24 || index == 30 || index == 31);
                     list.Add(new EmployeeTreatmentViewModel
                     {
                         WorkResume = new WorkResumeDto
@@ -1283,11 +1283,11 @@ namespace track.application.Reporting
                             Day = date.Day,
                             Month = date.Month,
                             Year = date.Year,
-                            BackColor = (isCurrentBackColor ? "DarkGray" : "MistyRose"),
-                            TextColor = (isCurrentBackColor ? "Black" : "#00FFFF"),
-                            Observations = (!isCurrentBackColor ? $"Assistencia a filhos - {(index <= 29 ? "08:00" : "00:00")}" : ""),
-                            AbsenceDescription = (!isCurrentBackColor ? $"Assistencia a filhos - {(index <= 29 ? "08:00" : "00:00")}" : ""),
-                            IsNew = isCurrentBackColor,
+                            BackColor = (isRest ? "DarkGray" : "MistyRose"),
+                            TextColor = (isRest ? "Black" : "#00FFFF"),
+                            Observations = (!isRest ? $"Assistencia a filhos - {(index <= 29 ? "08:00" : "00:00")}" : ""),
+                            AbsenceDescription = (!isRest ? $"Assistencia a filhos - {(index <= 29 ? "08:00" : "00:00")}" : ""),
+                            IsNew = isRest,
                             ExtraHoursAproved = (!pLogic.Parameters.ParametersDto.ApprovalExtraHoursRequired)
                         },
                         HourPackageResume = new HourPackageResumeDto
@@ -1310,7 +1310,7 @@ namespace track.application.Reporting
                             Approved = true,
                             IdTypeHourPackageReal = AppIdentifiers.idTypeHoursPackageRealPackageHours,
                             JustificationByEmployee = true,
-                            IsNew = isCurrentBackColor
+                            IsNew = isRest
                         },
                         Number = 1001,
                         Name = "Ana Sousa",
@@ -1741,7 +1741,7 @@ namespace track.application.Reporting
                     string m3 = item6.M3;
                     string m4 = item6.M4;
                     (string Reason, int
-                     MinutesDiff) timeDifferenceAsDays = item6.TimeDifference;
+                     MinutesDiff) timeDifference = item6.TimeDifference;
                     if (workResumeId == Guid.Empty && string.IsNullOrEmpty(m1))
                     {
                         list.Add(new EmployeeTreatmentViewModel
@@ -1790,11 +1790,11 @@ namespace track.application.Reporting
                         StartOfDay = date.Date,
                         EndOfDay = date.Date.AddDays(1).AddSeconds(-1),
                         MinWorkHours = AppConstants.GetMinimunDate().AddHours(8),
-                        EfectiveWorkHours = AppConstants.GetMinimunDate().Add(TimeSpan.FromMinutes(timeDifferenceAsDays.MinutesDiff)),
+                        EfectiveWorkHours = AppConstants.GetMinimunDate().Add(TimeSpan.FromMinutes(timeDifference.MinutesDiff)),
                         BackColor = "#FF0000",
                         TextColor = "#000000",
-                        Observations = timeDifferenceAsDays.Reason,
-                        AbsenceDescription = timeDifferenceAsDays.Reason,
+                        Observations = timeDifference.Reason,
+                        AbsenceDescription = timeDifference.Reason,
                         IsNew = false,
                         ExtraHoursAproved = (!pLogic.Parameters.ParametersDto.ApprovalExtraHoursRequired)
                     };

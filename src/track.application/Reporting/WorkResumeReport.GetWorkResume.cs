@@ -298,7 +298,7 @@ namespace track.application.Reporting
 
                                     if (pLogic.Parameters.ParametersDto.RoundExtraHours)
                                     {
-                                        int timeMaxIncrement = Convert.ToInt32(pLogic.Parameters.ParametersDto.MinTimeForExtraHours);
+                                        int timeMaxIncrement = pLogic.Parameters.ParametersDto.MinTimeForExtraHours;
                                         var blocksInHour = 60 / timeMaxIncrement;
                                         for (int idx = 0; idx < blocksInHour; idx++)
                                         {

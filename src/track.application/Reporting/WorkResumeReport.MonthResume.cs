@@ -84,7 +84,7 @@ namespace track.application.Reporting
                 TimeSpan totalExtraHoursEmployee = new TimeSpan();
                 TimeSpan totalLateHoursEmployee = new TimeSpan();
 
-                int numberDaysMissing = 0;
+                int numberWorkDays = 0;
                 string justifyString = "";
                 int numberInconsistenciesDays = 0;
 
@@ -120,7 +120,7 @@ namespace track.application.Reporting
 
                 if (employeeWorkResumes != null && employeeWorkResumes.Count > 0)
                 {
-                    numberDaysMissing = 0;
+                    numberWorkDays = 0;
                     foreach (WorkResumeAggregateDto workResumeAggregate in employeeWorkResumes)
                     {
                         WorkResumeDto workResume = workResumeAggregate.WorkResume;
@@ -214,7 +214,7 @@ namespace track.application.Reporting
 
                         if (currentDayMinWorkHours.TotalMinutes > 0)
                         {
-                            numberDaysMissing++;
+                            numberWorkDays++;
                         }
                     }
                 }
@@ -228,7 +228,7 @@ namespace track.application.Reporting
                 int totalHoursExtraWorkTime = totalExtraHoursEmployee.Hours + (totalExtraHoursEmployee.Days * 24);
                 int totalHoursLateTime = totalLateHoursEmployee.Hours + (totalLateHoursEmployee.Days * 24);
 
-                employeeModel.DaysWork = numberDaysMissing + " dia(s)";
+                employeeModel.DaysWork = numberWorkDays + " dia(s)";
                 employeeModel.MinWorkHours = totalHoursMinWorkTime + "h " + minWorkHoursEmployee.Minutes + "min";
                 employeeModel.TotalWorkHours = totalHoursTotalWorkTime + "h " + totalWorkHoursEmployee.Minutes + "min";
                 employeeModel.TotalExtraHours = totalHoursExtraWorkTime + "h " + totalExtraHoursEmployee.Minutes + "min";

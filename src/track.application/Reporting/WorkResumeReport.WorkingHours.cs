@@ -181,7 +181,7 @@ namespace track.application.Reporting
 
         for (var currentDate = startDate; currentDate <= endDate; currentDate = currentDate.AddDays(1))
         {
-          DaysHoursReportViewModelDaysViewModel workResume = new DaysHoursReportViewModelDaysViewModel
+          DaysHoursReportViewModelDaysViewModel dayModel = new DaysHoursReportViewModelDaysViewModel
           {
             Day = currentDate.Day,
             DayOfWeek = currentDate.DayOfWeek,
@@ -224,13 +224,13 @@ namespace track.application.Reporting
             if (pLogic.Parameters.ParametersDto.FullEffectiveHours) //Total de horas efetivas
             {
               effectiveTotalTime = effectiveTotalTime.Add(resume.FullEfectiveWorkHoursTimeSpan);
-              workResume.Value = DateTimeHelper.TimeSpanToHourFormat(resume.FullEfectiveWorkHoursTimeSpan);
+              dayModel.Value = DateTimeHelper.TimeSpanToHourFormat(resume.FullEfectiveWorkHoursTimeSpan);
             }
             else //Horas efetivas preenchidas na entrada
             {
               TimeSpan registerEffectiveTime = resume.EfectiveWorkHoursTimeSpan;
               effectiveTotalTime = effectiveTotalTime.Add(registerEffectiveTime);
-              workResume.Value = DateTimeHelper.TimeSpanToHourFormat(registerEffectiveTime);
+              dayModel.Value = DateTimeHelper.TimeSpanToHourFormat(registerEffectiveTime);
             }
 
             #endregion
@@ -249,11 +249,11 @@ namespace track.application.Reporting
             #endregion
 
             //Cor do texto da célula
-            workResume.BackgroundColor = (string.IsNullOrEmpty(resume.BackColor)) ? "White" : resume.BackColor;
-            workResume.ForegroundColor = (string.IsNullOrEmpty(resume.TextColor)) ? "Black" : resume.TextColor;
+            dayModel.BackgroundColor = (string.IsNullOrEmpty(resume.BackColor)) ? "White" : resume.BackColor;
+            dayModel.ForegroundColor = (string.IsNullOrEmpty(resume.TextColor)) ? "Black" : resume.TextColor;
           }
 
-          reportEmployee.Days.Add(workResume);
+          reportEmployee.Days.Add(dayModel);
         }
 
         //Total de horas que o funcionario precisa trabalhar

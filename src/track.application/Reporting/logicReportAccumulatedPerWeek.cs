@@ -892,7 +892,7 @@ namespace track.application.Reporting
                                     if (_extraHoursAux.Hour > 0 || _extraHoursAux.Minute > 0 || _extraHoursAux.Second > 0)
                                     {
 
-                                        int minRounded = Convert.ToInt32(pLogic.Parameters.ParametersDto.MinTimeForExtraHours);
+                                        int minRounded = pLogic.Parameters.ParametersDto.MinTimeForExtraHours;
                                         int limit = 60 / minRounded;
 
                                         for (int i = 0; i < limit; i++)

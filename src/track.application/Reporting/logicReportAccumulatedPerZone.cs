@@ -68,16 +68,16 @@ namespace track.application.Reporting
                 var aggregatesMapping = new List<(track.application.Dtos.Aggregates.MovementAggregateDto agg, string z)>();
                 foreach (var agg in aggregates)
                 {
-                    var idZone = "";
+                    var zoneName = "";
 
                     if (agg.Movement.IdZones != null && agg.Movement.IdZones != Guid.Empty)
                     {
                         var rows = dtZones.Select($@"idZones = '{agg.Movement.IdZones}'");
                         if (rows != null && rows.Length > 0)
-                            idZone = rows[0]["name"].ToString();
+                            zoneName = rows[0]["name"].ToString();
                     }
 
-                    aggregatesMapping.Add((agg, idZone));
+                    aggregatesMapping.Add((agg, zoneName));
                 }
 
                 var noIdZones = aggregatesMapping.Where(x => x.agg.Movement.IdZones == null || x.agg.Movement.IdZones == Guid.Empty).ToList();

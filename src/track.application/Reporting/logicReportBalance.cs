@@ -274,7 +274,7 @@ namespace track.application.Reporting
                     
                     if ((!useFilterDate) && previousDate.Month != date.Month)
                     {
-                        // Mudou o mês (porque não está escolhida a opção 'Considerar por data de filtro') => F0045718
+                        // Mudou o mês (porque não está escolhida a opção 'Considerar por data de filtro')
                         // reinicializar o acumulado - que é por mês
                         accumulatedMin = 0;
                         accumulatedStr = "+000:00";
@@ -562,7 +562,7 @@ namespace track.application.Reporting
 
                         if ((!useFilterDate) && previousDate.Month != date.Month)
                         {
-                            // Mudou o mês (porque não está escolhida a opção 'Considerar por data de filtro') => F0045718
+                            // Mudou o mês (porque não está escolhida a opção 'Considerar por data de filtro')
                             // reinicializar o acumulado - que é por mês
                             accumulatedMin = 0;
                             accumulatedStr = "+000:00";

@@ -80,16 +80,16 @@ namespace track.application.Reporting
                         string depName = wr.Department?.Name ?? "";
                         string rhEmployeeNumber = wr.Employee?.RhEmployeeNumber ?? "";
 
-                        foreach (var extraHoursUnapproved in extraHoursDetail)
+                        foreach (var extraHourDetail in extraHoursDetail)
                         {
-                            var isHourApproved = extraHoursUnapproved.ExtraHoursApproved;
+                            var isHourApproved = extraHourDetail.ExtraHoursApproved;
 
                             if (isDayApproved || isHourApproved)
                             {
                                 bool addDep = false;
-                                DateTime extraHoursStart = extraHoursUnapproved.ExtraStart;
-                                DateTime extraHoursEnd = extraHoursUnapproved.ExtraEnd;
-                                DateTime extraHours = extraHoursUnapproved.ExtraHours;
+                                DateTime extraHoursStart = extraHourDetail.ExtraStart;
+                                DateTime extraHoursEnd = extraHourDetail.ExtraEnd;
+                                DateTime extraHours = extraHourDetail.ExtraHours;
 
                                 if (extraHours.Hour > 0 || extraHours.Minute > 0)
                                 {

@@ -50,15 +50,13 @@ namespace track.application.Reporting
             {
                 foreach (Guid idEmployee in employeeIds)
                 {
-                    string employeeCandidateId = idEmployee.ToString();
-
                     DateTime dateStart = searchStart;
                     DateTime dateEnd = searchStop;
 
                     // Gets movements with aggregates
                     MovementAggregateFilter aggregateFilter = new MovementAggregateFilter
                     {
-                        EmployeeIds = new List<Guid> { Guid.Parse(employeeCandidateId) },
+                        EmployeeIds = new List<Guid> { idEmployee },
                         StartDate = searchStart,
                         EndDate = searchStop,
                         OnlyTimeMovements = true,

@@ -197,7 +197,7 @@ namespace track.application.Reporting
                                 iTimeUsedTime = TimeRoundingHelper.RoundTaskTime(pLogic, iTimeUsedTime);
                                 stTime = iTimeUsedTime.ToString("hh\\:mm");
 
-                                taskName = key.ToString();
+                                taskName = key;
                                 TaskManagementDto codeTask = pLogic.CrudService.GetByColumn<TaskManagementDto>(key, "Code").FirstOrDefault();
                                 if (codeTask != null)
                                     taskName = codeTask.Name ?? taskName;

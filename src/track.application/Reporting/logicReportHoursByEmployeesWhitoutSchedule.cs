@@ -96,11 +96,11 @@ namespace track.application.Reporting
 
                     if (employeeMovements.Count > 0)
                     {
-                        int numberEmployeeMoves = employeeMovements[0].Employee.Number;
-                        string numberEmployeeName = employeeMovements[0].Employee.Name;
-                        string numberEmployeeDepName = employeeMovements[0].Department?.Name ?? string.Empty;
+                        int employeeNumber = employeeMovements[0].Employee.Number;
+                        string employeeName = employeeMovements[0].Employee.Name;
+                        string employeeDepName = employeeMovements[0].Department?.Name ?? string.Empty;
 
-                        selectedEmployees.Rows.Add(emplID, numberEmployeeMoves, numberEmployeeName, numberEmployeeDepName);
+                        selectedEmployees.Rows.Add(emplID, employeeNumber, employeeName, employeeDepName);
 
                         while (SearchStart < SearchStop)
                         {
@@ -307,9 +307,9 @@ namespace track.application.Reporting
 
                                         result.Rows.Add(
                                             emplID,
-                                            numberEmployeeMoves,
-                                            numberEmployeeName,
-                                            numberEmployeeDepName,
+                                            employeeNumber,
+                                            employeeName,
+                                            employeeDepName,
                                             DateTimeHelper.DateTimeToStringToShowToUser(SearchStart),
                                             BusinessCalendarHelper.GetWeekDayName(SearchStart, 0),
                                             tempEntry1, tempOut1,
@@ -327,9 +327,9 @@ namespace track.application.Reporting
                             {
                                 result.Rows.Add(
                                     emplID,
-                                    numberEmployeeMoves,
-                                    numberEmployeeName,
-                                    numberEmployeeDepName,
+                                    employeeNumber,
+                                    employeeName,
+                                    employeeDepName,
                                     DateTimeHelper.DateTimeToStringToShowToUser(SearchStart),
                                     BusinessCalendarHelper.GetWeekDayName(SearchStart, 0),
                                     "", "", "", "", "", "", "", "", "", "", "00:00", ""

@@ -147,7 +147,7 @@ namespace track.application.Reporting
             try
             {
                 totalFinal = 0;
-                List<int> intList = new List<int>();
+                List<int> removeId = new List<int>();
                 var parsedEmpIds = ParseGuidList(listIdEmployees);
                 var parsedWorkCodes = ParseWorkCodeList(listWorkCodes);
                 if (parsedEmpIds.Count == 0 || parsedWorkCodes.Count == 0)
@@ -167,7 +167,7 @@ namespace track.application.Reporting
 
                 foreach (DataRow weekRow in selectedCostCenterWeeks.Rows)
                 {
-                    bool flag = false;
+                    bool hasMov = false;
                     var weekWorkCodes = ParseWorkCodeList(weekRow["workcode"].ToString());
                     if (weekWorkCodes.Count != 0)
                     {
@@ -188,10 +188,10 @@ namespace track.application.Reporting
 
                                 if (costCenterMovements.Count > 0)
                                 {
-                                    flag = true;
+                                    hasMov = true;
                                     var firstMovement = costCenterMovements[0];
                                     result.Rows.Add(weekRow["idCostCenter"].ToString(), weekRow["name"].ToString(), Guid.Empty.ToString(), 0, "", firstMovement.Department?.Name ?? "", firstMovement.Department?.Name ?? "", Convert.ToInt32(weekRow["number"]), weekRow["monday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["tuesday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["wednesday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["thursday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["friday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["saturday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["sunday"].ToString(), new List<DateTime>(), "", 0, "", 0, "");
-                                    int num = 0;
+                                    int total = 0;
                                     foreach (var movement in costCenterMovements)
                                     {
                                         var employeeId = movement.Movement.IdEmployee.ToString();
@@ -203,119 +203,118 @@ namespace track.application.Reporting
                                         }
                                         if (rowarray.Length != 0)
                                         {
-                                            List<DateTime> dateTimeList1 = (List<DateTime>)rowarray[0]["mondayMovs"];
-                                            int num1 = Convert.ToInt32(rowarray[0]["mondayTotal"]);
-                                            List<DateTime> dateTimeList2 = (List<DateTime>)rowarray[0]["tuesdayMovs"];
-                                            int num2 = Convert.ToInt32(rowarray[0]["tuesdayTotal"]);
-                                            List<DateTime> dateTimeList3 = (List<DateTime>)rowarray[0]["wednesdayMovs"];
-                                            int num3 = Convert.ToInt32(rowarray[0]["wednesdayTotal"]);
-                                            List<DateTime> dateTimeList4 = (List<DateTime>)rowarray[0]["thursdayMovs"];
-                                            int num4 = Convert.ToInt32(rowarray[0]["thursdayTotal"]);
-                                            List<DateTime> dateTimeList5 = (List<DateTime>)rowarray[0]["fridayMovs"];
-                                            int num5 = Convert.ToInt32(rowarray[0]["fridayTotal"]);
-                                            List<DateTime> dateTimeList6 = (List<DateTime>)rowarray[0]["saturdayMovs"];
-                                            int num6 = Convert.ToInt32(rowarray[0]["saturdayTotal"]);
-                                            List<DateTime> dateTimeList7 = (List<DateTime>)rowarray[0]["sundayMovs"];
-                                            int num7 = Convert.ToInt32(rowarray[0]["sundayTotal"]);
-                                            int num8 = Convert.ToInt32(rowarray[0]["total"]);
+                                            List<DateTime> mondayMovs = (List<DateTime>)rowarray[0]["mondayMovs"];
+                                            int mondayTotal = Convert.ToInt32(rowarray[0]["mondayTotal"]);
+                                            List<DateTime> tuesdayMovs = (List<DateTime>)rowarray[0]["tuesdayMovs"];
+                                            int tuesdayTotal = Convert.ToInt32(rowarray[0]["tuesdayTotal"]);
+                                            List<DateTime> wednesdayMovs = (List<DateTime>)rowarray[0]["wednesdayMovs"];
+                                            int wednesdayTotal = Convert.ToInt32(rowarray[0]["wednesdayTotal"]);
+                                            List<DateTime> thursdayMovs = (List<DateTime>)rowarray[0]["thursdayMovs"];
+                                            int thursdayTotal = Convert.ToInt32(rowarray[0]["thursdayTotal"]);
+                                            List<DateTime> fridayMovs = (List<DateTime>)rowarray[0]["fridayMovs"];
+                                            int fridayTotal = Convert.ToInt32(rowarray[0]["fridayTotal"]);
+                                            List<DateTime> saturdayMovs = (List<DateTime>)rowarray[0]["saturdayMovs"];
+                                            int saturdayTotal = Convert.ToInt32(rowarray[0]["saturdayTotal"]);
+                                            List<DateTime> sundayMovs = (List<DateTime>)rowarray[0]["sundayMovs"];
+                                            int sundayTotal = Convert.ToInt32(rowarray[0]["sundayTotal"]);
+                                            int totalAdd = Convert.ToInt32(rowarray[0]["total"]);
                                             DateTime movementDate = DomainLogicHelper.GetCorrectMovementDate(pLogic.Parameters.ParametersDto.IgnoreSecondsOfMovements, movement.Movement);
                                             switch (movementDate.DayOfWeek)
                                             {
                                                 case DayOfWeek.Sunday:
-                                                    dateTimeList7.Add(movementDate);
-                                                    int num9 = logicReportTaskManagementByDepartment.CalcNumberMinutes(dateTimeList7);
-                                                    num8 = num8 - num7 + num9;
-                                                    num -= num7 - num9;
-                                                    num7 = num9;
+                                                    sundayMovs.Add(movementDate);
+                                                    int sundayTotalInt = logicReportTaskManagementByDepartment.CalcNumberMinutes(sundayMovs);
+                                                    totalAdd = totalAdd - sundayTotal + sundayTotalInt;
+                                                    total -= sundayTotal - sundayTotalInt;
+                                                    sundayTotal = sundayTotalInt;
                                                     break;
                                                 case DayOfWeek.Monday:
-                                                    dateTimeList1.Add(movementDate);
-                                                    int num10 = logicReportTaskManagementByDepartment.CalcNumberMinutes(dateTimeList1);
-                                                    num8 = num8 - num1 + num10;
-                                                    num -= num1 - num10;
-                                                    num1 = num10;
+                                                    mondayMovs.Add(movementDate);
+                                                    int mondayTotalInt = logicReportTaskManagementByDepartment.CalcNumberMinutes(mondayMovs);
+                                                    totalAdd = totalAdd - mondayTotal + mondayTotalInt;
+                                                    total -= mondayTotal - mondayTotalInt;
+                                                    mondayTotal = mondayTotalInt;
                                                     break;
                                                 case DayOfWeek.Tuesday:
-                                                    dateTimeList2.Add(movementDate);
-                                                    int num11 = logicReportTaskManagementByDepartment.CalcNumberMinutes(dateTimeList2);
-                                                    num8 = num8 - num2 + num11;
-                                                    num -= num2 - num11;
-                                                    num2 = num11;
+                                                    tuesdayMovs.Add(movementDate);
+                                                    int tuesdayTotalInt = logicReportTaskManagementByDepartment.CalcNumberMinutes(tuesdayMovs);
+                                                    totalAdd = totalAdd - tuesdayTotal + tuesdayTotalInt;
+                                                    total -= tuesdayTotal - tuesdayTotalInt;
+                                                    tuesdayTotal = tuesdayTotalInt;
                                                     break;
                                                 case DayOfWeek.Wednesday:
-                                                    dateTimeList3.Add(movementDate);
-                                                    int num12 = logicReportTaskManagementByDepartment.CalcNumberMinutes(dateTimeList3);
-                                                    num8 = num8 - num3 + num12;
-                                                    num -= num3 - num12;
-                                                    num3 = num12;
+                                                    wednesdayMovs.Add(movementDate);
+                                                    int wednesdayTotalInt = logicReportTaskManagementByDepartment.CalcNumberMinutes(wednesdayMovs);
+                                                    totalAdd = totalAdd - wednesdayTotal + wednesdayTotalInt;
+                                                    total -= wednesdayTotal - wednesdayTotalInt;
+                                                    wednesdayTotal = wednesdayTotalInt;
                                                     break;
                                                 case DayOfWeek.Thursday:
-                                                    dateTimeList4.Add(movementDate);
-                                                    int num13 = logicReportTaskManagementByDepartment.CalcNumberMinutes(dateTimeList4);
-                                                    num8 = num8 - num4 + num13;
-                                                    num -= num4 - num13;
-                                                    num4 = num13;
+                                                    thursdayMovs.Add(movementDate);
+                                                    int thursdayTotalInt = logicReportTaskManagementByDepartment.CalcNumberMinutes(thursdayMovs);
+                                                    totalAdd = totalAdd - thursdayTotal + thursdayTotalInt;
+                                                    total -= thursdayTotal - thursdayTotalInt;
+                                                    thursdayTotal = thursdayTotalInt;
                                                     break;
                                                 case DayOfWeek.Friday:
-                                                    dateTimeList5.Add(movementDate);
-                                                    int num14 = logicReportTaskManagementByDepartment.CalcNumberMinutes(dateTimeList5);
-                                                    num8 = num8 - num5 + num14;
-                                                    num -= num5 - num14;
-                                                    num5 = num14;
+                                                    fridayMovs.Add(movementDate);
+                                                    int fridayTotalInt = logicReportTaskManagementByDepartment.CalcNumberMinutes(fridayMovs);
+                                                    totalAdd = totalAdd - fridayTotal + fridayTotalInt;
+                                                    total -= fridayTotal - fridayTotalInt;
+                                                    fridayTotal = fridayTotalInt;
                                                     break;
                                                 case DayOfWeek.Saturday:
-                                                    dateTimeList6.Add(movementDate);
-                                                    int num15 = logicReportTaskManagementByDepartment.CalcNumberMinutes(dateTimeList6);
-                                                    num8 = num8 - num6 + num15;
-                                                    num -= num6 - num15;
-                                                    num6 = num15;
+                                                    saturdayMovs.Add(movementDate);
+                                                    int saturdayTotalInt = logicReportTaskManagementByDepartment.CalcNumberMinutes(saturdayMovs);
+                                                    totalAdd = totalAdd - saturdayTotal + saturdayTotalInt;
+                                                    total -= saturdayTotal - saturdayTotalInt;
+                                                    saturdayTotal = saturdayTotalInt;
                                                     break;
                                             }
-                                            rowarray[0]["mondayMovs"] = dateTimeList1;
-                                            rowarray[0]["mondayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(dateTimeList1);
-                                            rowarray[0]["mondayTotal"] = num1;
-                                            rowarray[0]["mondayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(num1));
-                                            rowarray[0]["tuesdayMovs"] = dateTimeList2;
-                                            rowarray[0]["tuesdayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(dateTimeList2);
-                                            rowarray[0]["tuesdayTotal"] = num2;
-                                            rowarray[0]["tuesdayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(num2));
-                                            rowarray[0]["wednesdayMovs"] = dateTimeList3;
-                                            rowarray[0]["wednesdayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(dateTimeList3);
-                                            rowarray[0]["wednesdayTotal"] = num3;
-                                            rowarray[0]["wednesdayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(num3));
-                                            rowarray[0]["thursdayMovs"] = dateTimeList4;
-                                            rowarray[0]["thursdayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(dateTimeList4);
-                                            rowarray[0]["thursdayTotal"] = num4;
-                                            rowarray[0]["thursdayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(num4));
-                                            rowarray[0]["fridayMovs"] = dateTimeList5;
-                                            rowarray[0]["fridayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(dateTimeList5);
-                                            rowarray[0]["fridayTotal"] = num5;
-                                            rowarray[0]["fridayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(num5));
-                                            rowarray[0]["saturdayMovs"] = dateTimeList6;
-                                            rowarray[0]["saturdayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(dateTimeList6);
-                                            rowarray[0]["saturdayTotal"] = num6;
-                                            rowarray[0]["saturdayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(num6));
-                                            rowarray[0]["sundayMovs"] = dateTimeList7;
-                                            rowarray[0]["sundayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(dateTimeList7);
-                                            rowarray[0]["sundayTotal"] = num7;
-                                            rowarray[0]["sundayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(num7));
-                                            rowarray[0]["total"] = num8;
-                                            rowarray[0]["totalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(num8));
+                                            rowarray[0]["mondayMovs"] = mondayMovs;
+                                            rowarray[0]["mondayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(mondayMovs);
+                                            rowarray[0]["mondayTotal"] = mondayTotal;
+                                            rowarray[0]["mondayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(mondayTotal));
+                                            rowarray[0]["tuesdayMovs"] = tuesdayMovs;
+                                            rowarray[0]["tuesdayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(tuesdayMovs);
+                                            rowarray[0]["tuesdayTotal"] = tuesdayTotal;
+                                            rowarray[0]["tuesdayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(tuesdayTotal));
+                                            rowarray[0]["wednesdayMovs"] = wednesdayMovs;
+                                            rowarray[0]["wednesdayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(wednesdayMovs);
+                                            rowarray[0]["wednesdayTotal"] = wednesdayTotal;
+                                            rowarray[0]["wednesdayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(wednesdayTotal));
+                                            rowarray[0]["thursdayMovs"] = thursdayMovs;
+                                            rowarray[0]["thursdayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(thursdayMovs);
+                                            rowarray[0]["thursdayTotal"] = thursdayTotal;
+                                            rowarray[0]["thursdayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(thursdayTotal));
+                                            rowarray[0]["fridayMovs"] = fridayMovs;
+                                            rowarray[0]["fridayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(fridayMovs);
+                                            rowarray[0]["fridayTotal"] = fridayTotal;
+                                            rowarray[0]["fridayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(fridayTotal));
+                                            rowarray[0]["saturdayMovs"] = saturdayMovs;
+                                            rowarray[0]["saturdayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(saturdayMovs);
+                                            rowarray[0]["saturdayTotal"] = saturdayTotal;
+                                            rowarray[0]["saturdayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(saturdayTotal));
+                                            rowarray[0]["sundayMovs"] = sundayMovs;
+                                            rowarray[0]["sundayMovsStr"] = logicReportTaskManagementByDepartment.ListDateTimeToString(sundayMovs);
+                                            rowarray[0]["sundayTotal"] = sundayTotal;
+                                            rowarray[0]["sundayTotalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(sundayTotal));
+                                            rowarray[0]["total"] = totalAdd;
+                                            rowarray[0]["totalStr"] = DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(totalAdd));
                                         }
                                     }
-                                    totalFinal += num;
-                                    result.Rows.Add(weekRow["idCostCenter"].ToString(), weekRow["name"].ToString(), track.domain.AppIdentifiers.Default1.ToString(), 0, "", "Total", firstMovement.Department?.Name ?? "", Convert.ToInt32(weekRow["number"]), weekRow["monday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["tuesday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["wednesday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["thursday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["friday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["saturday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["sunday"].ToString(), new List<DateTime>(), "", 0, "", num, DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(num)));
+                                    totalFinal += total;
+                                    result.Rows.Add(weekRow["idCostCenter"].ToString(), weekRow["name"].ToString(), track.domain.AppIdentifiers.Default1.ToString(), 0, "", "Total", firstMovement.Department?.Name ?? "", Convert.ToInt32(weekRow["number"]), weekRow["monday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["tuesday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["wednesday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["thursday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["friday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["saturday"].ToString(), new List<DateTime>(), "", 0, "", weekRow["sunday"].ToString(), new List<DateTime>(), "", 0, "", total, DateTimeHelper.TimeSpanToHourFormat(TimeSpan.FromMinutes(total)));
                                 }
                             }
                         }
-                        if (!flag)
-                            intList.Add(Convert.ToInt32(weekRow["id"]));
+                        if (!hasMov)
+                            removeId.Add(Convert.ToInt32(weekRow["id"]));
                     }
                 }
-                foreach (int num in intList)
+                foreach (int id in removeId)
                 {
-                    int delid = num;
-                    DataRow[] drSelectedWeek = selectedCostCenterWeeks.Select(string.Format("id = {0}", delid));
+                    DataRow[] drSelectedWeek = selectedCostCenterWeeks.Select(string.Format("id = {0}", id));
                     if (drSelectedWeek != null && drSelectedWeek.Length != 0)
                         selectedCostCenterWeeks.Rows.Remove(drSelectedWeek[0]);
                 }

@@ -177,7 +177,7 @@ namespace track.application.Reporting
                                             if (employeeSchedules[searchDateStart.Date].EmployeeHasSchedule && !pLogic.Core.VerifyHolidays(searchDateStart, idEmployee))
                                             {
                                                 var schedule = employeeSchedules[searchDateStart.Date];
-                                                expectedHoursLoop = Convert.ToDateTime(schedule.MinWorkHours).ToString("HH:mm");
+                                                expectedHoursLoop = schedule.MinWorkHours.ToString("HH:mm");
                                                 startDate = schedule.StartOfDay;
                                                 endDate = schedule.EndOfDay;
                                                 var isento = schedule.Isento;
@@ -210,7 +210,7 @@ namespace track.application.Reporting
                                     }
                                     else
                                     {
-                                        var tb = "";
+                                        var textColor = "";
                                         var backColor = "";
                                         var descriptionToAppearInDaysWithouSchedule = pLogic.Parameters.ParametersDto.DescriptionToAppearInDaysWithoutSchedule;
 
@@ -223,18 +223,18 @@ namespace track.application.Reporting
                                                     if (employeeOnVacations)
                                                     {
                                                         backColor = pLogic.Parameters.ParametersDto.VacationsBackColor;
-                                                        tb = pLogic.Parameters.ParametersDto.VacationsTextColor;
+                                                        textColor = pLogic.Parameters.ParametersDto.VacationsTextColor;
                                                     }
                                                     else if (pLogic.Core.VerifyHolidays(searchDateStart, idEmployee))
                                                     {
                                                         backColor = pLogic.Parameters.ParametersDto.HolidaysBackColor;
-                                                        tb = pLogic.Parameters.ParametersDto.HolidaysTextColor;
+                                                        textColor = pLogic.Parameters.ParametersDto.HolidaysTextColor;
                                                         descriptionToAppearInDaysWithouSchedule = descriptionToAppearInDaysWithouSchedule + " - " + resources.Resources.Localization.Resx.Holiday;
                                                     }
                                                     else if (BusinessCalendarHelper.IsWeekend(searchDateStart))
                                                     {
                                                         backColor = pLogic.Parameters.ParametersDto.WeekendsBackColor;
-                                                        tb = pLogic.Parameters.ParametersDto.WeekendsTextColor;
+                                                        textColor = pLogic.Parameters.ParametersDto.WeekendsTextColor;
                                                     }
                                                 }
                                             }
@@ -290,7 +290,7 @@ namespace track.application.Reporting
 
                             searchDateStart = searchDateStart.AddDays(1);
 
-                            var weekDayNumber = BusinessCalendarHelper.GetWeekDayName(dateWorkResume, 0);
+                            var weekDayName = BusinessCalendarHelper.GetWeekDayName(dateWorkResume, 0);
                             var weekCalc = BusinessCalendarHelper.GetWeekCalc(dateWorkResume);
                             var m1 = "";
                             var m2 = "";
@@ -560,7 +560,7 @@ namespace track.application.Reporting
 
                                     if (pLogic.Parameters.ParametersDto.RoundExtraHours)
                                     {
-                                        var minForExtTime = Convert.ToInt32(pLogic.Parameters.ParametersDto.MinTimeForExtraHours);
+                                        var minForExtTime = pLogic.Parameters.ParametersDto.MinTimeForExtraHours;
                                         var sectors = 60 / minForExtTime;
 
                                         for (var s = 0; s < sectors; s++)
@@ -628,8 +628,8 @@ namespace track.application.Reporting
                                     extraHours = extraString;
                                 }
                             }
-                            var lateTime = DateTimeHelper.DateTimeToStringOnlyHourAbbreviated(workResumeAgg.WorkResume.ExtraHours);
-                            var contract = DateTimeHelper.DateTimeToStringOnlyHourAbbreviated(workResumeAgg.WorkResume.LateTime);
+                            var extraTime = DateTimeHelper.DateTimeToStringOnlyHourAbbreviated(workResumeAgg.WorkResume.ExtraHours);
+                            var lateTime = DateTimeHelper.DateTimeToStringOnlyHourAbbreviated(workResumeAgg.WorkResume.LateTime);
 
                             var workInformation = workResumeAgg.WorkInformation.Name;
 
@@ -713,7 +713,7 @@ namespace track.application.Reporting
 
                                                     if (pLogic.Parameters.ParametersDto.RoundExtraHours)
                                                     {
-                                                        var minForExtTime = Convert.ToInt32(pLogic.Parameters.ParametersDto.MinTimeForExtraHours);
+                                                        var minForExtTime = pLogic.Parameters.ParametersDto.MinTimeForExtraHours;
                                                         var sectors = 60 / minForExtTime;
 
                                                         for (var s = 0; s < sectors; s++)
@@ -929,7 +929,7 @@ namespace track.application.Reporting
                                         if (employeeSchedules[searchDateStart.Date].EmployeeHasSchedule && !pLogic.Core.VerifyHolidays(searchDateStart, idEmployee))
                                         {
                                             var schedule = employeeSchedules[searchDateStart.Date];
-                                            expectedHoursLoop = Convert.ToDateTime(schedule.MinWorkHours).ToString("HH:mm");
+                                            expectedHoursLoop = schedule.MinWorkHours.ToString("HH:mm");
                                             startDate = schedule.StartOfDay;
                                             endDate = schedule.EndOfDay;
                                             var isento = schedule.Isento;
@@ -962,7 +962,7 @@ namespace track.application.Reporting
                                 }
                                 else
                                 {
-                                    var tb = "";
+                                    var textColor = "";
                                     var backColor = "";
                                     var descriptionToAppearInDaysWithouSchedule = pLogic.Parameters.ParametersDto.DescriptionToAppearInDaysWithoutSchedule;
                                     if (pLogic.Parameters.ParametersDto.ShowAbsencesColor)
@@ -974,18 +974,18 @@ namespace track.application.Reporting
                                                 if (employeeOnVacations)
                                                 {
                                                     backColor = pLogic.Parameters.ParametersDto.VacationsBackColor;
-                                                    tb = pLogic.Parameters.ParametersDto.VacationsTextColor;
+                                                    textColor = pLogic.Parameters.ParametersDto.VacationsTextColor;
                                                 }
                                                 else if (pLogic.Core.VerifyHolidays(searchDateStart, idEmployee))
                                                 {
                                                     backColor = pLogic.Parameters.ParametersDto.HolidaysBackColor;
-                                                    tb = pLogic.Parameters.ParametersDto.HolidaysTextColor;
+                                                    textColor = pLogic.Parameters.ParametersDto.HolidaysTextColor;
                                                     descriptionToAppearInDaysWithouSchedule = descriptionToAppearInDaysWithouSchedule + " - " + resources.Resources.Localization.Resx.Holiday;
                                                 }
                                                 else if (BusinessCalendarHelper.IsWeekend(searchDateStart))
                                                 {
                                                     backColor = pLogic.Parameters.ParametersDto.WeekendsBackColor;
-                                                    tb = pLogic.Parameters.ParametersDto.WeekendsTextColor;
+                                                    textColor = pLogic.Parameters.ParametersDto.WeekendsTextColor;
                                                 }
                                             }
                                         }
