@@ -194,9 +194,9 @@ namespace track.application.Helpers
 
         if (dataRows != null && dataRows.Length > 0)
         {
-          DateTime a = Convert.ToDateTime(dataRows[0]["minWorkHours"]);
+          DateTime minWorkHours = Convert.ToDateTime(dataRows[0]["minWorkHours"]);
 
-          TimeSpan expectedHours = new TimeSpan(a.Hour, a.Minute, a.Second);
+          TimeSpan expectedHours = new TimeSpan(minWorkHours.Hour, minWorkHours.Minute, minWorkHours.Second);
 
           if (StringHelper.GetBoolFromString(absenceRow["discountFromExpectedHours"].ToString(), false))
           {

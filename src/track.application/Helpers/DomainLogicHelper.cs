@@ -13,10 +13,10 @@ namespace track.application.Helpers
   {
     #region Clouds services
 
-    public static DateTime GetNextRunDate(CloudServiceDto serviceDtoserviceDto)
+    public static DateTime GetNextRunDate(CloudServiceDto serviceDto)
     {
-      return Conversions.GetNextRunDate(serviceDtoserviceDto.Repeat == 1, serviceDtoserviceDto.Date, serviceDtoserviceDto.DaysToRepeat, serviceDtoserviceDto.Time, serviceDtoserviceDto.RepeatTime,
-        serviceDtoserviceDto.TimeToRepeat, serviceDtoserviceDto.RepeatDuration, serviceDtoserviceDto.OneTimePerMonth, serviceDtoserviceDto.DayOfMonth);
+      return Conversions.GetNextRunDate(serviceDto.Repeat == 1, serviceDto.Date, serviceDto.DaysToRepeat, serviceDto.Time, serviceDto.RepeatTime,
+        serviceDto.TimeToRepeat, serviceDto.RepeatDuration, serviceDto.OneTimePerMonth, serviceDto.DayOfMonth);
     }
 
     public static DateTime GetNextRunDate(bool repeat, DateTime date, string daysToRepeat, string time,

@@ -227,21 +227,21 @@ namespace track.application.Dtos.Aggregates
                 );
 
             var result = new List<Guid>();
-            var stack = new Queue<Guid>();
+            var queue = new Queue<Guid>();
 
             // Começa com o departamento principal
-            stack.Enqueue(this.Department!.IdDepartment);
+            queue.Enqueue(this.Department!.IdDepartment);
 
-            while (stack.Count > 0)
+            while (queue.Count > 0)
             {
-                var current = stack.Dequeue();
+                var current = queue.Dequeue();
                 result.Add(current);
 
                 if (departmentDictionary.TryGetValue(current, out var children))
                 {
                     foreach (var childId in children)
                     {
-                        stack.Enqueue(childId);
+                        queue.Enqueue(childId);
                     }
                 }
             }
