@@ -65,10 +65,6 @@ namespace track.application.Logic
                     decimal totalSum = 0;
 
                     DateTime beginLimit = GetBeginLimitDate(date, _logic.Parameters.ParametersDto.FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
-                    if (beginLimit > date)
-                    {
-                        beginLimit = beginLimit.AddMonths(-1);
-                    }
                     List<ExtraHourDto> extraHoursAdded = _logic.CrudService.GetByFilters<ExtraHourDto>(new CrudFilter[] { CrudFilter.In("IdEmployees", new List<Guid>() { employeesWorkResumeInformation.Employee.IdEmployees}),
                     CrudFilter.Between("Date",beginLimit, AppConstants.GetEndDay(date))},
                     new CrudOrderBy[] { CrudOrderBy.Ascending("Date") });
@@ -115,10 +111,6 @@ namespace track.application.Logic
                     decimal totalSum = 0;
 
                     DateTime beginLimit = GetBeginLimitDate(date, _logic.Parameters.ParametersDto.FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
-                    if (beginLimit > date)
-                    {
-                        beginLimit = beginLimit.AddMonths(-1);
-                    }
                     List<ExtraHourDto> extraHoursAdded = _logic.CrudService.GetByFilters<ExtraHourDto>(new CrudFilter[] { CrudFilter.In("IdEmployees", new List<Guid>() { employeesWorkResumeInformation.Employee.IdEmployees}),
                     CrudFilter.Between("Date",beginLimit, AppConstants.GetEndDay(date))},
                     new CrudOrderBy[] { CrudOrderBy.Ascending("Date") });

@@ -547,8 +547,6 @@ namespace track.application.Logic
                     var firstDateOfExtraHoursProcess = GetBeginLimitDate(date,
                         _logic.Parameters.ParametersDto
                             .FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
-                    if (firstDateOfExtraHoursProcess > date)
-                        firstDateOfExtraHoursProcess = firstDateOfExtraHoursProcess.AddMonths(-1);
 
                     var extraHoursUntilLimit = _logic.CrudService
                         .GetByFilters<ExtraHourDto>(new CrudFilter[]
@@ -608,8 +606,6 @@ namespace track.application.Logic
                     var firstDateOfExtraHoursProcess = GetBeginLimitDate(date,
                         _logic.Parameters.ParametersDto
                             .FirstDayOfProcessingExtraHoursUntilAndAfterLimit);
-                    if (firstDateOfExtraHoursProcess > date)
-                        firstDateOfExtraHoursProcess = firstDateOfExtraHoursProcess.AddMonths(-1);
 
                     var extraHoursUntilLimit = _logic.CrudService
                         .GetByFilters<ExtraHourDto>(new CrudFilter[]
