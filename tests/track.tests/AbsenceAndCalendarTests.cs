@@ -259,6 +259,11 @@ namespace track.tests
             var morning = logic.CrudService.Get<VacationDto>(stored.IdVacations);
             Assert.Equal((0.5f, D(1, 4, 9), D(1, 4, 13)), (morning.NumberDays, morning.StartDate, morning.EndDate));
 
+            // Ana's day deleted meanwhile: the edit saves nothing and says so
+            logic.CrudService.Delete<VacationDto>(stored.IdVacations);
+            Assert.Equal(ErrorType.Error,
+                logic.Core.CheckVacationsToAddOrEdit(stored, TestStart.Ana, D(1, 4), D(1, 4, 23, 59), AppIdentifiers.idVacationsDay, "", "").ErrorType);
+
             // Two half days (afternoons) of Rui fit in his three days
             var half = logic.Core.CheckVacationsToAddOrEdit(null, TestStart.Rui, D(1, 4), D(1, 4, 23, 59), AppIdentifiers.idVacationsAfternoon, "", "");
             Assert.Equal((0.5f, D(1, 4, 14), D(1, 4, 18)), (half.Data.Single().NumberDays, half.Data.Single().StartDate, half.Data.Single().EndDate));

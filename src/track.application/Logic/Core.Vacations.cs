@@ -399,6 +399,13 @@ namespace track.application.Logic
                         Data = new List<VacationDto> { vacationDto }
                     };
                 }
+
+                return new ResultDto<List<VacationDto>>
+                {
+                    Success = false,
+                    ErrorType = ErrorType.Error,
+                    ErrorMessage = $"{Resx.Error} {employeeDto.Number} - {employeeDto.Name}"
+                };
             }
 
             return new ResultDto<List<VacationDto>> { Success = true };
