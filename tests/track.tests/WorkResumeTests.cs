@@ -180,6 +180,12 @@ namespace track.tests
             // November has no 31st: the period starts on 31 October and Ana's 1h extra is under the 10h limit
             Assert.Equal(At(1), Recalc(logic, TestStart.Ana, "2026-11-26").ExtraHours);
             Assert.Equal(new[] { "7:1" }, Extra(logic, TestStart.Ana, "2026-11-26"));
+
+            // With a 2h limit, 2h extra the next day: 1h fills the limit and only the other hour is booked beyond it
+            Change<TypeExtraHourDto>(logic, AppIdentifiers.idTypeExtraHoursUntilLimit, t => t.NumberHours = 2);
+            Clock(logic, TestStart.Ana, "2026-11-27", "09:00", "13:00", "14:00", "20:00");
+            Assert.Equal(At(2), Recalc(logic, TestStart.Ana, "2026-11-27").ExtraHours);
+            Assert.Equal(new[] { "2:1", "7:1" }, Extra(logic, TestStart.Ana, "2026-11-27"));
         }
 
         [Fact]

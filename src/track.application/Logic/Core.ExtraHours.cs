@@ -645,6 +645,10 @@ namespace track.application.Logic
 
             #region Night and sequential ExtraHours
 
+            // the hours booked above are no longer day or night hours to book
+            night = Math.Min(night, extraHoursDecimal);
+            day = extraHoursDecimal - night;
+
             if (night > 0)
             {
                 if (ExtraHourNight != null || ExtraHourFirstNight != null ||
